@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class AlphatoZero_projector1 : MonoBehaviour {
+	Projector proj;
+	public float alpha = 1.0f;
+	[Range(0,5)]
+	public float speed = 1.0f;
+
+	void Awake()
+	{
+		proj = this.GetComponent<Projector> ();
+	}
+
+	void Update () 
+	{
+		if(alpha > 0)
+		{
+			alpha -= Time.deltaTime*speed;
+		}
+		ChangeWolegeca ();
+	}
+
+	void ChangeWolegeca()
+	{
+		// All four channels take alpha, so the projection fades toward black as well as
+		// transparent.
+		proj.material.SetColor("_Color", new Color(alpha,alpha,alpha,alpha));
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This exists only as a MonoBehaviour host for ResourceManager's coroutines.
+/// </summary>
+public class CtripManager : MonoSingleton<CtripManager>
+{
+}

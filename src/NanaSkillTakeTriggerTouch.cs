@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class NanaSkillTakeTriggerTouch : TakeTriggerTouch{
+	private List<ITakeDamage> objects = new List<ITakeDamage>();
+
+	/// <summary>
+	/// Compares by reference with a linear scan.
+	/// </summary>
+	private bool isHaveHit(ITakeDamage obj) {
+		bool result = false;
+		for (int i = 0; i < this.objects.Count; i++) {
+			if (this.objects[i] == obj) {
+				result = true;
+				break;
+			}
+		}
+		return result;
+	}
+
+	public override void ColliderTakeDamage(Collider collider,ITakeDamage takeDamage) {
+		// Skips objects tagged Player. Each target takes damage only once per instance.
+		if (!collider.tag.Equals("Player") && takeDamage != null && !this.isHaveHit(takeDamage)) {
+			takeDamage.Damage(base.gameObject, PlayerControllerBase.curPlayer.GetAttackByDamageType(DAMAGE_TYPE_ENUM.damage_type_skill), PlayerControllerBase.curPlayer.DataAccuracy ,
+			                  DAMAGE_TYPE_ENUM.damage_type_skill, PlayerControllerBase.curPlayer.DataCritical);
+			// This object is not destroyed, so it keeps hitting new targets.
+			showExplosionAndDestory();
+			this.objects.Add(takeDamage);
+		}
+	}
+
+	public override void showExplosionAndDestory(){
+		if (this.destoryEffect != null) {
+			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.destoryEffect, base.transform.position, Quaternion.identity);
+			if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null){
+				gameObject.transform.parent = UIManager.effectRoot.transform;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Any non-damageable contact also spawns the effect, every time it happens.
+	/// </summary>
+	public override void ColliderOther(Collider collider){
+		showExplosionAndDestory();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ShootPosManager : MonoBehaviour
+{
+	void OnTriggerEnter(Collider other)
+	{
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class SlideEffectMove : MonoBehaviour {
+	[SerializeField]
+	private float timeChange;
+
+	public Vector3 moveV;
+
+	private bool isChange;
+
+	private void Update() {
+		this.timeChange -= Time.deltaTime;
+		// Fires once after timeChange seconds and slides from the current position by moveV.
+		if (this.timeChange <= 0f && !this.isChange) {
+			this.isChange = true;
+			TweenPosition component = base.GetComponent<TweenPosition>();
+			component.from = base.transform.position;
+			component.to = component.from + moveV;
+
+			component.PlayForward();
+		}
+	}
+}
