@@ -14,7 +14,7 @@ public class DamageIntervalCheck : MonoBehaviour
     public float interval = 1.0f;
 
     [SerializeField]
-    FromHurt_Type_Enum hurt_Type = FromHurt_Type_Enum.E_Hostage;
+    FromHurt_Type_Enum hurt_Type = FromHurt_Type_Enum.E_Friend;
 
     List<ITakeDamage> objects = new List<ITakeDamage>();
 
@@ -56,7 +56,7 @@ public class DamageIntervalCheck : MonoBehaviour
         if (UIManager.IsGame)
         { 
             //是英雄
-            if (hurt_Type == FromHurt_Type_Enum.E_Hostage && collider.gameObject.tag.Equals("Player"))
+            if (hurt_Type == FromHurt_Type_Enum.E_Friend && collider.gameObject.tag.Equals("Player"))
             {
                 return;
             }
@@ -86,7 +86,7 @@ public class DamageIntervalCheck : MonoBehaviour
     {
         if (UIManager.IsGame)
         {
-            if (hurt_Type == FromHurt_Type_Enum.E_Hostage && collider.gameObject.tag.Equals("Player"))
+            if (hurt_Type == FromHurt_Type_Enum.E_Friend && collider.gameObject.tag.Equals("Player"))
             {
                 return;
             }

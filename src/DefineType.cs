@@ -286,3 +286,13 @@ public enum Difficulty_Type_Enum{
 	E_Hard,
 	E_Hell,
 }
+
+
+
+//枪械品级  st_gun.quality 存的是字母
+public enum GunQuality_Type_Enum{
+	C = 1,		//绿
+	B = 2,		//蓝
+	A = 3,		//紫
+	S = 4,		//橙
+}

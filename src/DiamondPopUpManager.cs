@@ -4,7 +4,7 @@ using UnityEngine;
 /// Diamond purchase pop-up; onPurchase runs and the pop-up closes only on success.
 /// </summary>
 public class DiamondPopUpManager : PopUpManager {
-	public static GameObject OpenDiamondPopUpPanel(GameObject parent, System.Action _onPurchase, System.Action _onClose)
+	public static GameObject OpenDiamondPopUpPanel(GameObject parent, System.Action _onPurchase, System.Action _onClose = null)
 	{
 		return null;
 	}

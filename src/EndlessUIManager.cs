@@ -65,7 +65,7 @@ public class EndlessUIManager : GameCtrlBase
     public void SelectDifficult(string index)
     {
         GameAudioManager.PlayBGM("ui_click");
-        curDifficult = int.Parse(index) == 1 ? Difficulty_Type_Enum.E_Normal : int.Parse(index) == 2 ? Difficulty_Type_Enum.E_Hard : Difficulty_Type_Enum.E_Nightmare;
+        curDifficult = int.Parse(index) == 1 ? Difficulty_Type_Enum.E_Normal : int.Parse(index) == 2 ? Difficulty_Type_Enum.E_Hard : Difficulty_Type_Enum.E_Hell;
         best = curDifficult == Difficulty_Type_Enum.E_Normal ? UIManager.playerInfo.bestNormalFloor : curDifficult == Difficulty_Type_Enum.E_Hard ? UIManager.playerInfo.bestHardFloor : UIManager.playerInfo.bestNightmareFloor;
         this["best"].Set(best);
         // Marker sits 400 units apart per difficulty: index 1 gives x = -400, 2 gives 0, 3 gives

@@ -44,7 +44,7 @@ public class EnemyArrowBullet : EnemyBullet
         {
             currentSpeed = Mathf.Abs(m_Speed);
         }
-        if (type == FLY_TYPE_ENUM.fly_follow_target)
+        if (type == FLY_TYPE_ENUM.fly_follow)
         {
             if (PlayerControllerBase.curPlayer != null)
             {

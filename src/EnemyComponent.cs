@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum Enemy_Direction
-{
-	enemy_dir_left,
-	enemy_dir_right
-}
-
 /// <summary>
 /// Base for enemy behaviours; the component getters cache on first access, so a component added
 /// later than that first access is never seen.

@@ -59,7 +59,7 @@ public class EnemyFireBallBullet : EnemyBullet
         {
             currentSpeed = Mathf.Abs(m_Speed);
         }
-        if (type == FLY_TYPE_ENUM.fly_follow_target)
+        if (type == FLY_TYPE_ENUM.fly_follow)
         {
             transform.Translate(dir * Time.deltaTime * currentSpeed, Space.World);
         }

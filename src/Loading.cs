@@ -22,7 +22,7 @@ public class Loading : GameCtrlBase
 		{
 			if (async.progress < 0.9f)
 			{
-				this["loading"].Set(20 + (int)(async.progress * 100) * 1800);
+				this["loading"].Set(20 + (int)(async.progress * 100) * 18);
 			}
 			else
 			{

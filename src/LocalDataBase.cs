@@ -44,8 +44,8 @@ class LocalDataBase
     {
         switch (dbName)
         {
-            case DataBaseName.DynamicDataBase:
-                // Any value other than DynamicDataBase falls through to the static database.
+            case DataBaseName.dynamicdb:
+                // Any value other than dynamicdb falls through to the static database.
                 return Dynamicdb;
             default:
                 return Staticdb;
@@ -62,7 +62,7 @@ class LocalDataBase
     {
         switch (dbName)
         {
-            case DataBaseName.DynamicDataBase:
+            case DataBaseName.dynamicdb:
                 // These names must match the files opened by Dynamicdb and Staticdb.
                 return "dynamic_db.sqlite";
             default:

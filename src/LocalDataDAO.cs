@@ -121,7 +121,7 @@ public static class LocalDataDAO
     #endregion
 
     #region Table增删改
-    public static void InsertObjects<T>(T[] objs)
+    public static void InsertObjects<T>(params T[] objs)
     {
         var table = System.Attribute.GetCustomAttribute(typeof(T), typeof(TableAttribute)) as TableAttribute;
         var db = table.database;
@@ -133,7 +133,7 @@ public static class LocalDataDAO
         var db = table.database;
         LocalDataBase.GetDatabase(db).BatchExecuteScript(GetObjectsDeleteSQL<T>(objs));
     }
-    public static void UpdateObjectsById<T>(T[] objs)
+    public static void UpdateObjectsById<T>(params T[] objs)
     {
         var table = System.Attribute.GetCustomAttribute(typeof(T), typeof(TableAttribute)) as TableAttribute;
         var db = table.database;

@@ -153,7 +153,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 切换武器点击
   /// </summary>
   private void ChangeWeaponClick(Vector2 localPosition) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -201,7 +201,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 跳跃点击
   /// </summary>
   private void JumpClick(Vector2 localPosition) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -218,7 +218,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 发动技能点击
   /// </summary>
   private void SkillClick(Vector2 localPosition) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -240,7 +240,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 滑铲点击
   /// </summary>
   private void SlideClick(Vector2 localPosition) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -257,7 +257,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 普通攻击点击
   /// </summary>
   private void AttackNormalPress(Vector2 localPosition, int type) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -282,7 +282,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 普通攻击滑动
   /// </summary>
   private void AttackNormalSlide(Vector2 localPosition, float weight) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -299,7 +299,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 普通攻击滑动
   /// </summary>
   private void AttackNormalHover(Vector2 localPosition, float weight) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -317,7 +317,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 特殊攻击点击
   /// </summary>
   private void AttackConPress(Vector2 localPosition, int type) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -335,7 +335,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 摇杆点击
   /// </summary>
   private void JoystickPress(Vector2 position, int type) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -358,7 +358,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 摇杆滑动
   /// </summary>
   private void JoystickHover(Vector2 position, float weight) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -372,7 +372,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 摇杆移动
   /// </summary>
   private void JoystickSlide(Vector2 position, float weight) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal) {
       return;
     }
 
@@ -448,7 +448,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 更新血条
   /// </summary>
   public void UpdateHp() {
-    if (LevelManager.Instance.GameState !=  Game_State_Enum.S_Playing && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
+    if (LevelManager.Instance.GameState !=  Game_State_Enum.S_Normal && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
       return;
     }
 
@@ -464,7 +464,7 @@ public class MainGameUIManager : GameCtrlBase {
   }
 
   public void SwitchBossHp(bool state) {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
       return;
     }
 
@@ -472,7 +472,7 @@ public class MainGameUIManager : GameCtrlBase {
   }
 
   public void UpdateBossHp() {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
       return;
     }
 
@@ -520,7 +520,7 @@ public class MainGameUIManager : GameCtrlBase {
   /// 人物头像点击
   /// </summary>
   public void SelectCharacterPressStart() {
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
       return;
     }
 
@@ -696,7 +696,7 @@ public class MainGameUIManager : GameCtrlBase {
   public void Pause() {
     GameAudioManager.PlayBGM("ui_click");
 
-    if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
+    if (LevelManager.Instance.GameState != Game_State_Enum.S_Normal && LevelManager.Instance.GameState != Game_State_Enum.S_Pause) {
       return;
     }
 
@@ -901,7 +901,7 @@ public class MainGameUIManager : GameCtrlBase {
     } else {
       this["final"].target.gameObject.SetActive(true);
 
-      if(LevelManager.Instance.playerInfo.guidestep == 23 && LevelManager.Instance.GameState == Game_State_Enum.S_Playing
+      if(LevelManager.Instance.playerInfo.guidestep == 23 && LevelManager.Instance.GameState == Game_State_Enum.S_Normal
       && LevelManager.Instance.MPlayMode == PLAY_MODE_ENUM.play_mode_customs && LevelManager.Instance.MCurrentLevel == 2) {
         LevelManager.Instance.playerInfo.guidestep = 24;
         LocalDataService.UpdatePlayerInfo(LevelManager.Instance.playerInfo);
@@ -980,7 +980,7 @@ public class MainGameUIManager : GameCtrlBase {
         spriteName = "buff3";
       }else if(type == Buff_Type_Enum.E_Crazy) {
         spriteName = "buff8";
-      }else if(type == Buff_Type_Enum.E_Damage) {
+      }else if(type == Buff_Type_Enum.E_Dodge) {
         spriteName = "buff1";
       }else if(type == Buff_Type_Enum.E_Exp) {
         spriteName = "buff10";

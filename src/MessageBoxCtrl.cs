@@ -13,7 +13,7 @@ public class MessageBoxCtrl : GameCtrlBase
 
 	public UIGrid _grid;
 
-    private static void ShowUp(string msg)
+    public static void ShowUp(string msg)
     {
         if(instance) instance.Close();
         GameObject parent = null;

@@ -44,8 +44,8 @@ public class Nana : PlayerController {
 	/// </summary>
 	public void SkillEvent1(){
 		float y = 0;
-		PlayerControllerBase.PlayerDirection dir=getDir();
-		if (dir == PlayerControllerBase.PlayerDirection.left) {
+		PlayerDirection dir=getDir();
+		if (dir == PlayerDirection.left) {
 			y = 180;
 		} else {
 			y = 0;

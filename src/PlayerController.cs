@@ -219,7 +219,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
     void Update()
     {
         // 如果正在播放暂停和升级动画的话就不能执行下面的操作哦
-        if (LevelManager.Instance != null && LevelManager.Instance.GameState == Game_State_Enum.S_Game)
+        if (LevelManager.Instance != null && LevelManager.Instance.GameState == Game_State_Enum.S_Normal)
         {
             ResetRoleState();
             UpdateRoleState();

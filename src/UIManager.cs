@@ -145,7 +145,7 @@ public class UIManager : GameCtrlBase
 		});
 	}
 
-	public static void AddTweenRotAnimation(GameObject go, Vector3 from, Vector3 to, float time, UITweener.Style style, AnimationCurve curve, Action onFinished)
+	public static void AddTweenRotAnimation(GameObject go, Vector3 from, Vector3 to, float time, UITweener.Style style, AnimationCurve curve, Action onFinished = null)
 	{
 
 		TweenRotation tween = UITweener.Begin<TweenRotation>(go, time);

@@ -35,13 +35,11 @@ public class UI_GameButton : UI_GameBase {
 
     public override void select(bool isPhase,Vector2 localPosition)
     {
-        // The state is set to btn_state_on after the first touch, so doIn is never reached by
-        // shown code; each frame of a held touch goes through doOut again.
         if( state == UI_Button_State.btn_state_out ){
             // Press types sent: 0 tap start, 2 moved, and on release 3 or 1.
             type = 0;
             doOut(isPhase,localPosition);
-        }else if( state == UI_Button_State.btn_state_in ){
+        }else if( state == UI_Button_State.btn_state_on ){
             doIn(isPhase,localPosition);
         }
     }

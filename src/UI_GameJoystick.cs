@@ -72,7 +72,7 @@ public class UI_GameJoystick : UI_GameBase {
     public override void select( bool isPhase,Vector2 localPosition){
         if( state == UI_Joystick_State.joystick_state_out ){
             doOut(isPhase,localPosition);
-        }else if( state == UI_Joystick_State.joystick_state_in ){
+        }else if( state == UI_Joystick_State.joystick_state_on ){
             doIn(isPhase,localPosition);
         }
     }
@@ -117,8 +117,6 @@ public class UI_GameJoystick : UI_GameBase {
                     m_pressTwo(velocity,stickPosition,0);
                 }
             }
-            // State becomes joystick_state_on; doIn and the release in unselect only act in
-            // joystick_state_in.
             state = UI_Joystick_State.joystick_state_on;
         }
     }
@@ -168,7 +166,7 @@ public class UI_GameJoystick : UI_GameBase {
     /// </summary>
     public override void unselect(Vector2 localPosition)
     {
-        if( state == UI_Joystick_State.joystick_state_in ){
+        if( state == UI_Joystick_State.joystick_state_on ){
             if( type == 1 ){
                 if( m_press != null ){
                     m_press(localPosition,3);

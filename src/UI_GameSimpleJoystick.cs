@@ -29,19 +29,17 @@ public class UI_GameSimpleJoystick : UI_GameBase {
     }
 
     public override void select(bool isPhase,Vector2 localPosition){
-        // State is set to joystick_state_on after a touch; doIn and the release in unselect only
-        // act in joystick_state_in.
         if( joystickState == UI_SimpleJoystick_State.joystick_state_out ){
             /// 此时是第一次点击
             doOut(isPhase,localPosition);
-        }else if( joystickState == UI_SimpleJoystick_State.joystick_state_in ){
+        }else if( joystickState == UI_SimpleJoystick_State.joystick_state_on ){
             /// 第二次点击
             doIn(isPhase,localPosition);
         }
     }
     
     public override void unselect(Vector2 localPosition){
-        if( joystickState == UI_SimpleJoystick_State.joystick_state_in ){
+        if( joystickState == UI_SimpleJoystick_State.joystick_state_on ){
             joystickState = UI_SimpleJoystick_State.joystick_state_out;
             if( type == 1 ){
                 if( m_press != null ){

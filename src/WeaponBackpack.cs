@@ -152,7 +152,7 @@ public class WeaponBackpack : MonoBehaviour
 	void Update()
 	{
 		//做时间检测 有没有到使用时间
-		if (weapons != null && weapons.Count > 0 && LevelManager.Instance.GameState == GameState.StartRun)
+		if (weapons != null && weapons.Count > 0 && LevelManager.Instance.GameState == Game_State_Enum.S_Normal)
 		{
 			List<Player_Type_Enum> keys = new List<Player_Type_Enum>(weapons.Keys);
 			foreach (Player_Type_Enum key in keys)
