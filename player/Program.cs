@@ -32,9 +32,10 @@ public static class Player
 			Engine.Quit();
 	}
 
-	/// <summary>Registers the scene builders and opens the Logo scene.</summary>
+	/// <summary>Starts the game's server stand-in, registers the scene builders and opens the Logo scene.</summary>
 	public static void Start()
 	{
+		WWW.hostAliases["gameapi.example"] = GameServer.Start();
 		Engine.Reset();
 		Scenes.Register();
 		Engine.LoadScene("Logo");

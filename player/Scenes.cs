@@ -9,7 +9,7 @@ public static class Scenes
 		""components"": [ { ""type"": ""UIRoot"", ""manualWidth"": 1280, ""manualHeight"": 720 } ],
 		""children"": [
 			{ ""name"": ""Camera"", ""layer"": ""UI"", ""components"": [
-				{ ""type"": ""Camera"", ""orthographic"": true, ""orthographicSize"": 1, ""cullingMask"": 32 },
+				{ ""type"": ""Camera"", ""orthographic"": true, ""orthographicSize"": 1, ""cullingMask"": 288 },
 				{ ""type"": ""UICamera"" } ] }
 			CHILDREN ] }";
 

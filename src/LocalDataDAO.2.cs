@@ -1142,7 +1142,7 @@ public class LocalDataService : MonoBehaviour{
 	/// DyMaterial Object ....
 	public static DyMaterial GetDyMaterialByStId (int id)
 	{
-		return LocalDataDAO.GetObjectInfoById<DyMaterial>(id);
+		return LocalDataDAO.GetDyMaterialByStId<DyMaterial>(id);
 	}//end method
 
 	public static void UpdateDyMaterial(DyMaterial dyMaterial)

@@ -86,6 +86,8 @@ public class LoginManager : GameCtrlBase
         UIManager.playerInfo.head = int.Parse(curIndex);
         UIManager.playerInfo.teamname = curName;
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
+        WebService.GetDeviceMacAddress();
+        yield return StartCoroutine(WebService.FastRegister(curName));
         UIManager.currentCommonPanel = CommonUIManager.OpenCommonPanel(UIManager.uiRoot).GetComponent<CommonUIManager>();
         UIManager.currentPanel = MainMenuUIManager.OpenMainMenuPanel(UIManager.uiRoot);
         this.Close();

@@ -79,9 +79,9 @@ public class SelectHeadUIManager : GameCtrlBase
 	public IEnumerator ConfirmToNetWork()
 	{
 		GameAudioManager.PlayBGM("ui_click");
-		// Only saved locally, then the confirm callback runs before the panel closes.
 		UIManager.playerInfo.head = curHeadIndex;
 		LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);  
+		yield return StartCoroutine(WebService.SetHead(curHeadIndex));
 		onConfirm() ; 
 		Close() ;
 		yield return new WaitForEndOfFrame() ; 

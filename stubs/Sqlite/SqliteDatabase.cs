@@ -10,12 +10,12 @@ using Microsoft.Data.Sqlite;
 /// </summary>
 public class SqliteDatabase
 {
-	private readonly string path;
+	private readonly string dbName;
 
 	public SqliteDatabase(string dbName)
 	{
-		path = PathOf(dbName);
-		CreateIfMissing(path);
+		this.dbName = dbName;
+		CreateIfMissing(PathOf(dbName));
 	}
 
 	/// <summary>
@@ -80,7 +80,8 @@ public class SqliteDatabase
 
 	private SqliteConnection Open()
 	{
-		// Checked on every call, so a save folder wiped while the game runs is laid anew.
+		// Checked on every call, so a save folder wiped or changed (a test's own) is laid anew.
+		string path = PathOf(dbName);
 		CreateIfMissing(path);
 		return Connect(path);
 	}

@@ -71,6 +71,7 @@ namespace UnityEngine
 				if (b.started && b.isActiveAndEnabled && !b.destroyed)
 					Messages.Call(b, "FixedUpdate", null, false);
 			Physics.Step(Time.deltaTime);
+			WWW.WaitPending();
 			Coroutines.Resume(Coroutines.Phase.Fixed);
 			foreach (var b in Snapshot())
 				if (b.started && b.isActiveAndEnabled && !b.destroyed)

@@ -35,7 +35,23 @@ namespace UnityEngine
 				m_IsDone = true;
 				return;
 			}
-			Task.Run(() => Get(uri));
+			lock (s_Pending)
+				s_Pending.Add(Task.Run(() => Get(uri)));
+		}
+
+		static readonly List<Task> s_Pending = new List<Task>();
+
+		/// <summary>The host's frames run faster than real time: a frame lets requests in flight finish first, as a
+		/// network answering within a frame would.</summary>
+		internal static void WaitPending()
+		{
+			Task[] pending;
+			lock (s_Pending)
+			{
+				pending = s_Pending.ToArray();
+				s_Pending.Clear();
+			}
+			Task.WaitAll(pending, TimeSpan.FromSeconds(30));
 		}
 
 		async Task Get(Uri uri)

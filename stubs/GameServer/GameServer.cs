@@ -1,0 +1,262 @@
+// Stand-in for the game's web API server (gameserver/sj/*.do): an HTTP server on 127.0.0.1 keeping its state in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+
+/// <summary>
+/// Answers the endpoints that src/WebService.cs calls, with the JSON its readers parse. Every answer is a JSON
+/// object whose "code" is "200" on success and "300" on failure; an unknown path gets 404. Users, sign-in days
+/// and best scores live in memory until Reset or the end of the process. "Today" is the server's local date.
+/// </summary>
+public static class GameServer
+{
+	/// <summary>st_mission ids that taskList.do picks from: 1..MissionIdCount (8 a day, or all if fewer).</summary>
+	public static int MissionIdCount = 8;
+	/// <summary>How many rows getRankList.do lists at most, besides the asking user's own row.</summary>
+	public static int RankListSize = 100;
+
+	class User { public long id; public string name = "", head = "1", mac = ""; }
+	class Score { public long id; public string userId; public long value; public string heroIds, heroLvs, date; }
+
+	static readonly object s_Lock = new object();
+	static HttpListener s_Listener;
+	static string s_Address;
+	static readonly Dictionary<string, User> s_Users = new Dictionary<string, User>();
+	static readonly Dictionary<string, User> s_ByMac = new Dictionary<string, User>();
+	static readonly Dictionary<string, HashSet<DateTime>> s_SignIns = new Dictionary<string, HashSet<DateTime>>();
+	static readonly Dictionary<string, Score>[] s_Scores = { null, new Dictionary<string, Score>(), new Dictionary<string, Score>() };
+	static long s_NextUserId = 1, s_NextScoreId = 1;
+
+	/// <summary>Starts the server once on a free port of 127.0.0.1 and returns "127.0.0.1:PORT" (the same on later calls).</summary>
+	public static string Start()
+	{
+		lock (s_Lock)
+		{
+			if (s_Address != null)
+			{
+				return s_Address;
+			}
+			for (int attempt = 0; ; attempt++)
+			{
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				HttpListener listener = new HttpListener { IgnoreWriteExceptions = true };
+				listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+				try
+				{
+					listener.Start();
+				}
+				catch (HttpListenerException)
+				{
+					if (attempt >= 10)
+					{
+						throw;
+					}
+					continue;
+				}
+				s_Listener = listener;
+				s_Address = "127.0.0.1:" + port;
+				new Thread(Serve) { IsBackground = true, Name = "GameServer" }.Start();
+				return s_Address;
+			}
+		}
+	}
+
+	/// <summary>Forgets every user, sign-in and score (for tests); the server keeps running.</summary>
+	public static void Reset()
+	{
+		lock (s_Lock)
+		{
+			s_Users.Clear();
+			s_ByMac.Clear();
+			s_SignIns.Clear();
+			s_Scores[1].Clear();
+			s_Scores[2].Clear();
+			s_NextUserId = 1;
+			s_NextScoreId = 1;
+		}
+	}
+
+	static void Serve()
+	{
+		while (true)
+		{
+			HttpListenerContext context = s_Listener.GetContext();
+			ThreadPool.QueueUserWorkItem(_ => Answer(context));
+		}
+	}
+
+	static void Answer(HttpListenerContext context)
+	{
+		HttpListenerResponse response = context.Response;
+		try
+		{
+			string path = context.Request.Url.AbsolutePath;
+			object answer = null;
+			const string prefix = "/gameserver/sj/";
+			if (path.StartsWith(prefix, StringComparison.Ordinal))
+			{
+				Dictionary<string, string> query = ParseQuery(context.Request.Url.Query);
+				lock (s_Lock)
+				{
+					answer = Handle(path.Substring(prefix.Length), query);
+				}
+			}
+			response.StatusCode = answer == null ? 404 : 200;
+			response.ContentType = answer == null ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";
+			response.Close(Encoding.UTF8.GetBytes(answer == null ? "Not Found" : JsonSerializer.Serialize(answer)), false);
+		}
+		catch (Exception e)
+		{
+			Console.Error.WriteLine("GameServer: " + e.Message);
+			response.Abort();
+		}
+	}
+
+	static Dictionary<string, string> ParseQuery(string query)
+	{
+		Dictionary<string, string> result = new Dictionary<string, string>();
+		foreach (string pair in query.TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries))
+		{
+			int eq = pair.IndexOf('=');
+			string key = eq < 0 ? pair : pair.Substring(0, eq), value = eq < 0 ? "" : pair.Substring(eq + 1);
+			result[Uri.UnescapeDataString(key.Replace('+', ' '))] = Uri.UnescapeDataString(value.Replace('+', ' '));
+		}
+		return result;
+	}
+
+	static readonly Dictionary<string, object> Ok = new Dictionary<string, object> { { "code", "200" } };
+	static readonly Dictionary<string, object> Fail = new Dictionary<string, object> { { "code", "300" } };
+
+	static object Handle(string name, Dictionary<string, string> q)
+	{
+		string userId = q.GetValueOrDefault("userId", "");
+		User user;
+		s_Users.TryGetValue(userId, out user);
+		DateTime today = DateTime.Now.Date;
+		switch (name)
+		{
+			case "setName.do":
+			{
+				string userName = q.GetValueOrDefault("userName", ""), mac = q.GetValueOrDefault("macAddress", "");
+				if (userName.Length == 0)
+				{
+					return Fail;
+				}
+				if (mac.Length == 0 || !s_ByMac.TryGetValue(mac, out user))
+				{
+					user = new User { id = s_NextUserId++, mac = mac };
+					s_Users[user.id.ToString()] = user;
+					if (mac.Length > 0)
+					{
+						s_ByMac[mac] = user;
+					}
+				}
+				user.name = userName;
+				return new Dictionary<string, object> { { "code", "200" }, { "dataList", new object[] { new Dictionary<string, object>
+					{ { "id", user.id }, { "userName", user.name }, { "userHead", user.head }, { "macAddress", user.mac } } } } };
+			}
+			case "updateHead.do":
+			{
+				string head = q.GetValueOrDefault("userHead", "");
+				if (user == null || head.Length == 0)
+				{
+					return Fail;
+				}
+				user.head = head;
+				return Ok;
+			}
+			case "signInList.do":
+			{
+				HashSet<DateTime> days = s_SignIns.GetValueOrDefault(userId);
+				int count = days == null ? 0 : days.Count;
+				return new Dictionary<string, object> { { "code", "200" }, { "pk_id", count + "|" + (days != null && days.Contains(today) ? "1" : "0") } };
+			}
+			case "signIn.do":
+			{
+				if (!s_SignIns.TryGetValue(userId, out HashSet<DateTime> days))
+				{
+					s_SignIns[userId] = days = new HashSet<DateTime>();
+				}
+				return days.Add(today) ? Ok : Fail;
+			}
+			case "taskList.do":
+			{
+				int[] ids = Enumerable.Range(1, Math.Max(0, MissionIdCount)).ToArray();
+				new Random(today.Year * 10000 + today.Month * 100 + today.Day).Shuffle(ids);
+				return new Dictionary<string, object> { { "code", "200" }, { "dataList", ids.Take(8).OrderBy(i => i).ToArray() } };
+			}
+			case "updateScore.do":
+			{
+				int type = ParseType(q);
+				if (type == 0 || userId.Length == 0 || !long.TryParse(q.GetValueOrDefault("maxWave", ""), out long value))
+				{
+					return Fail;
+				}
+				Score best = s_Scores[type].GetValueOrDefault(userId);
+				if (best == null || value > best.value)
+				{
+					string[] heroIds = Split(q.GetValueOrDefault("heroIds", "")), heroLvs = Split(q.GetValueOrDefault("heroLvs", ""));
+					Array.Resize(ref heroLvs, Math.Max(heroIds.Length, heroLvs.Length));
+					s_Scores[type][userId] = new Score { id = best == null ? s_NextScoreId++ : best.id, userId = userId, value = value,
+						heroIds = string.Join(",", heroIds), heroLvs = string.Join(",", heroLvs.Select(s => s ?? "0")), date = Now() };
+				}
+				return Ok;
+			}
+			case "getRankList.do":
+			{
+				int type = ParseType(q);
+				if (type == 0)
+				{
+					return Fail;
+				}
+				List<Score> ranked = s_Scores[type].Values.ToList();
+				if (!s_Scores[type].ContainsKey(userId))
+				{
+					ranked.Add(new Score { id = 0, userId = userId, value = 0, heroIds = "0,0,0,0", heroLvs = "0,0,0,0", date = Now() });
+				}
+				ranked = ranked.OrderByDescending(s => s.value).ThenBy(s => s.date, StringComparer.Ordinal).ThenBy(s => s.id).ToList();
+				List<object> rows = new List<object>();
+				for (int i = 0; i < ranked.Count; i++)
+				{
+					Score s = ranked[i];
+					if (i >= RankListSize && s.userId != userId)
+					{
+						continue;
+					}
+					User owner = s_Users.GetValueOrDefault(s.userId);
+					rows.Add(new Dictionary<string, object> { { "id", s.id }, { "userId", s.userId }, { "userName", owner == null ? "" : owner.name },
+						{ "userHead", owner == null ? "1" : owner.head }, { "type", type }, { "maxWave", s.value }, { "createDate", s.date },
+						{ "heroIds", s.heroIds }, { "heroLvs", s.heroLvs }, { "rankNum", i + 1 } });
+				}
+				return new Dictionary<string, object> { { "code", "200" }, { "dataList", rows } };
+			}
+		}
+		return null;
+	}
+
+	static int ParseType(Dictionary<string, string> q)
+	{
+		string type = q.GetValueOrDefault("type", "");
+		return type == "1" ? 1 : type == "2" ? 2 : 0;
+	}
+
+	/// <summary>A comma list of whole numbers as RankItemCtrl parses it; an empty or bad entry becomes "0".</summary>
+	static string[] Split(string list)
+	{
+		string[] parts = list.Split(',');
+		return parts.Select(p => int.TryParse(p.Trim(), out int n) ? n.ToString() : "0").ToArray();
+	}
+
+	static string Now()
+	{
+		return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+	}
+}
