@@ -6,7 +6,13 @@ using UnityEngine;
 public class CoinPopUpManager : PopUpManager {
 	public static GameObject OpenCoinPopUpPanel(GameObject parent, System.Action _onPurchase, System.Action _onClose)
 	{
-		return null;
+		var prefab = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/CoinPopUp"));
+		prefab.name = "CoinPopUpPanel";
+		var ctrl = prefab.GetComponent<CoinPopUpManager>();
+		ctrl.onPurchase = _onPurchase;
+		ctrl.onClose = _onClose;
+		ctrl.Init();
+		return prefab;
 	}
 	
 	protected override void Init ()

@@ -442,6 +442,8 @@ public class ConfigureUIManager : GameCtrlBase
 		}else{
 			heroLvs = heroLvs + "0" ; 
 		}
+		string heroIds = UIManager.playerInfo.character1id + "," + UIManager.playerInfo.character2id + "," + UIManager.playerInfo.character3id + "," + UIManager.playerInfo.character4id ;
+		yield return StartCoroutine(WebService.UpdatePlayerInfo(stMap != null ? 1 : 2, stMap != null ? UIManager.playerInfo.totalFightPoint : floor, heroIds, heroLvs)) ;
 
 
 		if(stMap != null)

@@ -6,7 +6,13 @@ using UnityEngine;
 public class DiamondPopUpManager : PopUpManager {
 	public static GameObject OpenDiamondPopUpPanel(GameObject parent, System.Action _onPurchase, System.Action _onClose = null)
 	{
-		return null;
+		var prefab = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/DiamondPopUp"));
+		prefab.name = "DiamondPopUpPanel";
+		var ctrl = prefab.GetComponent<DiamondPopUpManager>();
+		ctrl.onPurchase = _onPurchase;
+		ctrl.onClose = _onClose;
+		ctrl.Init();
+		return prefab;
 	}
 	
 	protected override void Init ()

@@ -6,7 +6,13 @@ using UnityEngine;
 public class GiftPopUpManager : PopUpManager {
 	public static GameObject OpenGiftPopUpPanel(GameObject parent, System.Action _onPurchase, System.Action _onClose)
 	{
-		return null;
+		var prefab = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/GiftPopUp"));
+		prefab.name = "GiftPopUpPanel";
+		var ctrl = prefab.GetComponent<GiftPopUpManager>();
+		ctrl.onPurchase = _onPurchase;
+		ctrl.onClose = _onClose;
+		ctrl.Init();
+		return prefab;
 	}
 	
 	protected override void Init ()

@@ -19,7 +19,19 @@ public class MaterialPopUpManager : global::PopUpManager {
 
     public static GameObject OpenMaterialPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose, string _equipmentInfo, List<int> _materials, DyRole _dyRole, int _fightpoint, int _nextFightpoint, bool _isWeapon = false)
     {
-        return null;
+        var prefab = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/MaterialPopUp"));
+        prefab.name = "MaterialPopUpPanel";
+        var ctrl = prefab.GetComponent<MaterialPopUpManager>();
+        ctrl.onPurchase = _onPurchase;
+        ctrl.onClose = _onClose;
+        ctrl.equipmentInfo = _equipmentInfo;
+        ctrl.materials = _materials;
+        ctrl.dyRole = _dyRole;
+        ctrl.fightpoint = _fightpoint;
+        ctrl.nextFightpoint = _nextFightpoint;
+        ctrl.isWeapon = _isWeapon;
+        ctrl.Init();
+        return prefab;
     }
 
     protected override void Init()

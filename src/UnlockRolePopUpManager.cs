@@ -8,7 +8,13 @@ public class UnlockRolePopUpManager : global::PopUpManager {
 
     public static GameObject OpenUnlockRolePopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
     {
-        return null;
+        var prefab = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/UnlockRolePopUp"));
+        prefab.name = "UnlockRolePopUpPanel";
+        var ctrl = prefab.GetComponent<UnlockRolePopUpManager>();
+        ctrl.onPurchase = _onPurchase;
+        ctrl.onClose = _onClose;
+        ctrl.Init();
+        return prefab;
     }
 
     protected override void Init()

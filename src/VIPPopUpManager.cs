@@ -8,7 +8,13 @@ public class VIPPopUpManager : global::PopUpManager {
 
     public static GameObject OpenVIPPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
     {
-        return null;
+        var prefab = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/VIPPopUp"));
+        prefab.name = "VIPPopUpPanel";
+        var ctrl = prefab.GetComponent<VIPPopUpManager>();
+        ctrl.onPurchase = _onPurchase;
+        ctrl.onClose = _onClose;
+        ctrl.Init();
+        return prefab;
     }
 
     protected override void Init()

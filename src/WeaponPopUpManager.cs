@@ -14,7 +14,13 @@ public class WeaponPopUpManager : global::PopUpManager {
 
     public static GameObject OpenWeaponPopUpPanel(GameObject parent, Action _onPurchase, Action _onClose)
     {
-        return null;
+        var prefab = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/PopUp/WeaponPopUp"));
+        prefab.name = "WeaponPopUpPanel";
+        var ctrl = prefab.GetComponent<WeaponPopUpManager>();
+        ctrl.onPurchase = _onPurchase;
+        ctrl.onClose = _onClose;
+        ctrl.Init();
+        return prefab;
     }
 
     protected override void Init()

@@ -615,7 +615,7 @@ public class WeaponUIManager : GameCtrlBase {
 					UIManager.currentCommonPanel.UpdateUI ();
 				}, delegate {
 					this.SwitchWeapon(true);
-				}, this.curStGun.id + "-0", this.materials, this.curDyRole, 0, int.Parse(this ["fightpoint"].target.GetComponent<UILabel>().text));
+				}, this.curStGun.id + "-0", this.materials, this.curDyRole, 0, int.Parse(this ["fightpoint"].target.GetComponent<UILabel>().text), true);
 			} else {
 				// Composing cannot fail. It needs only the coin price once materials are met.
 				if (UIManager.playerInfo.coin >= this.ratePrice_Coin) {
@@ -725,7 +725,7 @@ public class WeaponUIManager : GameCtrlBase {
 					UIManager.currentCommonPanel.UpdateUI ();
 				}, delegate {
 					this.SwitchWeapon(true);
-				}, this.curStGun.id + "-" + (this.curDyGun.level + 1), this.materials, this.curDyRole, int.Parse(this ["fightpoint"].target.GetComponent<UILabel>().text), Tools.CalcFightPoint(float.Parse (this.atk [0]) + float.Parse (this.atk [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.atk [2])), this.atkratio, 0f, 0f, float.Parse (this.cri [0]) + float.Parse (this.cri [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.cri [2])), float.Parse (this.hit [0]) + float.Parse (this.hit [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.hit [2])), 0, this.quality, this.curDyGun.level + 1));
+				}, this.curStGun.id + "-" + (this.curDyGun.level + 1), this.materials, this.curDyRole, int.Parse(this ["fightpoint"].target.GetComponent<UILabel>().text), Tools.CalcFightPoint(float.Parse (this.atk [0]) + float.Parse (this.atk [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.atk [2])), this.atkratio, 0f, 0f, float.Parse (this.cri [0]) + float.Parse (this.cri [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.cri [2])), float.Parse (this.hit [0]) + float.Parse (this.hit [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.hit [2])), 0, this.quality, this.curDyGun.level + 1), true);
 			} else {
 				if (this.isCostDiamond) {
 					// A diamond-guaranteed upgrade needs both currencies and never rolls.
