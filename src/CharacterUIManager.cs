@@ -305,8 +305,6 @@ public class CharacterUIManager : GameCtrlBase {
 					this ["reminder" + (i + 1)].target.gameObject.SetActive (false);
 				if (!equipInfos[i - 1].Equals("null")) {
 					// temp still holds the id and stars parsed above.
-					// RefreshEquipIconByComposeSuccess later reads temp[1] of the last slot
-					// handled.
 					StEquipment stEquipment = LocalDataService.GetStEquipmentById(int.Parse (temp[0]));
 					this ["icon" + (i + 1)].Set ("equipment" + temp[0]);
 					this ["label" + (i + 1)].target.gameObject.SetActive (false);
@@ -362,10 +360,9 @@ public class CharacterUIManager : GameCtrlBase {
 				StartCoroutine (UIEffectManager.ShowUpgradeStarEffect (this ["icon" + (curEquipIndex + 1)].target.gameObject,new Vector3(275,275,1)));
 			}
 		}
-		// temp holds what the final loop step of ShowEquipIcon left, which is slot 4. It is not
-		// always the slot that was just composed.
+		// The composed slot's new star count, from the equipment info ShowEquipIcon just read.
 		for (int i = 0; i < stars [curEquipIndex - 1].Length; i++) {
-			if (i < int.Parse (temp [1])) {
+			if (i < int.Parse (equipInfos [curEquipIndex - 1].Split ('-') [1])) {
 				StartCoroutine (UIEffectManager.ShowStarEffect (stars [curEquipIndex - 1] [i].gameObject,new Vector3(70,70,1)));
 			}
 		}

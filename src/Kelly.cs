@@ -21,7 +21,7 @@ public class Kelly : PlayerController {
 		Destroy (ac.GetComponent<Rigidbody> ());
 		ac.normalBulletPrefab=Resources.Load ("Prefabs/Kelly/bullets/KellyNormalBullet" + (weaponId + 1)) as GameObject;
 		ac.finalBulletPrefab=Resources.Load ("Prefabs/Kelly/bullets/KellyFinalBullet" + (weaponId + 1)) as GameObject;
-		ac.ChangeWeapon (weaponId + 1);
+		ac.ChangeWeapon (weaponId);
 		ac.ShowSkillLoop1 ();
 		return go;
 	}
@@ -39,7 +39,7 @@ public class Kelly : PlayerController {
 		Destroy (ac.GetComponent<Rigidbody> ());
 		ac.normalBulletPrefab=Resources.Load ("Prefabs/Kelly/bullets/KellyNormalBullet" + (weaponId + 1)) as GameObject;
 		ac.finalBulletPrefab=Resources.Load ("Prefabs/Kelly/bullets/KellyFinalBullet" + (weaponId + 1)) as GameObject;
-		ac.ChangeWeapon (weaponId + 1);
+		ac.ChangeWeapon (weaponId);
 		ac.ShowSkillLoop2 ();
 		return go;
 	}

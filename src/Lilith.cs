@@ -17,7 +17,7 @@ public class Lilith : PlayerController {
 		Destroy (ac.GetComponent<Rigidbody> ());
 		ac.normalBulletPrefab=Resources.Load ("Prefabs/Lilith/bullets/LilithNormalBullet" + (weaponId + 1)) as GameObject;
 		ac.finalBulletPrefab=Resources.Load ("Prefabs/Lilith/bullets/LilithFinalBullet" + (weaponId + 1)) as GameObject;
-		ac.ChangeWeapon (weaponId + 1);
+		ac.ChangeWeapon (weaponId);
 		ac.ShowSkillLoop1 ();
 		return go;
 	}
@@ -33,7 +33,7 @@ public class Lilith : PlayerController {
 		Destroy (ac.GetComponent<Rigidbody> ());
 		ac.normalBulletPrefab=Resources.Load ("Prefabs/Lilith/bullets/LilithNormalBullet" + (weaponId + 1)) as GameObject;
 		ac.finalBulletPrefab=Resources.Load ("Prefabs/Lilith/bullets/LilithFinalBullet" + (weaponId + 1)) as GameObject;
-		ac.ChangeWeapon (weaponId + 1);
+		ac.ChangeWeapon (weaponId);
 		ac.ShowSkillLoop2 ();
 		return go;
 	}
@@ -54,8 +54,7 @@ public class Lilith : PlayerController {
 		// The character is raised 0.3 units after the effect spawns, so the effect sits 0.4 units
 		// below the new position.
 		transform.position = transform.position + new Vector3 (0, 0.3f, 0);
-		// This check uses isOnUI, not isShowByUI as in Kelly.
-		if (isOnUI && UIManager.effectRoot != null) {
+		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
 		Destroy(go, 2.4f);
@@ -65,7 +64,7 @@ public class Lilith : PlayerController {
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Lilith/skills/LilithSkillEffect2");
 		GameObject go;
 		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.identity) as GameObject;
-		if (isOnUI && UIManager.effectRoot != null) {
+		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
 		Destroy(go, 2f);

@@ -17,7 +17,7 @@ public class Nana : PlayerController {
 		Destroy (ac.GetComponent<Rigidbody> ());
 		ac.normalBulletPrefab=Resources.Load ("Prefabs/Nana/bullets/NanaNormalBullet" + (weaponId + 1)) as GameObject;
 		ac.finalBulletPrefab=Resources.Load ("Prefabs/Nana/bullets/NanaFinalBullet" + (weaponId + 1)) as GameObject;
-		ac.ChangeWeapon (weaponId + 1);
+		ac.ChangeWeapon (weaponId);
 		ac.ShowSkillLoop1 ();
 		return go;
 	}
@@ -34,7 +34,7 @@ public class Nana : PlayerController {
 		Destroy (ac.GetComponent<Rigidbody> ());
 		ac.normalBulletPrefab=Resources.Load ("Prefabs/Nana/bullets/NanaNormalBullet" + (weaponId + 1)) as GameObject;
 		ac.finalBulletPrefab=Resources.Load ("Prefabs/Nana/bullets/NanaFinalBullet" + (weaponId + 1)) as GameObject;
-		ac.ChangeWeapon (weaponId + 1);
+		ac.ChangeWeapon (weaponId);
 		ac.ShowSkillLoop2 ();
 		return go;
 	}
@@ -53,7 +53,7 @@ public class Nana : PlayerController {
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Nana/skills/NanaSkillEffect1");
 		GameObject go;
 		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.Euler(0, y, 0)) as GameObject;
-		if (isOnUI && UIManager.effectRoot != null) {
+		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
 		Destroy(go, 3.0f);
@@ -68,7 +68,7 @@ public class Nana : PlayerController {
 			int z = Random.Range (-170, -140);
 			GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Nana/skills/arrow");
 			GameObject go;
-			if (isOnUI && UIManager.effectRoot != null) {
+			if (isShowByUI && UIManager.effectRoot != null) {
 				// In the menu, arrows are centred on the skillcamera2 target, with an integer X
 				// jitter from -5 to 4.
 				go = Instantiate (effectPrefab, new Vector3 (UIManager.currentPanel.GetComponent<CharacterUIManager> () ["skillcamera2"].target.transform.position.x + UnityEngine.Random.Range (-5, 5), 7.5f, 0), Quaternion.Euler (0, 0, z)) as GameObject;

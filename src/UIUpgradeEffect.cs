@@ -49,7 +49,7 @@ public class UIUpgradeEffect : GameCtrlBase
         Destroy(base.gameObject, 1.25f);
     }
 
-    void OnDisabel()
+    void OnDisable()
     {
         Destroy(base.gameObject);
     }

@@ -734,7 +734,7 @@ public class WeaponUIManager : GameCtrlBase {
 					} else {
 						// With too few diamonds, the diamond offer is shown first. The coin offer
 						// appears only when diamonds are enough and coins are not.
-						if (UIManager.playerInfo.diamond <= this.ratePrice_Diamond) {
+						if (UIManager.playerInfo.diamond < this.ratePrice_Diamond) {
 							this.SwitchWeapon (false);
 							DiamondPopUpManager.OpenDiamondPopUpPanel (UIManager.uiRoot, delegate {
 								UIManager.playerInfo.diamond += 500;
