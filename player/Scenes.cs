@@ -18,6 +18,7 @@ public static class Scenes
 		Engine.RegisterScene("Logo", Logo);
 		Engine.RegisterScene("Loading", Loading);
 		Engine.RegisterScene("UI", Menu);
+		Engine.RegisterScene("Shooting2D", BattleScene.Build);
 	}
 
 	static GameObject Root(string children)

@@ -100,10 +100,9 @@ public class EnemyAIData : MonoBehaviour
         {
             return Data.MaxHp;
         }
-        // The setter writes Hp, not MaxHp.
         set
         {
-            Data.Hp = value;
+            Data.MaxHp = value;
         }
     }
 
