@@ -98,6 +98,8 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
 
 			if (level + 1 < 99)
 				StartCoroutine(ExpChangingAnimation(0, (int)(totalExp - levelUpExp), level + 1));
+			else if (originLevel == MainGameResultUIManager.Instance.minLevel)
+				MainGameResultUIManager.Instance.SwitchBottomButton(true);
 		}
 		
 		LocalDataService.UpdateDyRole(dyRole);

@@ -523,8 +523,8 @@ public class MainGameResultUIManager : GameCtrlBase
                     }
                     else
                     {
-                        // Range(1, 101) returns 1..100 inclusive. Rolls of 1–55 give material 7
-                        // and 56–80 give material 8; anything else falls to the final branch.
+                        // Range(1, 101) returns 1..100 inclusive. Rolls of 1–55 give material 7,
+                        // 56–80 material 8, 81–90 material 9 and 91–100 material 10.
                         int ranInt = UnityEngine.Random.Range(1, 101);
                         if (ranInt >= 1 && ranInt <= 55)
                         {
@@ -536,7 +536,7 @@ public class MainGameResultUIManager : GameCtrlBase
                             stId = 8;
                             stNum = 25;
                         }
-                        else if (ranInt >= 56 && ranInt <= 80)
+                        else if (ranInt >= 81 && ranInt <= 90)
                         {
                             stId = 9;
                             stNum = 20;
@@ -721,9 +721,9 @@ public class MainGameResultUIManager : GameCtrlBase
                 dyMap.star = starCount;
                 LocalDataService.UpdateDyMap(dyMap);
             }
-            // Clearing any stage below id 100 inserts the next stage with 0 stars to unlock it.
-            // This runs on every clear, including replays.
-            if (stMap.id < 100)
+            // Clearing any stage below id 100 inserts the next stage with 0 stars to unlock it,
+            // unless it is already reached (a replay): the insert leaves the id to the database.
+            if (stMap.id < 100 && LocalDataService.GetDyMapById(stMap.id + 1) == null)
             {
                 DyMap nextDyMap = new DyMap();
                 nextDyMap.id = stMap.id + 1;
