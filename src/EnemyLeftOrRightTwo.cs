@@ -522,7 +522,7 @@ public class EnemyLeftOrRightTwo : MonoBehaviour, ITakeDamage
         {
             float m_Length = Vector2.Distance(new Vector2(m_Player.transform.position.x, m_Player.transform.position.y),
                                                                                     new Vector2(transform.position.x, transform.position.y));
-            if (m_Length <= m_EnemyAIData.attackLength)
+            if (m_Length <= m_EnemyAIData.attackLength1)
             {
                 m_Player.Damage(this.gameObject, m_EnemyAIData.DataAttack, m_EnemyAIData.DataAccuracy, DAMAGE_TYPE_ENUM.damage_type_normal, m_EnemyAIData.DataCritical);
             }

@@ -1182,7 +1182,7 @@ public class LevelManager : MonoBehaviour {
             // active.
             data.Hp = data.MaxHp;
         }
-        MainGameUIManager.Instance.UpdateHp();
         GameState = Game_State_Enum.S_Normal;
+        MainGameUIManager.Instance.UpdateHp();
     }
 }

@@ -27,7 +27,7 @@ public class NanaSkillArrowCtrl : MonoBehaviour {
 	private void Update() {
 		if (this.isStandBy) {
 			// Moves a fixed step each frame, not scaled by deltaTime.
-			base.transform.Translate(new Vector3(this.direction / 2.5f, -0.4f, 0f));
+			base.transform.Translate(new Vector3(this.direction / 2.5f, -0.4f, 0f), Space.World);
 		}
 	}
 }
