@@ -903,8 +903,7 @@ public class MainGameUIManager : GameCtrlBase {
 
       if(LevelManager.Instance.playerInfo.guidestep == 23 && LevelManager.Instance.GameState == Game_State_Enum.S_Normal
       && LevelManager.Instance.MPlayMode == PLAY_MODE_ENUM.play_mode_customs && LevelManager.Instance.MCurrentLevel == 2) {
-        LevelManager.Instance.playerInfo.guidestep = 24;
-        LocalDataService.UpdatePlayerInfo(LevelManager.Instance.playerInfo);
+        ShowGuideStep24();
       }
 
     }
@@ -1137,7 +1136,7 @@ public class MainGameUIManager : GameCtrlBase {
 
   public void ShowGuideStep24() {
     LevelManager.Instance.PauseGame();
-    GuideManager.OpenGuidePanel(GameObject.Find("UI Root"), null);
+    GuideManager.OpenGuidePanel(GameObject.Find("UI Root"), GuideStep24Event);
   }
 
   public void GuideStep24Event() {
