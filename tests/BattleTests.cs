@@ -2,27 +2,15 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 /// <summary>The battle: stage 1 started from the team setup, its HUD, the controls, the first wave, pause and leaving.</summary>
 [Collection("Engine")]
 public class BattleTests
 {
-	static string Text(string path)
-	{
-		return Player.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static string Sprite(string path)
 	{
 		return Player.Find(path).GetComponent<UISprite>().spriteName;
-	}
-
-	/// <summary>Runs frames until the scene is the one given (at most 20 s).</summary>
-	static void Reach(string scene)
-	{
-		for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != scene; i++)
-			Player.Frames(1);
-		Assert.Equal(scene, SceneManager.GetActiveScene().name);
 	}
 
 	/// <summary>Stage 1 started from the team setup, Lilith leading and Hanano in support, the battle's first frames run.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class CharacterTests
@@ -36,11 +37,6 @@ public class CharacterTests
 	{
 		Player.Run("click Btn_Character");
 		Player.Run("wait 1.5");
-	}
-
-	static string Text(string path)
-	{
-		return Player.Find(path).GetComponent<UILabel>().text;
 	}
 
 	[Fact]

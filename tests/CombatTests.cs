@@ -2,16 +2,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 /// <summary>Combat in stage 1: the heroes' shots and skills, enemy attacks, deaths and drops, the hero swap, revive, defeat and victory.</summary>
 [Collection("Engine")]
 public class CombatTests
 {
-	static string Text(string path)
-	{
-		return Player.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static PlayerController Hero
 	{
 		get { return PlayerControllerBase.curPlayer; }
@@ -55,13 +51,6 @@ public class CombatTests
 	{
 		Hero.DataHp = 1;
 		melee.SendMessage("AttackCallBack");
-	}
-
-	static void ReachResult()
-	{
-		for (int i = 0; i < 600 && Player.Find("MainGameResultPanel") == null; i++)
-			Player.Frames(1);
-		Assert.NotNull(Player.Find("MainGameResultPanel"));
 	}
 
 	[Fact]
@@ -200,7 +189,7 @@ public class CombatTests
 		Player.Run("click CloseBtn");
 		Assert.Equal(Game_State_Enum.S_Over, LevelManager.Instance.GameState);
 		Assert.NotNull(Player.Find("defeated"));
-		ReachResult();
+		Await("MainGameResultPanel");
 		Assert.Equal(Game_State_Enum.S_RealOver, LevelManager.Instance.GameState);
 		Assert.Null(Player.Find("defeated"));
 		Assert.Equal(1f, Time.timeScale);
@@ -225,7 +214,7 @@ public class CombatTests
 		Assert.Equal(3, LevelManager.Instance.currentBoCount);
 		Assert.NotNull(Player.Find("white"));
 		Assert.NotNull(Player.Find("vectory"));
-		ReachResult();
+		Await("MainGameResultPanel");
 	}
 
 	[Fact]

@@ -2,13 +2,12 @@ using System;
 using System.Diagnostics;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The events screen (EventUIManager): recharge rewards, the daily sign-in and the daily missions, the last two from the game-server stand-in.</summary>
 [Collection("Engine")]
 public class EventTests
 {
-	static string Text(string name) => Player.Find(name).GetComponent<UILabel>().text;
-
 	/// <summary>Runs frames until the condition holds.</summary>
 	internal static void Until(Func<bool> done)
 	{

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 /// <summary>The tutorial (GuideManager): from the first run to its last step, and a restart in the middle.</summary>
 [Collection("Engine")]
@@ -15,22 +16,6 @@ public class GuideTests
 	static PlayerControllerBase Hero
 	{
 		get { return PlayerControllerBase.curPlayer; }
-	}
-
-	/// <summary>Runs frames until the object is on show (at most 20 s).</summary>
-	static void Await(string path)
-	{
-		for (int i = 0; i < 600 && Player.Find(path) == null; i++)
-			Player.Frames(1);
-		Assert.True(Player.Find(path) != null, path + " is on show");
-	}
-
-	/// <summary>Runs frames until the scene is the one given (at most 20 s).</summary>
-	static void Reach(string scene)
-	{
-		for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != scene; i++)
-			Player.Frames(1);
-		Assert.Equal(scene, SceneManager.GetActiveScene().name);
 	}
 
 	/// <summary>Waits for the step, checks that it is saved as reached, and taps its button.</summary>

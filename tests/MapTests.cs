@@ -2,16 +2,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 /// <summary>The stage map, the endless tower, team setup before a battle, and the PVP screen.</summary>
 [Collection("Engine")]
 public class MapTests
 {
-	static string Text(string path)
-	{
-		return Player.Find(path).GetComponent<UILabel>().text;
-	}
-
 	/// <summary>The menu for a player who has cleared stage 1 with 3 stars and stage 2 with 1, and reached stage 3.</summary>
 	static void MenuWithStages(System.Action<PlayerInfo> change = null)
 	{

@@ -1,15 +1,11 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class MenuTests
 {
-	static string Text(string path)
-	{
-		return Player.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static void EnterMenuScene()
 	{
 		Player.Run("click Btn_EnterGame");

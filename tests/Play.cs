@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [CollectionDefinition("Engine", DisableParallelization = true)]
@@ -29,5 +30,26 @@ public static class Play
 		LocalDataService.UpdatePlayerInfo(info);
 		Engine.LoadScene("UI");
 		Player.Frames(3);
+	}
+
+	public static string Text(string path)
+	{
+		return Player.Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>Runs frames until the object is on show (at most 20 s).</summary>
+	public static void Await(string path)
+	{
+		for (int i = 0; i < 600 && Player.Find(path) == null; i++)
+			Player.Frames(1);
+		Assert.True(Player.Find(path) != null, path + " is on show");
+	}
+
+	/// <summary>Runs frames until the scene is the one given (at most 20 s).</summary>
+	public static void Reach(string scene)
+	{
+		for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != scene; i++)
+			Player.Frames(1);
+		Assert.Equal(scene, SceneManager.GetActiveScene().name);
 	}
 }

@@ -3,32 +3,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 /// <summary>The result screen after a battle: stars, experience, coin, drops, stage progress, endless floors, its buttons.</summary>
 [Collection("Engine")]
 public class ResultTests
 {
-	static string Text(string path)
-	{
-		return Player.Find(path).GetComponent<UILabel>().text;
-	}
-
-	/// <summary>Runs frames until the scene is the one given (at most 20 s).</summary>
-	static void Reach(string scene)
-	{
-		for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != scene; i++)
-			Player.Frames(1);
-		Assert.Equal(scene, SceneManager.GetActiveScene().name);
-	}
-
-	/// <summary>Runs frames until the result panel is open (at most 20 s).</summary>
-	static void ReachResult()
-	{
-		for (int i = 0; i < 600 && Player.Find("MainGameResultPanel") == null; i++)
-			Player.Frames(1);
-		Assert.NotNull(Player.Find("MainGameResultPanel"));
-	}
-
 	/// <summary>Stage 1 started from the team setup; change edits the save first (Lilith leads alone).</summary>
 	static void Stage1(System.Action<PlayerInfo> change = null)
 	{
@@ -49,7 +29,7 @@ public class ResultTests
 	static void Win()
 	{
 		LevelManager.Instance.GoWin();
-		ReachResult();
+		Await("MainGameResultPanel");
 	}
 
 	static bool BackEnabled
@@ -203,7 +183,7 @@ public class ResultTests
 		// The team falls, as an enemy's hit does it, and the revive is declined.
 		PlayerControllerBase.curPlayer.GetComponent<ITakeDamage>().Damage(null, 100000, 100, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
 		Player.Run("click CloseBtn");
-		ReachResult();
+		Await("MainGameResultPanel");
 
 		int floor = LevelManager.Instance.MCurrentLevel;
 		Assert.Equal("VICTORY", Text("MainGameResultPanel/title1"));

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The store (StoreUIManager) and the purchase pop-ups, opened from the menu; the seed player has 100 diamonds and 2000 coin.</summary>
 [Collection("Engine")]
 public class StoreTests
 {
-	static string Text(string name) => Player.Find(name).GetComponent<UILabel>().text;
-
 	static bool Shown(string name) => Player.Find(name) != null;
 
 	[Fact]
