@@ -16,19 +16,12 @@ public class BattleTests
 	/// <summary>Stage 1 started from the team setup, Lilith leading and Hanano in support, the battle's first frames run.</summary>
 	static void Stage1(System.Action<PlayerInfo> change = null)
 	{
-		Play.Menu(info =>
+		Play.Stage1(info =>
 		{
 			info.character1id = 3;
 			info.character2id = 2;
-			info.sp = 99;
 			change?.Invoke(info);
 		});
-		Player.Run("click Btn_Map");
-		Player.Run("click Map1/level1");
-		Player.Run("click MapPanel/Btn_Start");
-		Player.Run("click ConfigurePanel/Btn_Start");
-		Reach("Shooting2D");
-		Player.Frames(2);
 	}
 
 	static Transform Hero

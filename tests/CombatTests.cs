@@ -16,18 +16,7 @@ public class CombatTests
 	/// <summary>Stage 1 started from the team setup, its first frames run; the save's team is Lilith alone unless change edits it.</summary>
 	static void Stage1(System.Action<PlayerInfo> change = null)
 	{
-		Play.Menu(info =>
-		{
-			info.sp = 99;
-			change?.Invoke(info);
-		});
-		Player.Run("click Btn_Map");
-		Player.Run("click Map1/level1");
-		Player.Run("click MapPanel/Btn_Start");
-		Player.Run("click ConfigurePanel/Btn_Start");
-		for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != "Shooting2D"; i++)
-			Player.Frames(1);
-		Player.Frames(2);
+		Play.Stage1(change);
 		// No critical hits: the damage is the plain formula.
 		Hero.DataCritical = 0;
 	}

@@ -32,6 +32,22 @@ public static class Play
 		Player.Frames(3);
 	}
 
+	/// <summary>Stage 1 started from the team setup, its first frames run; change edits the save first (Lilith leads alone).</summary>
+	public static void Stage1(Action<PlayerInfo> change = null)
+	{
+		Menu(info =>
+		{
+			info.sp = 99;
+			change?.Invoke(info);
+		});
+		Player.Run("click Btn_Map");
+		Player.Run("click Map1/level1");
+		Player.Run("click MapPanel/Btn_Start");
+		Player.Run("click ConfigurePanel/Btn_Start");
+		Reach("Shooting2D");
+		Player.Frames(2);
+	}
+
 	public static string Text(string path)
 	{
 		return Player.Find(path).GetComponent<UILabel>().text;

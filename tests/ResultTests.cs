@@ -9,22 +9,6 @@ using static Play;
 [Collection("Engine")]
 public class ResultTests
 {
-	/// <summary>Stage 1 started from the team setup; change edits the save first (Lilith leads alone).</summary>
-	static void Stage1(System.Action<PlayerInfo> change = null)
-	{
-		Play.Menu(info =>
-		{
-			info.sp = 99;
-			change?.Invoke(info);
-		});
-		Player.Run("click Btn_Map");
-		Player.Run("click Map1/level1");
-		Player.Run("click MapPanel/Btn_Start");
-		Player.Run("click ConfigurePanel/Btn_Start");
-		Reach("Shooting2D");
-		Player.Frames(2);
-	}
-
 	/// <summary>The running battle won through LevelManager's own win, up to the result panel.</summary>
 	static void Win()
 	{
