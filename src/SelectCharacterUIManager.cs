@@ -66,11 +66,11 @@ public class SelectCharacterUIManager : GameCtrlBase {
 			dyRole = LocalDataService.GetDyRoleByStId(i + 1);
 			
 			//计算selected
-			if(dyRole.st_id.Equals(UIManager.playerInfo.character2id) && curRoleIndex == 1)
+			if(dyRole.id.Equals(UIManager.playerInfo.character2id) && curRoleIndex == 1)
 				selected = true;
-			if(dyRole.st_id.Equals(UIManager.playerInfo.character3id) && curRoleIndex == 2)
+			if(dyRole.id.Equals(UIManager.playerInfo.character3id) && curRoleIndex == 2)
 				selected = true;
-			if(dyRole.st_id.Equals(UIManager.playerInfo.character4id) && curRoleIndex == 3)
+			if(dyRole.id.Equals(UIManager.playerInfo.character4id) && curRoleIndex == 3)
 				selected = true;
 
 			this["char" + index + "head"].Set(roleSpriteNames[i]);

@@ -79,12 +79,6 @@ namespace UnityEngine
 				Engine.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsNull(obj))
-				Engine.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -175,11 +169,6 @@ namespace UnityEngine
 			set { owner.tag = value; }
 		}
 
-		public bool CompareTag(string t)
-		{
-			return owner.tag == t;
-		}
-
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
@@ -187,7 +176,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -231,53 +219,20 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine);
 		}
 
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			var m = Messages.Find(GetType(), methodName);
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			return Coroutines.Start(this, routine);
-		}
-
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
-		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		public void Invoke(string methodName, float time)
 		{
-			Coroutines.Start(this, InvokeLater(methodName, time, -1f));
+			Coroutines.Start(this, InvokeLater(methodName, time));
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Coroutines.Start(this, InvokeLater(methodName, time, repeatRate));
-		}
-
-		public void CancelInvoke()
-		{
-			Coroutines.StopInvokes(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Coroutines.StopInvokes(this, methodName);
-		}
-
-		internal IEnumerator InvokeLater(string methodName, float time, float repeatRate)
+		IEnumerator InvokeLater(string methodName, float time)
 		{
 			yield return new WaitForSeconds(time);
-			do
-			{
-				Messages.Call(this, methodName, null, false);
-				if (repeatRate >= 0f)
-					yield return new WaitForSeconds(repeatRate);
-			}
-			while (repeatRate >= 0f);
+			Messages.Call(this, methodName, null, false);
 		}
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -318,11 +273,6 @@ namespace UnityEngine
 		{
 			get { return objectTag; }
 			set { objectTag = value; }
-		}
-
-		public bool CompareTag(string t)
-		{
-			return objectTag == t;
 		}
 
 		public bool activeSelf
@@ -458,12 +408,6 @@ namespace UnityEngine
 			SendMessage(methodName, null, options);
 		}
 
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var t in transform.GetComponentsInChildren<Transform>())
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
@@ -481,20 +425,6 @@ namespace UnityEngine
 			return Engine.LiveObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.LiveObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
-		}
 	}
 
 	public class Transform : Component, IEnumerable
@@ -549,27 +479,6 @@ namespace UnityEngine
 		public Transform GetChild(int index)
 		{
 			return children[index];
-		}
-
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-		}
-
-		public void SetAsLastSibling()
-		{
-			if (parentTransform == null)
-				return;
-			parentTransform.children.Remove(this);
-			parentTransform.children.Add(this);
-		}
-
-		public bool IsChildOf(Transform other)
-		{
-			for (var t = this; t != null; t = t.parentTransform)
-				if (t == other)
-					return true;
-			return false;
 		}
 
 		public IEnumerator GetEnumerator()
@@ -645,19 +554,9 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
 			position += relativeTo == Space.World ? translation : rotation * translation;
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
 		}
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)

@@ -56,7 +56,6 @@ namespace UnityEngine
 			Time.deltaTime = dt * Time.timeScale;
 			Time.fixedDeltaTime = Time.deltaTime;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += dt;
 			Time.realtimeSinceStartup += dt;
 			Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.frameCount++;
@@ -121,7 +120,7 @@ namespace UnityEngine
 			ActiveScene = "";
 			Exceptions.Clear();
 			QuitRequested = false;
-			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0f;
+			Time.time = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0f;
 			Time.timeScale = 1f;
 			Time.frameCount = 0;
 		}
@@ -456,18 +455,6 @@ namespace UnityEngine
 				Finish(co);
 		}
 
-		internal static void StopInvokes(MonoBehaviour owner, string name)
-		{
-			foreach (var co in running.Where(c => c.owner == owner && c.routine.GetType().Name.Contains("InvokeLater")).ToList())
-				if (name == null || Field(co.routine, "methodName") == name)
-					Finish(co);
-		}
-
-		static string Field(IEnumerator routine, string name)
-		{
-			return routine.GetType().GetField(name)?.GetValue(routine) as string;
-		}
-
 		internal static void Clear()
 		{
 			running.Clear();
@@ -510,7 +497,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static int frameCount { get; internal set; }
@@ -518,8 +504,6 @@ namespace UnityEngine
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-	public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -540,26 +524,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static string streamingAssetsPath
-		{
-			get { return Beside("StreamingAssets"); }
-		}
-
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory; }
-		}
-
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.LinuxPlayer; }
-		}
-
-		public static bool isPlaying
-		{
-			get { return true; }
-		}
-
 		public static NetworkReachability internetReachability
 		{
 			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
@@ -568,11 +532,6 @@ namespace UnityEngine
 		public static int loadedLevel
 		{
 			get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; }
-		}
-
-		public static string loadedLevelName
-		{
-			get { return Engine.ActiveScene; }
 		}
 
 		public static void LoadLevel(string name)
@@ -605,15 +564,12 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
