@@ -59,7 +59,7 @@ public static class Player
 				Touch(Require(arg), words.Length > 2 ? int.Parse(words[2]) : 1);
 				return "";
 			case "key":
-				Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+				Input.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
 				Frames(1);
 				return "";
 			case "event":
@@ -110,16 +110,16 @@ public static class Player
 			UICamera.Tap(go);
 		else
 		{
-			Input.SetMouse(ScreenPoint(go), true);
+			Input.SetMouse(UICamera.ScreenPoint(go), true);
 			Frames(1);
-			Input.SetMouse(ScreenPoint(go), false);
+			Input.SetMouse(UICamera.ScreenPoint(go), false);
 		}
 	}
 
 	/// <summary>Holds a finger on the object for that many frames.</summary>
 	public static void Touch(GameObject go, int frames)
 	{
-		var at = ScreenPoint(go);
+		var at = UICamera.ScreenPoint(go);
 		for (int i = 0; i < frames; i++)
 		{
 			Input.SetTouches(new UnityEngine.Touch { position = at, phase = i == 0 ? TouchPhase.Began : TouchPhase.Stationary });
@@ -128,13 +128,6 @@ public static class Player
 		Input.SetTouches(new UnityEngine.Touch { position = at, phase = TouchPhase.Ended });
 		Frames(1);
 		Input.SetTouches();
-	}
-
-	/// <summary>Where the object is on screen, through the camera that draws its layer.</summary>
-	public static Vector3 ScreenPoint(GameObject go)
-	{
-		var cam = Camera.allCameras.FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0) ?? Camera.main;
-		return cam != null ? cam.WorldToScreenPoint(go.transform.position) : Vector3.zero;
 	}
 
 	/// <summary>The screen as text: active objects with their label texts, sprite names and widths.</summary>

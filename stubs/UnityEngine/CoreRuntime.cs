@@ -119,6 +119,7 @@ namespace UnityEngine
 			PendingLoad = null;
 			ActiveScene = "";
 			Exceptions.Clear();
+			Input.ResetAll();
 			QuitRequested = false;
 			Time.time = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0f;
 			Time.timeScale = 1f;

@@ -123,16 +123,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Releases a key: up for this frame.</summary>
-		public static void SetKeyUp(KeyCode key)
-		{
-			if (s_Held.Remove(key))
-			{
-				s_Up.Add(key);
-			}
-			s_Tapped.Remove(key);
-		}
-
 		/// <summary>Presses a key for one frame: down and held this frame, up the next.</summary>
 		public static void TapKey(KeyCode key)
 		{
