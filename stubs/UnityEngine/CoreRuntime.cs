@@ -60,23 +60,25 @@ namespace UnityEngine
 			Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.frameCount++;
 
-			foreach (var b in Snapshot())
+			// Behaviours added during this frame start on the next one, as Unity's do.
+			var live = Snapshot();
+			foreach (var b in live)
 				if (!b.started && b.isActiveAndEnabled && !b.destroyed)
 				{
 					b.started = true;
 					Messages.CallStart(b);
 				}
-			foreach (var b in Snapshot())
+			foreach (var b in live)
 				if (b.started && b.isActiveAndEnabled && !b.destroyed)
 					Messages.Call(b, "FixedUpdate", null, false);
 			Physics.Step(Time.deltaTime);
 			WWW.WaitPending();
 			Coroutines.Resume(Coroutines.Phase.Fixed);
-			foreach (var b in Snapshot())
+			foreach (var b in live)
 				if (b.started && b.isActiveAndEnabled && !b.destroyed)
 					Messages.Call(b, "Update", null, false);
 			Coroutines.Resume(Coroutines.Phase.Update);
-			foreach (var b in Snapshot())
+			foreach (var b in live)
 				if (b.started && b.isActiveAndEnabled && !b.destroyed)
 					Messages.Call(b, "LateUpdate", null, false);
 			Coroutines.Resume(Coroutines.Phase.EndOfFrame);
