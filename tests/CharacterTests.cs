@@ -15,13 +15,6 @@ public class CharacterTests
 		LocalDataService.UpdateDyRole(role);
 	}
 
-	static void Material(int id, int num)
-	{
-		DyMaterial material = LocalDataService.GetDyMaterialByStId(id);
-		material.num = num;
-		LocalDataService.UpdateDyMaterial(material);
-	}
-
 	/// <summary>No daily reset today, and every hero's idle time counted from `ago` before now.</summary>
 	static void SameDay(PlayerInfo info, TimeSpan ago)
 	{

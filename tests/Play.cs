@@ -48,6 +48,14 @@ public static class Play
 		Player.Frames(2);
 	}
 
+	/// <summary>Sets how many of a material the save holds.</summary>
+	public static void Material(int id, int num)
+	{
+		DyMaterial material = LocalDataService.GetDyMaterialByStId(id);
+		material.num = num;
+		LocalDataService.UpdateDyMaterial(material);
+	}
+
 	public static string Text(string path)
 	{
 		return Player.Find(path).GetComponent<UILabel>().text;

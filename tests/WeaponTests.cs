@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class WeaponTests
 {
-	static void Material(int id, int num)
-	{
-		DyMaterial material = LocalDataService.GetDyMaterialByStId(id);
-		material.num = num;
-		LocalDataService.UpdateDyMaterial(material);
-	}
-
 	static void GunLevel(int gunId, int level)
 	{
 		DyGun gun = LocalDataService.GetDyGunByStId(gunId);
