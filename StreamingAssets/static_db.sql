@@ -278,7 +278,7 @@ INSERT INTO playerinfo VALUES (
 	0,              -- head
 	'1,2,3,4',      -- availableHeads
 	'',             -- teamname (set by the login panel)
-	'',             -- userid (only WebService.FastRegister sets it, nothing calls it)
+	'',             -- userid (only WebService.FastRegister sets it, called by the login panel)
 	30454,          -- totalFightPoint
 	3, 0, -1, -1,   -- character1id..4id
 	'False', 'False', 'False', 'False',   -- buff7..buff10

@@ -32,10 +32,10 @@ public static class Player
 			Engine.Quit();
 	}
 
-	/// <summary>Starts the game's server stand-in, registers the scene builders and opens the Logo scene.</summary>
+	/// <summary>Starts the game's server stand-in on its file beside the save, registers the scene builders and opens the Logo scene.</summary>
 	public static void Start()
 	{
-		WWW.hostAliases["gameapi.example"] = GameServer.Start();
+		WWW.hostAliases["gameapi.example"] = GameServer.Start(System.IO.Path.Combine(Application.persistentDataPath, "GameServer.json"));
 		Engine.Reset();
 		Scenes.Register();
 		Engine.LoadScene("Logo");

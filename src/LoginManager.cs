@@ -88,6 +88,7 @@ public class LoginManager : GameCtrlBase
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
         WebService.GetDeviceMacAddress();
         yield return StartCoroutine(WebService.FastRegister(curName));
+        yield return StartCoroutine(WebService.SetHead(UIManager.playerInfo.head));
         UIManager.currentCommonPanel = CommonUIManager.OpenCommonPanel(UIManager.uiRoot).GetComponent<CommonUIManager>();
         UIManager.currentPanel = MainMenuUIManager.OpenMainMenuPanel(UIManager.uiRoot);
         this.Close();

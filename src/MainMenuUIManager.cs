@@ -173,6 +173,8 @@ public class MainMenuUIManager : GameCtrlBase
 	{
 		UpdateEquipmentReminderState();
 		UpdateWeaponReminderState();
+		StartCoroutine(UpdateRankReminderState());
+		StartCoroutine(UpdateEventReminderState());
         DyRole[] rolesArray = LocalDataService.GetAllDyRoles();
 
 		if (UIManager.playerInfo.guidestep == 0)

@@ -105,9 +105,8 @@ public class RankUIManager : GameCtrlBase {
     {
         this["tag3label"].Set("PVP排名");
 
-        // Shows exactly the first 10 entries of rankData, and throws if fewer are loaded. The "my"
-        // fields are fixed values here.
-        for (int i = 0; i < 10; i++)
+        // Shows at most the first 10 entries of rankData. The "my" fields are fixed values here.
+        for (int i = 0; i < 10 && i < rankData.Count; i++)
         {
             RankItemCtrl.ShowRankItemCtrl(this["rankGrid"].target.gameObject, rankData[i]);
         }

@@ -22,7 +22,7 @@ public class MenuTests
 
 		Player.Run("click Heads/2");
 		Player.Run("click Btn_Confirm");
-		Player.Run("frames 2");
+		Player.Run("frames 3");
 		var info = LocalDataService.GetPlayerInfo();
 		Assert.Equal(2, info.head);
 		Assert.Equal(team, info.teamname);
@@ -84,6 +84,16 @@ public class MenuTests
 		Player.Run("frames 2");
 		Assert.Equal(3, LocalDataService.GetPlayerInfo().head);
 		Assert.Equal("head3", Player.Find("Btn_Head").GetComponent<UISprite>().spriteName);
+	}
+
+	[Fact]
+	public void TheMenuRemindsOfABetterRankAndAnUnsignedDay()
+	{
+		Play.Menu(info => info.fightPointRank = 5);
+		EventTests.Until(() => Player.Find("signupReminder") != null);
+		Assert.NotNull(Player.Find("rankReminder"));
+		Assert.Equal(1, LocalDataService.GetPlayerInfo().fightPointRank);
+		Assert.Null(Player.Find("missionReminder"));
 	}
 
 	[Fact]

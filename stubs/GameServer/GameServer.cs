@@ -1,6 +1,7 @@
-// Stand-in for the game's web API server (gameserver/sj/*.do): an HTTP server on 127.0.0.1 keeping its state in memory.
+// Stand-in for the game's web API server (gameserver/sj/*.do): an HTTP server on 127.0.0.1 keeping its state in one file.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -11,7 +12,8 @@ using System.Threading;
 /// <summary>
 /// Answers the endpoints that src/WebService.cs calls, with the JSON its readers parse. Every answer is a JSON
 /// object whose "code" is "200" on success and "300" on failure; an unknown path gets 404. Users, sign-in days
-/// and best scores live in memory until Reset or the end of the process. "Today" is the server's local date.
+/// and best scores live in memory and, when Start is given a file, in that file after every request, so they
+/// outlast the process. "Today" is the server's local date.
 /// </summary>
 public static class GameServer
 {
@@ -23,20 +25,33 @@ public static class GameServer
 	class User { public long id; public string name = "", head = "1", mac = ""; }
 	class Score { public long id; public string userId; public long value; public string heroIds, heroLvs, date; }
 
-	static readonly object s_Lock = new object();
-	static HttpListener s_Listener;
-	static string s_Address;
-	static readonly Dictionary<string, User> s_Users = new Dictionary<string, User>();
-	static readonly Dictionary<string, User> s_ByMac = new Dictionary<string, User>();
-	static readonly Dictionary<string, HashSet<DateTime>> s_SignIns = new Dictionary<string, HashSet<DateTime>>();
-	static readonly Dictionary<string, Score>[] s_Scores = { null, new Dictionary<string, Score>(), new Dictionary<string, Score>() };
-	static long s_NextUserId = 1, s_NextScoreId = 1;
+	class State
+	{
+		public Dictionary<string, User> users = new Dictionary<string, User>();
+		public Dictionary<string, HashSet<DateTime>> signIns = new Dictionary<string, HashSet<DateTime>>();
+		public Dictionary<string, Score>[] scores = { null, new Dictionary<string, Score>(), new Dictionary<string, Score>() };
+		public long nextUserId = 1, nextScoreId = 1;
+	}
 
-	/// <summary>Starts the server once on a free port of 127.0.0.1 and returns "127.0.0.1:PORT" (the same on later calls).</summary>
-	public static string Start()
+	static readonly object s_Lock = new object();
+	static readonly JsonSerializerOptions s_FileFormat = new JsonSerializerOptions { IncludeFields = true };
+	static HttpListener s_Listener;
+	static string s_Address, s_File;
+	static State s_State = new State();
+
+	/// <summary>
+	/// Starts the server once on a free port of 127.0.0.1 and returns "127.0.0.1:PORT" (the same on later calls).
+	/// Given another file than the last, it serves the state kept in that file (empty if there is none) and keeps it there.
+	/// </summary>
+	public static string Start(string file = null)
 	{
 		lock (s_Lock)
 		{
+			if (file != s_File)
+			{
+				s_File = file;
+				s_State = file != null && File.Exists(file) ? JsonSerializer.Deserialize<State>(File.ReadAllText(file), s_FileFormat) : new State();
+			}
 			if (s_Address != null)
 			{
 				return s_Address;
@@ -69,18 +84,13 @@ public static class GameServer
 		}
 	}
 
-	/// <summary>Forgets every user, sign-in and score (for tests); the server keeps running.</summary>
+	/// <summary>Forgets every user, sign-in and score in memory, and the file, which stays as it is (for tests); the server keeps running.</summary>
 	public static void Reset()
 	{
 		lock (s_Lock)
 		{
-			s_Users.Clear();
-			s_ByMac.Clear();
-			s_SignIns.Clear();
-			s_Scores[1].Clear();
-			s_Scores[2].Clear();
-			s_NextUserId = 1;
-			s_NextScoreId = 1;
+			s_State = new State();
+			s_File = null;
 		}
 	}
 
@@ -107,6 +117,10 @@ public static class GameServer
 				lock (s_Lock)
 				{
 					answer = Handle(path.Substring(prefix.Length), query);
+					if (answer != null && s_File != null)
+					{
+						File.WriteAllText(s_File, JsonSerializer.Serialize(s_State, s_FileFormat));
+					}
 				}
 			}
 			response.StatusCode = answer == null ? 404 : 200;
@@ -139,7 +153,7 @@ public static class GameServer
 	{
 		string userId = q.GetValueOrDefault("userId", "");
 		User user;
-		s_Users.TryGetValue(userId, out user);
+		s_State.users.TryGetValue(userId, out user);
 		DateTime today = DateTime.Now.Date;
 		switch (name)
 		{
@@ -150,14 +164,11 @@ public static class GameServer
 				{
 					return Fail;
 				}
-				if (mac.Length == 0 || !s_ByMac.TryGetValue(mac, out user))
+				user = mac.Length == 0 ? null : s_State.users.Values.FirstOrDefault(u => u.mac == mac);
+				if (user == null)
 				{
-					user = new User { id = s_NextUserId++, mac = mac };
-					s_Users[user.id.ToString()] = user;
-					if (mac.Length > 0)
-					{
-						s_ByMac[mac] = user;
-					}
+					user = new User { id = s_State.nextUserId++, mac = mac };
+					s_State.users[user.id.ToString()] = user;
 				}
 				user.name = userName;
 				return new Dictionary<string, object> { { "code", "200" }, { "dataList", new object[] { new Dictionary<string, object>
@@ -175,15 +186,15 @@ public static class GameServer
 			}
 			case "signInList.do":
 			{
-				HashSet<DateTime> days = s_SignIns.GetValueOrDefault(userId);
+				HashSet<DateTime> days = s_State.signIns.GetValueOrDefault(userId);
 				int count = days == null ? 0 : days.Count;
 				return new Dictionary<string, object> { { "code", "200" }, { "pk_id", count + "|" + (days != null && days.Contains(today) ? "1" : "0") } };
 			}
 			case "signIn.do":
 			{
-				if (!s_SignIns.TryGetValue(userId, out HashSet<DateTime> days))
+				if (!s_State.signIns.TryGetValue(userId, out HashSet<DateTime> days))
 				{
-					s_SignIns[userId] = days = new HashSet<DateTime>();
+					s_State.signIns[userId] = days = new HashSet<DateTime>();
 				}
 				return days.Add(today) ? Ok : Fail;
 			}
@@ -200,12 +211,12 @@ public static class GameServer
 				{
 					return Fail;
 				}
-				Score best = s_Scores[type].GetValueOrDefault(userId);
+				Score best = s_State.scores[type].GetValueOrDefault(userId);
 				if (best == null || value > best.value)
 				{
 					string[] heroIds = Split(q.GetValueOrDefault("heroIds", "")), heroLvs = Split(q.GetValueOrDefault("heroLvs", ""));
 					Array.Resize(ref heroLvs, Math.Max(heroIds.Length, heroLvs.Length));
-					s_Scores[type][userId] = new Score { id = best == null ? s_NextScoreId++ : best.id, userId = userId, value = value,
+					s_State.scores[type][userId] = new Score { id = best == null ? s_State.nextScoreId++ : best.id, userId = userId, value = value,
 						heroIds = string.Join(",", heroIds), heroLvs = string.Join(",", heroLvs.Select(s => s ?? "0")), date = Now() };
 				}
 				return Ok;
@@ -217,8 +228,8 @@ public static class GameServer
 				{
 					return Fail;
 				}
-				List<Score> ranked = s_Scores[type].Values.ToList();
-				if (!s_Scores[type].ContainsKey(userId))
+				List<Score> ranked = s_State.scores[type].Values.ToList();
+				if (!s_State.scores[type].ContainsKey(userId))
 				{
 					ranked.Add(new Score { id = 0, userId = userId, value = 0, heroIds = "0,0,0,0", heroLvs = "0,0,0,0", date = Now() });
 				}
@@ -231,7 +242,7 @@ public static class GameServer
 					{
 						continue;
 					}
-					User owner = s_Users.GetValueOrDefault(s.userId);
+					User owner = s_State.users.GetValueOrDefault(s.userId);
 					rows.Add(new Dictionary<string, object> { { "id", s.id }, { "userId", s.userId }, { "userName", owner == null ? "" : owner.name },
 						{ "userHead", owner == null ? "1" : owner.head }, { "type", type }, { "maxWave", s.value }, { "createDate", s.date },
 						{ "heroIds", s.heroIds }, { "heroLvs", s.heroLvs }, { "rankNum", i + 1 } });
