@@ -10,13 +10,13 @@ public class DataTests
 	{
 		Play.Fresh();
 		File.Delete(Path.Combine(Application.persistentDataPath, "LocalSave"));
-		typeof(LocalSaveService).TypeInitializer.Invoke(null, null);
+		Play.Rerun(typeof(LocalSaveService));
 		Assert.False(LocalSaveService.MusicLock);
 
 		LocalSaveService.MusicLock = true;
 		LocalSaveService.SoundLock = true;
 		LocalSaveService.LastGetTime = "2026-12-01 08:00:00";
-		typeof(LocalSaveService).TypeInitializer.Invoke(null, null);
+		Play.Rerun(typeof(LocalSaveService));
 		Assert.True(LocalSaveService.MusicLock);
 		Assert.True(LocalSaveService.SoundLock);
 		Assert.Equal("2026-12-01 08:00:00", LocalSaveService.LastGetTime);

@@ -59,10 +59,25 @@ public class MenuTests
 		Assert.Equal(2, LocalDataService.GetPlayerInfo().character1id);
 	}
 
+	/// <summary>A new run on the same save folder: the settings file is read again and the scene builds anew.</summary>
+	static void NextRun()
+	{
+		Play.Rerun(typeof(LocalSaveService));
+		Player.Start();
+		Engine.LoadScene("UI");
+		Player.Frames(3);
+	}
+
+	static bool[] Muted()
+	{
+		return Array.ConvertAll(Player.Find("GameAudioManager").GetComponents<AudioSource>(), source => source.mute);
+	}
+
 	[Fact]
-	public void SettingsSwitchMusicAndSoundInTheSave()
+	public void SettingsSwitchMusicAndSoundInTheSaveAndTheyHoldAcrossRuns()
 	{
 		Play.Menu();
+		Assert.Equal(new[] { false, false }, Muted());
 		Player.Run("click Btn_Setting");
 		Player.Run("click Music");
 		Assert.False(LocalDataService.GetPlayerInfo().music);
@@ -72,6 +87,16 @@ public class MenuTests
 		Player.Run("click Btn_Close");
 		Player.Run("wait 1");
 		Assert.Null(Player.Find("SettingPanel"));
+		string file = System.IO.Path.Combine(Application.persistentDataPath, "LocalSave");
+		Assert.Contains("\"musicLock\":true,\"soundLock\":true", System.IO.File.ReadAllText(file));
+
+		NextRun();
+		Assert.Equal(new[] { true, true }, Muted());
+		Player.Run("click Btn_Setting");
+		Player.Run("click Music");
+		Player.Run("click Sound");
+		Assert.Equal(new[] { false, false }, Muted());
+		Assert.Contains("\"musicLock\":false,\"soundLock\":false", System.IO.File.ReadAllText(file));
 	}
 
 	[Fact]

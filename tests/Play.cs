@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,7 +16,18 @@ public static class Play
 		var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
 		GameServer.Reset();
+		Rerun(typeof(LocalSaveService));
 		Player.Start();
+	}
+
+	/// <summary>Runs a class's static constructor again, as a new start of the program would (TypeInitializer.Invoke runs it only once).</summary>
+	public static void Rerun(Type type)
+	{
+		var rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, type, true);
+		var il = rerun.GetILGenerator();
+		il.Emit(OpCodes.Call, type.TypeInitializer);
+		il.Emit(OpCodes.Ret);
+		rerun.Invoke(null, null);
 	}
 
 	/// <summary>The menu scene for a player who has made a team and finished the tutorial; change edits the save first.</summary>
