@@ -1,6 +1,7 @@
 // The example host: it does the engine's part. It builds each scene's root objects, runs the frames
 // and passes a user's commands in, one a line on standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -13,7 +14,7 @@ public static class Player
 	public static void Main(string[] args)
 	{
 		Start();
-		Console.WriteLine("Ready: click NAME, touch NAME FRAMES, key KEYCODE, event NAME METHOD, frames N, wait SECONDS, show [NAME], quit");
+		Console.WriteLine("Ready: click NAME, touch NAME FRAMES [DX DY], key KEYCODE, event NAME METHOD, frames N, wait SECONDS, show [NAME], quit");
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -56,7 +57,9 @@ public static class Player
 				Frames(1);
 				return "";
 			case "touch":
-				Touch(Require(arg), words.Length > 2 ? int.Parse(words[2]) : 1);
+				Touch(Require(arg), words.Length > 2 ? int.Parse(words[2]) : 1,
+					words.Length > 3 ? float.Parse(words[3], CultureInfo.InvariantCulture) : 0f,
+					words.Length > 4 ? float.Parse(words[4], CultureInfo.InvariantCulture) : 0f);
 				return "";
 			case "key":
 				Input.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
@@ -85,12 +88,31 @@ public static class Player
 			Engine.Frame(FrameTime);
 	}
 
-	/// <summary>The active object of that name, or of that path (its end).</summary>
+	/// <summary>The active object of that name, or of that path (its end); NAME#N is the Nth of them in the order that show prints.</summary>
 	public static GameObject Find(string name)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Transform>()
-			.Where(t => t.name == name || (name.Contains('/') && Path(t).EndsWith("/" + name)))
-			.Select(t => t.gameObject).LastOrDefault();
+		int hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth))
+			return Roots().SelectMany(InHierarchy).Where(t => Named(t, name.Substring(0, hash)))
+				.Select(t => t.gameObject).ElementAtOrDefault(nth - 1);
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => Named(t, name)).Select(t => t.gameObject).LastOrDefault();
+	}
+
+	static bool Named(Transform t, string name)
+	{
+		return t.name == name || (name.Contains('/') && Path(t).EndsWith("/" + name));
+	}
+
+	static IEnumerable<Transform> Roots()
+	{
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+	}
+
+	static IEnumerable<Transform> InHierarchy(Transform t)
+	{
+		if (!t.gameObject.activeInHierarchy)
+			return Enumerable.Empty<Transform>();
+		return new[] { t }.Concat(t.Cast<Transform>().SelectMany(InHierarchy));
 	}
 
 	static GameObject Require(string name)
@@ -116,10 +138,13 @@ public static class Player
 		}
 	}
 
-	/// <summary>Holds a finger on the object for that many frames.</summary>
-	public static void Touch(GameObject go, int frames)
+	/// <summary>Holds a finger for that many frames on the object's centre on screen (its collider's, if it has one), or dx, dy pixels from it.</summary>
+	public static void Touch(GameObject go, int frames, float dx = 0f, float dy = 0f)
 	{
-		var at = UICamera.ScreenPoint(go);
+		var box = go.GetComponent<Collider>();
+		var cam = Camera.allCameras.FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0) ?? Camera.main;
+		var centre = box != null && cam != null ? cam.WorldToScreenPoint(box.bounds.center) : UICamera.ScreenPoint(go);
+		var at = centre + new Vector3(dx, dy, 0f);
 		for (int i = 0; i < frames; i++)
 		{
 			Input.SetTouches(new UnityEngine.Touch { position = at, phase = i == 0 ? TouchPhase.Began : TouchPhase.Stationary });
@@ -134,9 +159,7 @@ public static class Player
 	public static string Show(string name)
 	{
 		var text = new StringBuilder();
-		var roots = name == null
-			? UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
-			: new[] { Require(name).transform };
+		var roots = name == null ? Roots() : new[] { Require(name).transform };
 		foreach (var root in roots)
 			Describe(root, 0, text);
 		return text.ToString();

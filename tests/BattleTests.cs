@@ -59,7 +59,7 @@ public class BattleTests
 		Stage1();
 		float x = Hero.position.x;
 
-		Player.Run("touch BtnJoystick 20");
+		Player.Run("touch BtnJoystick 20 60 0");
 		Player.Run("frames 1");
 		float moved = Hero.position.x;
 		Assert.True(moved > x + 1.5f, "the hero walked right, from " + x + " to " + moved);
@@ -68,6 +68,12 @@ public class BattleTests
 		// Let go, she stops.
 		Player.Run("frames 10");
 		Assert.Equal(moved, Hero.position.x);
+
+		// Pushed left of its centre, the stick walks her back and she faces left.
+		Player.Run("touch BtnJoystick 20 -60 0");
+		Player.Run("frames 1");
+		Assert.True(Hero.position.x < moved - 1.5f, "the hero walked left, from " + moved + " to " + Hero.position.x);
+		Assert.Equal(PlayerDirection.left, PlayerControllerBase.curPlayer.getDir());
 	}
 
 	[Fact]
