@@ -59,15 +59,6 @@ public class MenuTests
 		Assert.Equal(2, LocalDataService.GetPlayerInfo().character1id);
 	}
 
-	/// <summary>A new run on the same save folder: the settings file is read again and the scene builds anew.</summary>
-	static void NextRun()
-	{
-		Play.Rerun(typeof(LocalSaveService));
-		Player.Start();
-		Engine.LoadScene("UI");
-		Player.Frames(3);
-	}
-
 	static bool[] Muted()
 	{
 		return Array.ConvertAll(Player.Find("GameAudioManager").GetComponents<AudioSource>(), source => source.mute);
@@ -90,7 +81,8 @@ public class MenuTests
 		string file = System.IO.Path.Combine(Application.persistentDataPath, "LocalSave");
 		Assert.Contains("\"musicLock\":true,\"soundLock\":true", System.IO.File.ReadAllText(file));
 
-		NextRun();
+		Play.NextRun();
+		Play.MenuScene();
 		Assert.Equal(new[] { true, true }, Muted());
 		Player.Run("click Btn_Setting");
 		Player.Run("click Music");

@@ -15,9 +15,22 @@ public static class Play
 	{
 		var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
+		NextRun();
+	}
+
+	/// <summary>Starts the game again on the same save folder, as a new run of the player: the server and the settings file are read anew.</summary>
+	public static void NextRun()
+	{
 		GameServer.Reset();
 		Rerun(typeof(LocalSaveService));
 		Player.Start();
+	}
+
+	/// <summary>Opens the menu scene and runs its first frames.</summary>
+	public static void MenuScene()
+	{
+		Engine.LoadScene("UI");
+		Player.Frames(3);
 	}
 
 	/// <summary>Runs a class's static constructor again, as a new start of the program would (TypeInitializer.Invoke runs it only once).</summary>
@@ -40,8 +53,7 @@ public static class Play
 		info.guidestep = 100;
 		change?.Invoke(info);
 		LocalDataService.UpdatePlayerInfo(info);
-		Engine.LoadScene("UI");
-		Player.Frames(3);
+		MenuScene();
 	}
 
 	/// <summary>Stage 1 started from the team setup, its first frames run; change edits the save first (Lilith leads alone).</summary>

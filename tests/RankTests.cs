@@ -8,12 +8,6 @@ public class RankTests
 {
 	static string Text(Transform t, string name) => t.Find(name).GetComponent<UILabel>().text;
 
-	static void OpenMenu()
-	{
-		Engine.LoadScene("UI");
-		Player.Frames(3);
-	}
-
 	[Fact]
 	public void ANewPlayerIsListedWithTheirOwnRowAndTheServerKeepsThemAcrossRuns()
 	{
@@ -21,7 +15,7 @@ public class RankTests
 		var start = LocalDataService.GetPlayerInfo();
 		start.guidestep = 100;
 		LocalDataService.UpdatePlayerInfo(start);
-		OpenMenu();
+		Play.MenuScene();
 		Player.Run("click Heads/3");
 		Player.Click(Player.Find("Btn_Confirm"));
 		Assert.NotNull(Player.Find("NetworkRequestMask(Clone)"));
@@ -34,9 +28,8 @@ public class RankTests
 		EventTests.Until(() => LocalDataService.GetPlayerInfo().signUpDay == 1);
 
 		// The next run, on the same save folder, meets a server that starts from its file.
-		GameServer.Reset();
-		Player.Start();
-		OpenMenu();
+		Play.NextRun();
+		Play.MenuScene();
 		EventTests.Until(() => Player.Find("NetworkRequestMask(Clone)") == null);
 		Assert.Null(Player.Find("signupReminder"));
 		Player.Run("click Btn_Rank");
