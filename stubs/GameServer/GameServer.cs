@@ -12,8 +12,8 @@ using System.Threading;
 /// <summary>
 /// Answers the endpoints that src/WebService.cs calls, with the JSON its readers parse. Every answer is a JSON
 /// object whose "code" is "200" on success and "300" on failure; an unknown path gets 404. Users, sign-in days
-/// and best scores live in memory and, when Start is given a file, in that file after every request, so they
-/// outlast the process. "Today" is the server's local date.
+/// and best scores live in memory and, when Start is given a file, in that file after every request that changes
+/// them, so they outlast the process. "Today" is the server's local date.
 /// </summary>
 public static class GameServer
 {
@@ -36,7 +36,7 @@ public static class GameServer
 	static readonly object s_Lock = new object();
 	static readonly JsonSerializerOptions s_FileFormat = new JsonSerializerOptions { IncludeFields = true };
 	static HttpListener s_Listener;
-	static string s_Address, s_File;
+	static string s_Address, s_File, s_Kept;
 	static State s_State = new State();
 
 	/// <summary>
@@ -50,7 +50,8 @@ public static class GameServer
 			if (file != s_File)
 			{
 				s_File = file;
-				s_State = file != null && File.Exists(file) ? JsonSerializer.Deserialize<State>(File.ReadAllText(file), s_FileFormat) : new State();
+				s_Kept = file != null && File.Exists(file) ? File.ReadAllText(file) : null;
+				s_State = s_Kept != null ? JsonSerializer.Deserialize<State>(s_Kept, s_FileFormat) : new State();
 			}
 			if (s_Address != null)
 			{
@@ -117,9 +118,10 @@ public static class GameServer
 				lock (s_Lock)
 				{
 					answer = Handle(path.Substring(prefix.Length), query);
-					if (answer != null && s_File != null)
+					string kept = answer != null && s_File != null ? JsonSerializer.Serialize(s_State, s_FileFormat) : s_Kept;
+					if (kept != s_Kept)
 					{
-						File.WriteAllText(s_File, JsonSerializer.Serialize(s_State, s_FileFormat));
+						File.WriteAllText(s_File, s_Kept = kept);
 					}
 				}
 			}
