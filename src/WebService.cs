@@ -47,7 +47,7 @@ public class WebService : MonoBehaviour {
 		
 		Debug.Log(www.text);
 		Dictionary<string, object> dic1 = Json.Deserialize(www.text) as Dictionary<string, object>;
-		if(dic1["code"].ToString().Equals("300")){
+		if(dic1 == null || dic1["code"].ToString().Equals("300") || !dic1.ContainsKey("dataList")){
 			Destroy(networkMask);
 			yield break;
 		}
@@ -103,7 +103,7 @@ public class WebService : MonoBehaviour {
 		
 		Debug.Log(www.text);
 		Dictionary<string, object> dic = Json.Deserialize(www.text) as Dictionary<string, object>;
-		if(dic["code"].ToString().Equals("200")){
+		if(dic != null && dic["code"].ToString().Equals("200")){
 			EventUIManager.pkId = dic["pk_id"].ToString();
 		}
 
@@ -129,7 +129,7 @@ public class WebService : MonoBehaviour {
 		
 		Debug.Log(www.text);
 		Dictionary<string, object> dic = Json.Deserialize(www.text) as Dictionary<string, object>;
-		if(dic["code"].ToString().Equals("200")){
+		if(dic != null && dic["code"].ToString().Equals("200")){
 			
 		}
 		
@@ -160,7 +160,7 @@ public class WebService : MonoBehaviour {
 		
 		Debug.Log(www.text);
 		Dictionary<string, object> dic = Json.Deserialize(www.text) as Dictionary<string, object>;
-		if(dic["code"].ToString().Equals("200")){
+		if(dic != null && dic["code"].ToString().Equals("200")){
 			List<object> list = dic["dataList"] as List<object>;
 			EventUIManager.indexs.Clear();
 			for (int i = 0; i < list.Count; i++) {
@@ -194,7 +194,7 @@ public class WebService : MonoBehaviour {
 		
 		Debug.Log(www.text);
 		Dictionary<string, object> dic1 = Json.Deserialize(www.text) as Dictionary<string, object>;
-		if(dic1["code"].ToString().Equals("300")){
+		if(dic1 == null || dic1["code"].ToString().Equals("300") || !dic1.ContainsKey("dataList")){
 			Destroy(networkMask);
 			yield break;
 		}
@@ -204,16 +204,16 @@ public class WebService : MonoBehaviour {
 		foreach (var item in list) {
 			Dictionary<string, object> dic = item as Dictionary<string, object>;
 			RankData rd = new RankData();
-			rd.id = dic["id"].ToString();
-			rd.userId = dic["userId"].ToString();
-			rd.userName = dic["userName"].ToString();
-			rd.userHead = dic["userHead"].ToString();
-			rd.type = dic["type"].ToString();
-			rd.maxWave = dic["maxWave"].ToString();
-			rd.createDate = dic["createDate"].ToString();
-			rd.heroIds = dic["heroIds"].ToString();
-			rd.heroLvs = dic["heroLvs"].ToString();
-			rd.rankNum = dic["rankNum"].ToString();
+			rd.id = System.Convert.ToString(dic["id"]);
+			rd.userId = System.Convert.ToString(dic["userId"]);
+			rd.userName = System.Convert.ToString(dic["userName"]);
+			rd.userHead = System.Convert.ToString(dic["userHead"]);
+			rd.type = System.Convert.ToString(dic["type"]);
+			rd.maxWave = System.Convert.ToString(dic["maxWave"]);
+			rd.createDate = System.Convert.ToString(dic["createDate"]);
+			rd.heroIds = System.Convert.ToString(dic["heroIds"]);
+			rd.heroLvs = System.Convert.ToString(dic["heroLvs"]);
+			rd.rankNum = System.Convert.ToString(dic["rankNum"]);
 			RankUIManager.rankData.Add(rd);
 		}
 

@@ -1,4 +1,8 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +11,20 @@ using Xunit;
 public class RankTests
 {
 	static string Text(Transform t, string name) => t.Find(name).GetComponent<UILabel>().text;
+
+	/// <summary>Points the game's host at a server that answers every request with this text.</summary>
+	static void Serve(string reply)
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string address = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		var listener = new HttpListener();
+		listener.Prefixes.Add("http://" + address + "/");
+		listener.Start();
+		new Thread(() => { while (true) listener.GetContext().Response.Close(Encoding.UTF8.GetBytes(reply), false); }) { IsBackground = true }.Start();
+		WWW.hostAliases["gameapi.example"] = address;
+	}
 
 	[Fact]
 	public void ANewPlayerIsListedWithTheirOwnRowAndTheServerKeepsThemAcrossRuns()
@@ -46,6 +64,31 @@ public class RankTests
 		Player.Run("click RankPanel/Tabs/1");
 		Assert.Equal("PVP排名", Player.Find("tag3label").GetComponent<UILabel>().text);
 		Assert.Single(Object.FindObjectsOfType<RankItemCtrl>());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AReplyThatIsNotJsonOrHasANullFieldTakesTheMaskAwayAtOnce()
+	{
+		Play.Fresh();
+		var start = LocalDataService.GetPlayerInfo();
+		start.guidestep = 100;
+		LocalDataService.UpdatePlayerInfo(start);
+		RankUIManager.rankData.Clear();
+		Serve("<html>502 Bad Gateway</html>");
+		Play.MenuScene();
+		Player.Run("click Btn_Confirm");
+		Player.Run("wait 0.5");
+		Assert.NotNull(Player.Find("MainMenuPanel"));
+		Assert.Null(Player.Find("NetworkRequestMask(Clone)"));
+
+		// A player who never set a head is listed with a null one.
+		Serve("{\"code\":\"200\",\"dataList\":[{\"id\":1,\"userId\":\"\",\"userName\":\"Ace\",\"userHead\":null,\"type\":1,\"maxWave\":0,"
+			+ "\"createDate\":\"2026-01-01 00:00:00\",\"heroIds\":\"3\",\"heroLvs\":\"1\",\"rankNum\":1}]}");
+		Player.Run("click Btn_Rank");
+		Player.Run("wait 0.5");
+		Assert.Equal("Ace", Text(Player.Find("RankItem").transform, "name"));
+		Assert.Null(Player.Find("NetworkRequestMask(Clone)"));
 		Assert.Empty(Engine.Exceptions);
 	}
 }
