@@ -279,7 +279,7 @@ INSERT INTO playerinfo VALUES (
 	'1,2,3,4',      -- availableHeads
 	'',             -- teamname (set by the login panel)
 	'',             -- userid (only WebService.FastRegister sets it, called by the login panel)
-	30454,          -- totalFightPoint
+	20554,          -- totalFightPoint
 	3, 0, -1, -1,   -- character1id..4id
 	'False', 'False', 'False', 'False',   -- buff7..buff10
 	0,              -- lastLoginDay
@@ -323,10 +323,10 @@ INSERT INTO st_role VALUES
 -- (MainMenuUIManager.cs:524-545). lastGainExpTime 'null' is replaced by "now" on the first daily
 -- reset (UIManager.cs:89).
 INSERT INTO dy_role VALUES
-	(1, 1, 'False', 1, 0, 153, 20, 23, 80, 0, 5, 15266, 25, 'null', 'null', 'null', 'null', 0, 0, 'null', 0),
-	(2, 2, 'True',  1, 0, 153, 20, 23, 80, 0, 5, 15230,  9, 'null', 'null', 'null', 'null', 0, 0, 'null', 0),
-	(3, 3, 'True',  1, 0, 153, 20, 23, 80, 0, 5, 15224,  1, 'null', 'null', 'null', 'null', 0, 0, 'null', 0),
-	(4, 4, 'False', 1, 0, 153, 20, 23, 80, 0, 5, 15338, 17, 'null', 'null', 'null', 'null', 0, 0, 'null', 0);
+	(1, 1, 'False', 1, 0, 153, 20, 23, 80, 0, 5, 10316, 25, 'null', 'null', 'null', 'null', 0, 0, 'null', 0),
+	(2, 2, 'True',  1, 0, 153, 20, 23, 80, 0, 5, 10280,  9, 'null', 'null', 'null', 'null', 0, 0, 'null', 0),
+	(3, 3, 'True',  1, 0, 153, 20, 23, 80, 0, 5, 10274,  1, 'null', 'null', 'null', 'null', 0, 0, 'null', 0),
+	(4, 4, 'False', 1, 0, 153, 20, 23, 80, 0, 5, 10388, 17, 'null', 'null', 'null', 'null', 0, 0, 'null', 0);
 
 -- ---------------------------------------------------------------------------------------------
 -- Guns: 8 per hero, ids grouped by eight; position p = (id-1)%8+1 sets the quality

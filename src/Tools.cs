@@ -169,8 +169,8 @@ public static class Tools
             // Gun stat strings are "base,factor,exponent": base + factor * level^exponent, e.g.
             // "10,2,1" at level 5 gives 20.
             dyRole.atk = (int)(float.Parse(atks[0]) + (float.Parse(atks[1]) * Mathf.Pow((float)dyData.level, float.Parse(atks[2]))));
-            // Hit and crit are stored multiplied by 100; the fight point call divides hit back by
-            // 100 but passes crit unchanged.
+            // Hit and crit are stored multiplied by 100; the fight point call divides both back by
+            // 100.
             dyRole.hit = (float.Parse(hits[0]) + (float.Parse(hits[1]) * Mathf.Pow((float)dyData.level, float.Parse(hits[2])))) * 100;
             dyRole.cri = (float.Parse(cris[0]) + (float.Parse(cris[1]) * Mathf.Pow((float)dyData.level, float.Parse(cris[2])))) * 100;
         }
@@ -229,7 +229,7 @@ public static class Tools
         }
 
         // 计算战力
-        dyRole.fightpoint = CalcFightPoint(dyRole.atk, atkratio, dyRole.def, dyRole.hp, dyRole.cri, dyRole.hit / 100f, dyRole.evd, quality, roleLevel);
+        dyRole.fightpoint = CalcFightPoint(dyRole.atk, atkratio, dyRole.def, dyRole.hp, dyRole.cri / 100f, dyRole.hit / 100f, dyRole.evd, quality, roleLevel);
 
         return dyRole;
     }

@@ -54,6 +54,17 @@ public class CharacterTests
 	}
 
 	[Fact]
+	public void TheFightPointCountsCritAsAFractionLikeHit()
+	{
+		Play.Fresh();
+		DyRole role = Tools.CalcRoleProperty(LocalDataService.GetDyRoleByStId(3));
+		Assert.Equal((20, 80f, 5f), (role.atk, role.hit, role.cri));
+		// Lilith at level 1, gun 1 (C) at level 0: atk 20 * 1.2 * 0.3 + def 23 * 0.2 + hp 153 * 0.2
+		// + cri 0.05 * 1000 * 0.1 + hit 0.8 * 1000 * 0.1 + 100 * 9 = 1027.4, times 10.
+		Assert.Equal(10274, role.fightpoint);
+	}
+
+	[Fact]
 	public void ReminderBadgesMarkWhatCanBeComposed()
 	{
 		Play.Menu(info => { info.coin = 300; Material(6, 5); Material(7, 5); });
