@@ -31,7 +31,7 @@ public class WebService : MonoBehaviour {
 	public static IEnumerator FastRegister(string username){
 		GameObject networkMask = NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/NetworkRequestMask"));
 
-		WWW www = new WWW(string.Format(fastRegisterUrl, username, macAddress));
+		WWW www = new WWW(string.Format(fastRegisterUrl, System.Uri.EscapeDataString(username), macAddress));
 		yield return www;
 		if ( www.error != null )
 		{

@@ -91,4 +91,15 @@ public class RankTests
 		Assert.Null(Player.Find("NetworkRequestMask(Clone)"));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ATeamNameWithSpacesAndAnAmpersandReachesTheServerWhole()
+	{
+		Play.Menu();
+		Player.Find("UIManager").GetComponent<UIManager>().StartCoroutine(WebService.FastRegister("Tom & Jerry"));
+		Player.Run("wait 0.5");
+		Player.Run("click Btn_Rank");
+		Player.Run("wait 0.5");
+		Assert.Equal("Tom & Jerry", Text(Player.Find("RankItem").transform, "name"));
+	}
 }
