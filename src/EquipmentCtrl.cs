@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System;
 
 /// <summary>
@@ -128,7 +129,7 @@ public class EquipmentCtrl : GameCtrlBase {
 		string[] temp1 = stEquipment.property.Split (',');
 		// Stat value is base + growth * star^exponent, from the three comma-separated parts of
 		// property; e.g. "100,20,1" at star 3 gives 100 + 20*3 = 160, truncated to int.
-		int propertyNum = (int)(float.Parse(temp1 [0]) + float.Parse(temp1 [1]) * Mathf.Pow (int.Parse (temp [1]), float.Parse(temp1 [2])));
+		int propertyNum = (int)(float.Parse(temp1 [0], CultureInfo.InvariantCulture) + float.Parse(temp1 [1], CultureInfo.InvariantCulture) * Mathf.Pow (int.Parse (temp [1]), float.Parse(temp1 [2], CultureInfo.InvariantCulture)));
 		this["propertyNum"].Set (propertyNum);
 		if (stEquipment.propertyType.Equals ("evd"))
 			this["propertyPlusNum"].Set (propertyNum + "%");
@@ -149,9 +150,9 @@ public class EquipmentCtrl : GameCtrlBase {
 		if(int.Parse (temp [1]) == 5 && int.Parse (temp [0]) % 5 != 0) {
 			// Star 1 of the next-tier item, so the power term is 1^exponent and the preview equals
 			// base + growth.
-			nextPropertyNum = (int)(float.Parse(temp2 [0]) + float.Parse(temp2 [1]) * Mathf.Pow (1, float.Parse(temp2 [2])));
+			nextPropertyNum = (int)(float.Parse(temp2 [0], CultureInfo.InvariantCulture) + float.Parse(temp2 [1], CultureInfo.InvariantCulture) * Mathf.Pow (1, float.Parse(temp2 [2], CultureInfo.InvariantCulture)));
 		} else {
-			nextPropertyNum = (int)(float.Parse(temp2 [0]) + float.Parse(temp2 [1]) * Mathf.Pow (int.Parse (temp [1]) + 1, float.Parse(temp2 [2])));
+			nextPropertyNum = (int)(float.Parse(temp2 [0], CultureInfo.InvariantCulture) + float.Parse(temp2 [1], CultureInfo.InvariantCulture) * Mathf.Pow (int.Parse (temp [1]) + 1, float.Parse(temp2 [2], CultureInfo.InvariantCulture)));
 		}
 			
 		switch (stEquipment.propertyType) {

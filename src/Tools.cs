@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using System.Collections;
@@ -168,11 +169,11 @@ public static class Tools
             roleLevel = dyData.level;
             // Gun stat strings are "base,factor,exponent": base + factor * level^exponent, e.g.
             // "10,2,1" at level 5 gives 20.
-            dyRole.atk = (int)(float.Parse(atks[0]) + (float.Parse(atks[1]) * Mathf.Pow((float)dyData.level, float.Parse(atks[2]))));
+            dyRole.atk = (int)(float.Parse(atks[0], CultureInfo.InvariantCulture) + (float.Parse(atks[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(atks[2], CultureInfo.InvariantCulture))));
             // Hit and crit are stored multiplied by 100; the fight point call divides both back by
             // 100.
-            dyRole.hit = (float.Parse(hits[0]) + (float.Parse(hits[1]) * Mathf.Pow((float)dyData.level, float.Parse(hits[2])))) * 100;
-            dyRole.cri = (float.Parse(cris[0]) + (float.Parse(cris[1]) * Mathf.Pow((float)dyData.level, float.Parse(cris[2])))) * 100;
+            dyRole.hit = (float.Parse(hits[0], CultureInfo.InvariantCulture) + (float.Parse(hits[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(hits[2], CultureInfo.InvariantCulture)))) * 100;
+            dyRole.cri = (float.Parse(cris[0], CultureInfo.InvariantCulture) + (float.Parse(cris[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(cris[2], CultureInfo.InvariantCulture)))) * 100;
         }
 
         // The literal string "null" marks an empty slot; a real null reference would throw here.
@@ -183,7 +184,7 @@ public static class Tools
             string[] equips = dyRole.equip1.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0]) + (float.Parse(values[1]) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2]))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // HP is 150 + 3 * roleLevel^2 plus the slot 1 bonus, e.g. level 10 with no gear gives
             // 450.
             dyRole.hp = (int)(150 + 3 * Mathf.Pow((float)dyRole.level, 2) + value);
@@ -198,7 +199,7 @@ public static class Tools
             string[] equips = dyRole.equip2.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0]) + (float.Parse(values[1]) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2]))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // Slot 2 adds to the gun attack computed above, so the gun block must run first.
             dyRole.atk = dyRole.atk + value;
         }
@@ -208,7 +209,7 @@ public static class Tools
             string[] equips = dyRole.equip3.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0]) + (float.Parse(values[1]) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2]))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // Defence is 20 + 3 * roleLevel^0.4 plus the slot 3 bonus.
             dyRole.def = (int)(20 + 3 * Mathf.Pow((float)dyRole.level, 0.4f) + value);
         }
@@ -222,7 +223,7 @@ public static class Tools
             string[] equips = dyRole.equip4.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0]) + (float.Parse(values[1]) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2]))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // Evasion comes only from slot 4; with the slot empty, dyRole.evd keeps its earlier
             // value.
             dyRole.evd = value;
@@ -288,9 +289,9 @@ public static class Tools
         string[] hits = guns[weaponId - 1].hit.Split(',');
         string[] cris = guns[weaponId - 1].cri.Split(',');
         // With a positive exponent 0^e is 0, so the value is just the base.
-        info[0] = (int)(float.Parse(atks[0]) + (float.Parse(atks[1]) * Mathf.Pow(0f, float.Parse(atks[2]))));
-        info[1] = (int)((float.Parse(hits[0]) + (float.Parse(hits[1]) * Mathf.Pow(0f, float.Parse(hits[2])))) * 100);
-        info[2] = (int)((float.Parse(cris[0]) + (float.Parse(cris[1]) * Mathf.Pow(0f, float.Parse(cris[2])))) * 100);
+        info[0] = (int)(float.Parse(atks[0], CultureInfo.InvariantCulture) + (float.Parse(atks[1], CultureInfo.InvariantCulture) * Mathf.Pow(0f, float.Parse(atks[2], CultureInfo.InvariantCulture))));
+        info[1] = (int)((float.Parse(hits[0], CultureInfo.InvariantCulture) + (float.Parse(hits[1], CultureInfo.InvariantCulture) * Mathf.Pow(0f, float.Parse(hits[2], CultureInfo.InvariantCulture)))) * 100);
+        info[2] = (int)((float.Parse(cris[0], CultureInfo.InvariantCulture) + (float.Parse(cris[1], CultureInfo.InvariantCulture) * Mathf.Pow(0f, float.Parse(cris[2], CultureInfo.InvariantCulture)))) * 100);
         return info;
     }
 

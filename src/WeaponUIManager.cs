@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class WeaponUIManager : GameCtrlBase {
 	private string outIndex = string.Empty;
@@ -186,8 +187,8 @@ public class WeaponUIManager : GameCtrlBase {
 		if (this.curDyGun == null) {
 			this ["atkplus"].Set (this.atk [0]);
 			this ["atkplus2"].Set (this.atk [0]);
-			this ["hitplus"].Set (float.Parse (this.hit [0]) * 100f + "%");
-			this ["criplus"].Set (float.Parse (this.cri [0]) * 100f + "%");
+			this ["hitplus"].Set (float.Parse (this.hit [0], CultureInfo.InvariantCulture) * 100f + "%");
+			this ["criplus"].Set (float.Parse (this.cri [0], CultureInfo.InvariantCulture) * 100f + "%");
 			this ["upgrades"].target.gameObject.SetActive (true);
 			this ["max"].target.gameObject.SetActive (false);
 			this ["needbuy"].target.gameObject.SetActive (false);
@@ -210,12 +211,12 @@ public class WeaponUIManager : GameCtrlBase {
 		} else {
 			// Each stat string is "base,coef,exp", and the value is base + coef * level^exp. For
 			// example, "10,2,1.5" at level 4 gives 10 + 2 * 8 = 26.
-			this ["atkplus"].Set (float.Parse (this.atk [0]) + float.Parse (this.atk [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2])));
-			this ["atkplus2"].Set (float.Parse (this.atk [0]) + float.Parse (this.atk [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2])));
+			this ["atkplus"].Set (float.Parse (this.atk [0], CultureInfo.InvariantCulture) + float.Parse (this.atk [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2], CultureInfo.InvariantCulture)));
+			this ["atkplus2"].Set (float.Parse (this.atk [0], CultureInfo.InvariantCulture) + float.Parse (this.atk [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2], CultureInfo.InvariantCulture)));
 			// Hit and crit are stored as fractions and shown as percentages. A value of 0.15 shows
 			// as 15%.
-			this ["hitplus"].Set ((float.Parse (this.hit [0]) + float.Parse (this.hit [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.hit [2]))) * 100f + "%");
-			this ["criplus"].Set ((float.Parse (this.cri [0]) + float.Parse (this.cri [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.cri [2]))) * 100f + "%");
+			this ["hitplus"].Set ((float.Parse (this.hit [0], CultureInfo.InvariantCulture) + float.Parse (this.hit [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.hit [2], CultureInfo.InvariantCulture))) * 100f + "%");
+			this ["criplus"].Set ((float.Parse (this.cri [0], CultureInfo.InvariantCulture) + float.Parse (this.cri [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.cri [2], CultureInfo.InvariantCulture))) * 100f + "%");
 			this ["compose"].target.gameObject.SetActive (false);
 			// Level 9 is the cap: the upgrade button hides and "max" is shown instead.
 			this ["upgrade"].target.gameObject.SetActive (this.curDyGun.level == 9 ? false : true);
@@ -280,7 +281,7 @@ public class WeaponUIManager : GameCtrlBase {
 			case 0:
 				// Fight point uses the same per-level stat formulas. An unowned gun is scored with
 				// base stats at level 0.
-				this ["fightpoint"].Set (this.curDyGun != null ? Tools.CalcFightPoint (float.Parse (this.atk [0]) + float.Parse (this.atk [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2])), this.atkratio, 0, 0, float.Parse (this.cri [0]) + float.Parse (this.cri [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.cri [2])), float.Parse (this.hit [0]) + float.Parse (this.hit [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.hit [2])), 0, this.quality, this.curDyGun.level) : Tools.CalcFightPoint (float.Parse (this.atk [0]), this.atkratio, 0, 0, float.Parse (this.cri [0]), float.Parse (this.hit [0]), 0, this.quality, 0));
+				this ["fightpoint"].Set (this.curDyGun != null ? Tools.CalcFightPoint (float.Parse (this.atk [0], CultureInfo.InvariantCulture) + float.Parse (this.atk [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2], CultureInfo.InvariantCulture)), this.atkratio, 0, 0, float.Parse (this.cri [0], CultureInfo.InvariantCulture) + float.Parse (this.cri [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.cri [2], CultureInfo.InvariantCulture)), float.Parse (this.hit [0], CultureInfo.InvariantCulture) + float.Parse (this.hit [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.hit [2], CultureInfo.InvariantCulture)), 0, this.quality, this.curDyGun.level) : Tools.CalcFightPoint (float.Parse (this.atk [0], CultureInfo.InvariantCulture), this.atkratio, 0, 0, float.Parse (this.cri [0], CultureInfo.InvariantCulture), float.Parse (this.hit [0], CultureInfo.InvariantCulture), 0, this.quality, 0));
 				UIRefreshEffect.ShowUIRefreshEffect (this.uiComponents [i], new Vector3 (-this.uiComponents[i].GetComponent<UILabel> ().width / 2, 0f, 0f), UIRefreshEffect.Alignment.Middle, this.uiComponents[i].GetComponent<UILabel> ().height);
 				break;
 			case 1:
@@ -288,7 +289,7 @@ public class WeaponUIManager : GameCtrlBase {
 				UIRefreshEffect.ShowUIRefreshEffect (this.uiComponents [i], new Vector3 (-this.uiComponents[i].GetComponent<UILabel> ().width / 2, 0f, 0f), UIRefreshEffect.Alignment.Middle, this.uiComponents[i].GetComponent<UILabel> ().height);
 				break;
 			case 2:
-				this ["atk"].Set (this.curDyGun != null ? (float.Parse (this.atk [0]) + float.Parse (this.atk [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2]))).ToString () : this.atk[0]);
+				this ["atk"].Set (this.curDyGun != null ? (float.Parse (this.atk [0], CultureInfo.InvariantCulture) + float.Parse (this.atk [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.atk [2], CultureInfo.InvariantCulture))).ToString () : this.atk[0]);
 				UIRefreshEffect.ShowUIRefreshEffect (this.uiComponents [i], new Vector3 (-this.uiComponents[i].GetComponent<UILabel> ().width / 2, 0f, 0f), UIRefreshEffect.Alignment.Left, this.uiComponents[i].GetComponent<UILabel> ().height);
 				break;
 			case 3:
@@ -296,11 +297,11 @@ public class WeaponUIManager : GameCtrlBase {
 				UIRefreshEffect.ShowUIRefreshEffect (this.uiComponents [i], new Vector3 (-this.uiComponents[i].GetComponent<UILabel> ().width / 2, 0f, 0f), UIRefreshEffect.Alignment.Left, this.uiComponents[i].GetComponent<UILabel> ().height);
 				break;
 			case 4:
-				this ["cri"].Set (this.curDyGun != null ? (float.Parse (this.cri [0]) + float.Parse (this.cri [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.cri [2]))) * 100f + "%" : float.Parse (this.cri [0]) * 100f + "%");
+				this ["cri"].Set (this.curDyGun != null ? (float.Parse (this.cri [0], CultureInfo.InvariantCulture) + float.Parse (this.cri [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.cri [2], CultureInfo.InvariantCulture))) * 100f + "%" : float.Parse (this.cri [0], CultureInfo.InvariantCulture) * 100f + "%");
 				UIRefreshEffect.ShowUIRefreshEffect (this.uiComponents [i], new Vector3 (-this.uiComponents[i].GetComponent<UILabel> ().width / 2, 0f, 0f), UIRefreshEffect.Alignment.Left, this.uiComponents[i].GetComponent<UILabel> ().height);
 				break;
 			case 5:
-				this ["hit"].Set (this.curDyGun != null ? (float.Parse (this.hit [0]) + float.Parse (this.hit [1]) * Mathf.Pow (this.curDyGun.level, float.Parse (this.hit [2]))) * 100f + "%" : float.Parse (this.hit [0]) * 100f + "%");
+				this ["hit"].Set (this.curDyGun != null ? (float.Parse (this.hit [0], CultureInfo.InvariantCulture) + float.Parse (this.hit [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level, float.Parse (this.hit [2], CultureInfo.InvariantCulture))) * 100f + "%" : float.Parse (this.hit [0], CultureInfo.InvariantCulture) * 100f + "%");
 				UIRefreshEffect.ShowUIRefreshEffect (this.uiComponents [i], new Vector3 (-this.uiComponents[i].GetComponent<UILabel> ().width / 2, 0f, 0f), UIRefreshEffect.Alignment.Left, this.uiComponents[i].GetComponent<UILabel> ().height);
 				break;
 			}
@@ -725,7 +726,7 @@ public class WeaponUIManager : GameCtrlBase {
 					UIManager.currentCommonPanel.UpdateUI ();
 				}, delegate {
 					this.SwitchWeapon(true);
-				}, this.curStGun.id + "-" + (this.curDyGun.level + 1), this.materials, this.curDyRole, int.Parse(this ["fightpoint"].target.GetComponent<UILabel>().text), Tools.CalcFightPoint(float.Parse (this.atk [0]) + float.Parse (this.atk [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.atk [2])), this.atkratio, 0f, 0f, float.Parse (this.cri [0]) + float.Parse (this.cri [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.cri [2])), float.Parse (this.hit [0]) + float.Parse (this.hit [1]) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.hit [2])), 0, this.quality, this.curDyGun.level + 1), true);
+				}, this.curStGun.id + "-" + (this.curDyGun.level + 1), this.materials, this.curDyRole, int.Parse(this ["fightpoint"].target.GetComponent<UILabel>().text), Tools.CalcFightPoint(float.Parse (this.atk [0], CultureInfo.InvariantCulture) + float.Parse (this.atk [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.atk [2], CultureInfo.InvariantCulture)), this.atkratio, 0f, 0f, float.Parse (this.cri [0], CultureInfo.InvariantCulture) + float.Parse (this.cri [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.cri [2], CultureInfo.InvariantCulture)), float.Parse (this.hit [0], CultureInfo.InvariantCulture) + float.Parse (this.hit [1], CultureInfo.InvariantCulture) * Mathf.Pow (this.curDyGun.level + 1, float.Parse (this.hit [2], CultureInfo.InvariantCulture)), 0, this.quality, this.curDyGun.level + 1), true);
 			} else {
 				if (this.isCostDiamond) {
 					// A diamond-guaranteed upgrade needs both currencies and never rolls.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -54,14 +55,26 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void TheFightPointCountsCritAsAFractionLikeHit()
+	public void TheFightPointCountsCritAsAFractionLikeHitInAnyLocale()
 	{
-		Play.Fresh();
-		DyRole role = Tools.CalcRoleProperty(LocalDataService.GetDyRoleByStId(3));
-		Assert.Equal((20, 80f, 5f), (role.atk, role.hit, role.cri));
-		// Lilith at level 1, gun 1 (C) at level 0: atk 20 * 1.2 * 0.3 + def 23 * 0.2 + hp 153 * 0.2
-		// + cri 0.05 * 1000 * 0.1 + hit 0.8 * 1000 * 0.1 + 100 * 9 = 1027.4, times 10.
-		Assert.Equal(10274, role.fightpoint);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Play.Menu();
+			DyRole role = Tools.CalcRoleProperty(LocalDataService.GetDyRoleByStId(3));
+			Assert.Equal((20, 80f, 5f), (role.atk, role.hit, role.cri));
+			// Lilith at level 1, gun 1 (C) at level 0: atk 20 * 1.2 * 0.3 + def 23 * 0.2 + hp 153 * 0.2
+			// + cri 0.05 * 1000 * 0.1 + hit 0.8 * 1000 * 0.1 + 100 * 9 = 1027.4, times 10.
+			Assert.Equal(10274, role.fightpoint);
+			Player.Run("click Btn_Weapon");
+			Player.Run("wait 0.5");
+			Assert.Equal(("80%", "5%", "9922"), (Text("info/hit"), Text("info/cri"), Text("info/fightpoint")));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
