@@ -175,6 +175,10 @@ public static class Tools
             dyRole.hit = (float.Parse(hits[0], CultureInfo.InvariantCulture) + (float.Parse(hits[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(hits[2], CultureInfo.InvariantCulture)))) * 100;
             dyRole.cri = (float.Parse(cris[0], CultureInfo.InvariantCulture) + (float.Parse(cris[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(cris[2], CultureInfo.InvariantCulture)))) * 100;
         }
+        else
+        {
+            dyRole.atk = 0;
+        }
 
         // The literal string "null" marks an empty slot; a real null reference would throw here.
         if (!dyRole.equip1.Equals("null"))
@@ -224,9 +228,12 @@ public static class Tools
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
             int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
-            // Evasion comes only from slot 4; with the slot empty, dyRole.evd keeps its earlier
-            // value.
+            // Evasion comes only from slot 4; with the slot empty it is 0.
             dyRole.evd = value;
+        }
+        else
+        {
+            dyRole.evd = 0;
         }
 
         // 计算战力

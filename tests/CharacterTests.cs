@@ -78,6 +78,20 @@ public class CharacterTests
 	}
 
 	[Fact]
+	public void RecomputingAHeroWithoutAGunOrBootsKeepsNoOldAttackOrEvasion()
+	{
+		Play.Fresh();
+		DyRole role = LocalDataService.GetDyRoleByStId(3);
+		role.gun_id = 0;
+		role.equip2 = "26-1";
+		role.equip4 = "66-1";
+		Assert.Equal(8, Tools.CalcRoleProperty(role).atk);
+		Assert.Equal(8, Tools.CalcRoleProperty(role).atk);
+		role.equip4 = "null";
+		Assert.Equal(0, Tools.CalcRoleProperty(role).evd);
+	}
+
+	[Fact]
 	public void ReminderBadgesMarkWhatCanBeComposed()
 	{
 		Play.Menu(info => { info.coin = 300; Material(6, 5); Material(7, 5); });
