@@ -105,7 +105,7 @@ public class WeaponBackpack : MonoBehaviour
 	}
 	public void ReduceCoinb(int coin)
 	{
-		Coin += coin;
+		Coin -= coin;
 	}
 
 	public WeaponData this[Player_Type_Enum key]//字典可以根据key值直接获取value值（类型加一个武器）
