@@ -9,6 +9,7 @@ using System.Collections;
 public class NetworkRequestMask : MonoBehaviour 
 {
 	private float startTime ; 
+	private Coroutine timeOut ;
 
 	private void OnEnable()
 	{
@@ -29,7 +30,7 @@ public class NetworkRequestMask : MonoBehaviour
 		}
 		// The timeout restarts on every enable, so startTime is reset each time the mask is shown
 		// again.
-		StartCoroutine(TimeOut()) ; 
+		timeOut = StartCoroutine(TimeOut()) ; 
 	}
 	
 	private IEnumerator TimeOut()
@@ -71,7 +72,7 @@ public class NetworkRequestMask : MonoBehaviour
 			}
 		}
 
-		StopCoroutine(TimeOut()) ; 
+		StopCoroutine(timeOut) ; 
 	}
 
 	
