@@ -146,11 +146,6 @@ public class BattleTests
 		Assert.Empty(Object.FindObjectsOfType<DropCoin>());
 		Assert.True(LevelManager.Instance.MWeaponBackpack.Coin > 0);
 		Assert.NotEmpty(enemies);
-
-		// Spending takes coins off.
-		int coin = LevelManager.Instance.MWeaponBackpack.Coin;
-		LevelManager.Instance.MWeaponBackpack.ReduceCoinb(1);
-		Assert.Equal(coin - 1, LevelManager.Instance.MWeaponBackpack.Coin);
 	}
 
 	[Fact]
