@@ -389,14 +389,15 @@ public class EventUIManager : GameCtrlBase
 	public IEnumerator GainSignUpRewardFromNetWork(string index)
 	{
 		if (pkId.Split('|')[1].Equals("1") ||
-			UIManager.playerInfo.lastSignUpDay == System.DateTime.Now.Day)
+			UIManager.playerInfo.lastSignUpDay == System.DateTime.Now.Day ||
+			int.Parse(index) != 1 + UIManager.playerInfo.signUpDay % 7)
 		{
 			yield break;
 		}
 		
-		yield return StartCoroutine(WebService.GainSignUpReward());
-		
 		pkId = "0|1";
+		
+		yield return StartCoroutine(WebService.GainSignUpReward());
 		
 		GameAudioManager.PlayBGM("ui_reward");
 		

@@ -29,9 +29,13 @@ public class EventTests
 		Assert.Equal("金币x1000", Text("day1/signupInfo1"));
 		Assert.Null(Player.Find("EventPanel/signup/signedup"));
 
+		// A later day's button gives nothing today, and a second tap on today's before the answer gives nothing more.
+		Player.Run("click day3/3");
 		Player.Run("click day1/1");
-		Until(() => LocalDataService.GetPlayerInfo().signUpDay == 1);
-		Assert.Equal(3000, LocalDataService.GetPlayerInfo().coin);
+		Player.Run("click day1/1");
+		Until(() => LocalDataService.GetPlayerInfo().signUpDay >= 1);
+		var signed = LocalDataService.GetPlayerInfo();
+		Assert.Equal((3000, 100, 1), (signed.coin, signed.diamond, signed.signUpDay));
 		Assert.Null(Player.Find("day1/1"));
 		Assert.NotNull(Player.Find("day1/signupGain1"));
 
