@@ -16,6 +16,7 @@ public class RankUIManager : GameCtrlBase {
     private string[] subPanels = { "pvp", "fightpoint", "endless" };
     private string curPanel = string.Empty;
     private RankData myRankData;
+    private Coroutine listCoroutine;
 
     public static GameObject OpenRankUIPanel (GameObject parent, string _index, Action _onClose)
     {
@@ -63,6 +64,9 @@ public class RankUIManager : GameCtrlBase {
         // Clears the old rows and resets the clipped scroll position, so the new list starts at
         // the top.
         NGUITools.DestroyChildren(this["rankGrid"].target.transform);
+        if (listCoroutine != null)
+            StopCoroutine(listCoroutine);
+        myRankData = null;
 
         UIPanel panel = this["rankPanel"].target.GetComponent<UIPanel>();
         panel.transform.localPosition = Vector3.zero;
@@ -75,10 +79,10 @@ public class RankUIManager : GameCtrlBase {
                 ShowPVPList();
                 break;
             case "fightpoint":
-                StartCoroutine(ShowFightPointList());
+                listCoroutine = StartCoroutine(ShowFightPointList());
                 break;
             case "endless":
-                StartCoroutine(ShowEndlessList());
+                listCoroutine = StartCoroutine(ShowEndlessList());
                 break;
         }
 
@@ -93,10 +97,10 @@ public class RankUIManager : GameCtrlBase {
         this["myhead"].Set("head"+UIManager.playerInfo.head);
         this["myname"].Set(UIManager.playerInfo.teamname);
         // myRankData is only set when the current user appears in the loaded list. If they don't,
-        // it keeps its old value or stays null.
-        this["myrank"].Set(myRankData.rankNum);
+        // it stays null and "-" is shown.
+        this["myrank"].Set(myRankData == null ? "-" : myRankData.rankNum);
         this["myrankdelta"].Set("-");
-        this["mydata"].Set(myRankData.maxWave);
+        this["mydata"].Set(myRankData == null ? "-" : myRankData.maxWave);
         this["btn_gain"].Set(false);
         this["diamond"].Set("x200");
     }
@@ -119,8 +123,8 @@ public class RankUIManager : GameCtrlBase {
 
     IEnumerator ShowFightPointList ()
     {
-        // Waits for the server list of type 1 before building rows from rankData. Rows are added
-        // as children of the same grid, so a fast tab switch during the wait can mix lists.
+        // Waits for the server list of type 1 before building rows from rankData. A tab switch
+        // during the wait stops this coroutine, so lists never mix in the grid.
         yield return StartCoroutine(WebService.GetRankList(1));
 
         this["tag3label"].Set("战斗力");

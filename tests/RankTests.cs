@@ -102,4 +102,26 @@ public class RankTests
 		Player.Run("wait 0.5");
 		Assert.Equal("Tom & Jerry", Text(Player.Find("RankItem").transform, "name"));
 	}
+
+	[Fact]
+	public void ATabSwitchWhileAListLoadsShowsOnlyTheNewTabsList()
+	{
+		Play.Menu();
+		Player.Run("click Btn_Rank");
+		Player.Run("click RankPanel/Tabs/3");
+		Player.Run("wait 1");
+		Assert.Equal("最高层数", Player.Find("tag3label").GetComponent<UILabel>().text);
+		Assert.Single(Object.FindObjectsOfType<RankItemCtrl>());
+	}
+
+	[Fact]
+	public void OfflineTheListIsEmptyAndTheOwnRowShowsNoRank()
+	{
+		Play.Menu(info => WWW.hostAliases["gameapi.example"] = "127.0.0.1:1");
+		Player.Run("click Btn_Rank");
+		Player.Run("wait 1");
+		Assert.Empty(Object.FindObjectsOfType<RankItemCtrl>());
+		Assert.Equal("-", Text(Player.Find("my").transform, "myrank"));
+		Assert.Empty(Engine.Exceptions);
+	}
 }
