@@ -526,10 +526,9 @@ public class CharacterUIManager : GameCtrlBase {
 					}
 				}
 			}
-			// The reminder is only ever turned on here. Heroes that are locked or lack materials
-			// keep whatever state they had.
-			if(enough)
-				this ["char" + (i + 1) + "reminder"].target.gameObject.SetActive (true);
+			// Locked heroes keep whatever state they had. The others show it only while some slot
+			// can be upgraded.
+			this ["char" + (i + 1) + "reminder"].target.gameObject.SetActive (enough);
 		}
 	}
 	public void Show3DUI() {

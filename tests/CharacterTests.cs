@@ -99,6 +99,11 @@ public class CharacterTests
 		Assert.NotNull(Player.Find("equipbottom/1/reminder2"));
 		Assert.NotNull(Player.Find("CharacterPanel/Chars/3/char3reminder"));
 		Assert.Null(Player.Find("CharacterPanel/Chars/1/char1reminder"));
+
+		// The compose spends the materials and coin: the badges go.
+		Player.Run("click equipbottom/1");
+		Player.Run("click Equip1/upgrade/Btn_Compose");
+		Assert.Null(Player.Find("CharacterPanel/Chars/3/char3reminder"));
 	}
 
 	[Fact]
