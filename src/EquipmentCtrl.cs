@@ -302,6 +302,7 @@ public class EquipmentCtrl : GameCtrlBase {
 			// Reset before the possible auto-toggle below so the diamond option starts off on each
 			// refresh.
 			isCostDiamond = false;
+			this["confirmBg"].target.gameObject.SetActive (false);
 			this ["price_coin"].Set ("x" + stUpgrade.price);
 			if (stUpgrade.rate == 100) {
 				this ["extra"].target.gameObject.SetActive (false);
@@ -309,6 +310,7 @@ public class EquipmentCtrl : GameCtrlBase {
 			} else {
 				this ["extra"].target.gameObject.SetActive (true);
 				this ["price_diamond"].Set ("x" + stUpgrade.rate100price);
+				this ["rate"].Set (UIManager.playerInfo.vip ? "当前成功率:100%" : "当前成功率:" + stUpgrade.rate + "%");
 				// When the player can afford the guarantee it is switched on automatically;
 				// calling the toggle also plays the click sound.
 				if (stUpgrade.rate100price <= UIManager.playerInfo.diamond)

@@ -175,7 +175,7 @@ public class CharacterTests
 		Play.Menu(info =>
 		{
 			info.coin = 10000;
-			info.diamond = 100;
+			info.diamond = 15;
 			Material(6, 100); Material(7, 100);
 			Role(3, r => r.equip1 = "6-2");
 		});
@@ -183,9 +183,12 @@ public class CharacterTests
 		Player.Run("click equipbottom/1");
 		Player.Run("click Equip1/upgrade/Btn_Compose");
 		Assert.Equal("6-3", LocalDataService.GetDyRoleByStId(3).equip1);
-		Assert.Equal(85, LocalDataService.GetPlayerInfo().diamond);
+		Assert.Equal(0, LocalDataService.GetPlayerInfo().diamond);
 		var stars = Player.Find("equipbottom/1/stars2").GetComponentsInChildren<Transform>();
 		Assert.Equal(3, stars.Count(t => t.name == "Effect_Star(Clone)"));
+		// The next star's guarantee is out of reach: its box is clear and its own rate shows.
+		Assert.Null(Player.Find("Equip1/upgrade/extra/Btn_Diamond/confirmBg"));
+		Assert.Equal("当前成功率:90%", Text("Equip1/upgrade/rate"));
 	}
 
 	[Fact]
