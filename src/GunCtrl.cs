@@ -130,10 +130,7 @@ public class GunCtrl : GameCtrlBase
                 }
                 if (i == 9)
                 {
-                    if (UIManager.playerInfo.coin >= stUpgrade.price)
-                    {
-                        this["reminder"].target.gameObject.SetActive(true);
-                    }
+                    this["reminder"].target.gameObject.SetActive(UIManager.playerInfo.coin >= stUpgrade.price);
                 }
             }
         }

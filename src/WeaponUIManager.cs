@@ -50,8 +50,8 @@ public class WeaponUIManager : GameCtrlBase {
 	/// The order of uiComponents sets the sequence of refresh effects in ShowUIRefreshEffect.
 	/// </summary>
 	protected override void Init() {
-		this.uiComponents.Add (this ["name"].target.gameObject);
 		this.uiComponents.Add (this ["fightpoint"].target.gameObject);
+		this.uiComponents.Add (this ["name"].target.gameObject);
 		this.uiComponents.Add (this ["atk"].target.gameObject);
 		this.uiComponents.Add (this ["atkspeed"].target.gameObject);
 		this.uiComponents.Add (this ["cri"].target.gameObject);
@@ -253,7 +253,8 @@ public class WeaponUIManager : GameCtrlBase {
 					this ["rate100Price"].Set (this.curStGun.id % 8 != 0 ? (int)(this.stUpgrade.rate100price * Mathf.Pow (1.2f, this.curStGun.id % 8 - 1)) : (int)(this.stUpgrade.rate100price * Mathf.Pow (1.2f, 7))); 
 					this.ratePrice_Diamond = int.Parse(this ["rate100Price"].target.GetComponent<UILabel> ().text);
 					// CostDiamondToAddRate flips isCostDiamond rather than setting it. It turns
-					// the guarantee on here only because SelectGun resets the flag to false first.
+					// the guarantee on here only because SelectGun and OnStoreBackToWeapon reset the
+					// flag to false first.
 					if (this.ratePrice_Diamond <= UIManager.playerInfo.diamond) {
 						this.CostDiamondToAddRate ();
 					}
@@ -899,6 +900,12 @@ public class WeaponUIManager : GameCtrlBase {
 	public void OnStoreBackToWeapon() {
 		this.UpdateRoleReminderIcon ();
 		this.ShowMaterial ();
+		// The player's choice on the guarantee outlasts the store visit.
+		bool chosen = this.isCostDiamond;
+		this.isCostDiamond = false;
 		this.ShowWeaponInfo ();
+		if (this.isCostDiamond != chosen) {
+			this.CostDiamondToAddRate ();
+		}
 	}
 }
