@@ -396,10 +396,10 @@ public class CharacterUIManager : GameCtrlBase {
         if (isSkillPanel) {
 			ShowEquipmentInfo ();
 		}
-		// isDrag is cleared so that DragScrollViewCallBack uses the chosen index rather than the
-		// centred child. The callback then sets it back.
-		isDrag = false;
 		if (curEquipIndex != int.Parse (index)) {
+			// isDrag is cleared so that DragScrollViewCallBack uses the chosen index rather than the
+			// centred child. The callback then sets it back.
+			isDrag = false;
 			if(curEquipIndex != 0)
 				this ["bg" + (curEquipIndex + 1)].Set (Color.white);
 			curEquipIndex = int.Parse (index);
@@ -709,6 +709,7 @@ public class CharacterUIManager : GameCtrlBase {
 				// lastGainExpTimes.Count sets the loop bound, so AllRoles must keep the same
 				// length and order as at InitFreeExp.
 				AllRoles[i].lastGainExpCount ++;
+				maxGainExp [i] = Tools.CalcRoleLevelUpExp (AllRoles [i].level) / 2;
 				if (AllRoles [i].lastGainExpCount >= 60) {
 					AllRoles [i].lastGainExpCount = 0;
 					AllRoles [i].freeGainExp ++;
