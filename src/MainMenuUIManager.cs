@@ -118,7 +118,7 @@ public class MainMenuUIManager : GameCtrlBase
 		this["fightpoint"].Set(fight);
 		this["name"].Set(UIManager.playerInfo.teamname);
 		this["head"].Set("head" + UIManager.playerInfo.head);
-        this["endlessLock"].target.gameObject.SetActive(endlessTip);
+        this["endlessLock"].target.gameObject.SetActive(endlessTip && UIManager.playerInfo.guidestep != 0);
 
 		// UPDATE ROLE
 		NGUITools.DestroyChildren(this["RolePosition"].target.transform);
@@ -249,6 +249,8 @@ public class MainMenuUIManager : GameCtrlBase
                 tempRankData = RankUIManager.rankData[a];
             }
         }
+        if (tempRankData == null)
+            yield break;
         if (UIManager.playerInfo.fightPointRank > int.Parse(tempRankData.rankNum))
             isRemind = true;
         UIManager.playerInfo.fightPointRank = int.Parse(tempRankData.rankNum);
@@ -259,6 +261,7 @@ public class MainMenuUIManager : GameCtrlBase
             yield break;
         }
         yield return StartCoroutine(WebService.GetRankList(2));
+        tempRankData = null;
         for (int b = 0; b < RankUIManager.rankData.Count; b++)
         {
             if (RankUIManager.rankData[b].userId.Equals(UIManager.playerInfo.userid))
@@ -266,6 +269,8 @@ public class MainMenuUIManager : GameCtrlBase
                 tempRankData = RankUIManager.rankData[b];
             }
         }
+        if (tempRankData == null)
+            yield break;
         if (UIManager.playerInfo.endlessRank > int.Parse(tempRankData.rankNum))
             isRemind = true;
         UIManager.playerInfo.endlessRank = int.Parse(tempRankData.rankNum);
