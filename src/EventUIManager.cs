@@ -309,7 +309,7 @@ public class EventUIManager : GameCtrlBase
 		
 		this["signedup"].target.gameObject.SetActive(pkId.Split('|')[1].Equals("1"));
 		
-		if (UIManager.playerInfo.lastSignUpDay != System.DateTime.Now.Day
+		if (UIManager.playerInfo.lastSignUpDay != (System.DateTime.Now - System.DateTime.MinValue).Days
 			&& UIManager.playerInfo.signUpDay == 28)
 		{
 			UIManager.playerInfo.signUpDay = 0;
@@ -389,7 +389,7 @@ public class EventUIManager : GameCtrlBase
 	public IEnumerator GainSignUpRewardFromNetWork(string index)
 	{
 		if (pkId.Split('|')[1].Equals("1") ||
-			UIManager.playerInfo.lastSignUpDay == System.DateTime.Now.Day ||
+			UIManager.playerInfo.lastSignUpDay == (System.DateTime.Now - System.DateTime.MinValue).Days ||
 			int.Parse(index) != 1 + UIManager.playerInfo.signUpDay % 7)
 		{
 			yield break;
@@ -438,7 +438,7 @@ public class EventUIManager : GameCtrlBase
 			(1 + UIManager.playerInfo.signUpDay % 7)].target.gameObject.SetActive(false);
 		
 		UIManager.playerInfo.signUpDay += 1;
-		UIManager.playerInfo.lastSignUpDay = System.DateTime.Now.Day;
+		UIManager.playerInfo.lastSignUpDay = (System.DateTime.Now - System.DateTime.MinValue).Days;
 		
 		LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
 		

@@ -67,9 +67,9 @@ public class UIManager : GameCtrlBase
 		EventUIManager.indexs.Clear();
 
 		DateTime time	 = DateTime.Now;
-		if (time.Day != playerInfo.lastLoginDay)
+		if ((time - DateTime.MinValue).Days != playerInfo.lastLoginDay)
 		{
-			playerInfo.lastLoginDay = DateTime.Now.Day;
+			playerInfo.lastLoginDay = (time - DateTime.MinValue).Days;
 			playerInfo.isSignUped = false;
 			// 每日任务相关
 			playerInfo.missionPoint = 0;

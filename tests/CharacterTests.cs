@@ -19,7 +19,7 @@ public class CharacterTests
 	/// <summary>No daily reset today, and every hero's idle time counted from `ago` before now.</summary>
 	static void SameDay(PlayerInfo info, TimeSpan ago)
 	{
-		info.lastLoginDay = DateTime.Now.Day;
+		info.lastLoginDay = (DateTime.Now - DateTime.MinValue).Days;
 		foreach (DyRole role in LocalDataService.GetAllDyRoles())
 		{
 			role.lastGainExpTime = (DateTime.Now - ago).ToString();

@@ -75,7 +75,7 @@ public class EventTests
 	[Fact]
 	public void MissionPointsOpenTheRewardTiers()
 	{
-		Play.Menu(info => { info.lastLoginDay = DateTime.Now.Day; info.isRefreshMission = true; });
+		Play.Menu(info => { info.lastLoginDay = (DateTime.Now - DateTime.MinValue).Days; info.isRefreshMission = true; });
 		for (int id = 1; id <= 4; id++)
 		{
 			var row = LocalDataService.GetDyMissionById(id);

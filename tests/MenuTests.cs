@@ -118,7 +118,7 @@ public class MenuTests
 	{
 		Play.Menu(info =>
 		{
-			info.lastLoginDay = DateTime.Now.Day % 28 + 1;
+			info.lastLoginDay = (DateTime.Now - DateTime.MinValue).Days - 1;
 			info.isSignUped = true;
 			info.missionPoint = 40;
 			var purchase = LocalDataService.GetDyPurchaseById(2);
@@ -126,7 +126,7 @@ public class MenuTests
 			LocalDataService.UpdateDyPurchase(purchase);
 		});
 		var saved = LocalDataService.GetPlayerInfo();
-		Assert.Equal(DateTime.Now.Day, saved.lastLoginDay);
+		Assert.Equal((DateTime.Now - DateTime.MinValue).Days, saved.lastLoginDay);
 		Assert.False(saved.isSignUped);
 		Assert.Equal(0, saved.missionPoint);
 		Assert.Equal(3, LocalDataService.GetDyPurchaseById(2).count);
