@@ -900,12 +900,7 @@ public class WeaponUIManager : GameCtrlBase {
 	public void OnStoreBackToWeapon() {
 		this.UpdateRoleReminderIcon ();
 		this.ShowMaterial ();
-		// The player's choice on the guarantee outlasts the store visit.
-		bool chosen = this.isCostDiamond;
 		this.isCostDiamond = false;
 		this.ShowWeaponInfo ();
-		if (this.isCostDiamond != chosen) {
-			this.CostDiamondToAddRate ();
-		}
 	}
 }
