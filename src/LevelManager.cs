@@ -209,6 +209,10 @@ public class LevelManager : MonoBehaviour {
     /// </summary>
     private int canCreateCount;
 
+    /// <summary>
+    /// 已开始创建、还在出生延迟中的怪物数量
+    /// </summary>
+    private int creatingCount;
 
     /// <summary>
     /// 关卡模式总波数
@@ -376,10 +380,10 @@ public class LevelManager : MonoBehaviour {
                     createWait -= Time.deltaTime;
                 }
             }else if(hatchType == HATCH_TYPE_ENUM.hatch_type_wait) {
-                // The next wave or level starts only when the spawn quota is used up and every
-                // live enemy has been removed from the list. Destroyed enemies are pruned from the
-                // list at the bottom of Update.
-                if(canCreateCount == 0 && enemys.Count == 0) {
+                // The next wave or level starts only when the spawn quota is used up, no enemy is
+                // still in its spawn delay and every live enemy has been removed from the list.
+                // Destroyed enemies are pruned from the list at the bottom of Update.
+                if(canCreateCount == 0 && creatingCount == 0 && enemys.Count == 0) {
                     if(MPlayMode == PLAY_MODE_ENUM.play_mode_endless) {
                         hatchType = HATCH_TYPE_ENUM.hatch_type_next;
                     }else {
@@ -1008,6 +1012,7 @@ public class LevelManager : MonoBehaviour {
     /// </summary>
     private IEnumerator CreateEnemyById(Enemy_Type_Enum enemyType, bool flag) {
         int tempBossId = 0;
+        creatingCount++;
         if(flag) {
             Debug.Log("创建精英怪物:" + enemyType);
             MainGameUIManager.Instance.SwitchBossHp(true);
@@ -1037,6 +1042,7 @@ public class LevelManager : MonoBehaviour {
         // rerolled to a random type from 1 to 10, so it may differ from the air or ground spawn
         // point already chosen and from the name shown.
         yield return new WaitForSeconds(0.4f);
+        creatingCount--;
         if(flag) {
             if(MPlayMode == PLAY_MODE_ENUM.play_mode_endless) {
                 tempBossId = UnityEngine.Random.Range(1, 11);

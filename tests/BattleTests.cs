@@ -149,6 +149,24 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheNextWaveWaitsForTheEnemiesStillComingOut()
+	{
+		Stage1();
+		// Each enemy is shot down the frame after it comes out, so none is left when wave 1's last batch starts.
+		var wave1 = new System.Collections.Generic.HashSet<EnemyAIData>();
+		var seen = new System.Collections.Generic.List<EnemyAIData>();
+		for (int i = 0; i < 900 && LevelManager.Instance.currentBoCount == 1; i++)
+		{
+			foreach (var enemy in seen.Where(e => e != null && e.DataHp > 0))
+				enemy.GetComponent<ITakeDamage>().Damage(Hero.gameObject, 100000, 0, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
+			seen = LevelManager.Instance.enemys.ToList();
+			wave1.UnionWith(seen);
+			Player.Frames(1);
+		}
+		Assert.Equal(5, wave1.Count);
+	}
+
+	[Fact]
 	public void APickedUpGunWaitsOnTheWeaponButtonUntilTapped()
 	{
 		Stage1();
