@@ -75,7 +75,7 @@ public class LevelManager : MonoBehaviour {
                         Time.timeScale = 1f;
                     } ,() => {
                         Time.timeScale = 1f;
-                        m_GameState = Game_State_Enum.S_Over;
+                        GameState = Game_State_Enum.S_Over;
                         if(MPlayMode == PLAY_MODE_ENUM.play_mode_customs) {
                             UI_WindowEffects.Instance.ShowDefeated();
                         }
@@ -98,7 +98,7 @@ public class LevelManager : MonoBehaviour {
                         }
                     },() => {
                         Time.timeScale = 1f;
-                        m_GameState = Game_State_Enum.S_Over;
+                        GameState = Game_State_Enum.S_Over;
                         if(MPlayMode == PLAY_MODE_ENUM.play_mode_customs) {
                             UI_WindowEffects.Instance.ShowDefeated();
                         }
@@ -109,7 +109,7 @@ public class LevelManager : MonoBehaviour {
                 BeforeOverGame();
             }
             // This runs after every branch above. A Revive or Over callback that fires later still
-            // overwrites the state: ReviceAll sets Normal, and declining sets Over directly.
+            // overwrites the state: ReviceAll sets Normal, and declining sets Over.
             m_GameState = value;
         }
     }

@@ -178,6 +178,7 @@ public class CombatTests
 		Player.Run("click CloseBtn");
 		Assert.Equal(Game_State_Enum.S_Over, LevelManager.Instance.GameState);
 		Assert.NotNull(Player.Find("defeated"));
+		Assert.NotNull(Player.Find("red"));
 		Await("MainGameResultPanel");
 		Assert.Equal(Game_State_Enum.S_RealOver, LevelManager.Instance.GameState);
 		Assert.Null(Player.Find("defeated"));
