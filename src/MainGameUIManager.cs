@@ -960,15 +960,15 @@ public class MainGameUIManager : GameCtrlBase {
 
     int num = 0;
 
-    // Walks buff enum values 0..9 and gives slot b(i+1) its icon; slot order follows the enum, not
-    // which buffs are active.
+    // Walks buff enum values 0..9 and gives the next free slot b(num+1) the icon; only an active
+    // buff keeps it, by moving num on, so the active buffs fill b1..b(num) in enum order.
     for (int i = 0; i < 10; i++) {
       
       Buff_Type_Enum type = (Buff_Type_Enum)i;
 
       float data = LevelManager.Instance.MWeaponBackpack[type];
 
-      UISprite spirte = this["buffs"].target.gameObject.transform.Find("b" + (i + 1)).gameObject.GetComponent<UISprite>();
+      UISprite spirte = this["buffs"].target.gameObject.transform.Find("b" + (num + 1)).gameObject.GetComponent<UISprite>();
 
       string spriteName = string.Empty;
       if(type == Buff_Type_Enum.E_Accuracy) {
@@ -1001,10 +1001,8 @@ public class MainGameUIManager : GameCtrlBase {
       }
     }
 
-    // The first loop only counts active buffs; it does not record which slots they belong to.
-    // Slots b2..b10 are shown when their index is below that count, so with num=3 only b2 and b3
-    // are visible. Slot b1 is never toggled here.
-    for (int i = 1; i <= 9; i++) {
+    // Slots b1..b(num) are shown, the rest hidden: with num=3, b1, b2 and b3 are visible.
+    for (int i = 0; i <= 9; i++) {
       UISprite spirte = this["buffs"].target.gameObject.transform.Find("b" + (i + 1)).gameObject.GetComponent<UISprite>();
       if (i < num) {
         spirte.gameObject.SetActive(true);

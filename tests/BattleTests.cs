@@ -54,6 +54,18 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheBuffRowShowsTheActiveBuffsFromItsFirstSlot()
+	{
+		// Lilith's support buff is accuracy, Hanano's HP, and the bought buff 10 is the last of the buffs.
+		Stage1(info => info.buff10 = true);
+
+		Assert.Equal("buff4", Sprite("buffs/b1"));
+		Assert.Equal("buff5", Sprite("buffs/b2"));
+		Assert.Equal("buff2", Sprite("buffs/b3"));
+		Assert.Null(Player.Find("buffs/b4"));
+	}
+
+	[Fact]
 	public void HoldingTheJoystickMovesTheHero()
 	{
 		Stage1();
