@@ -38,6 +38,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 
     private Material normalMaterial;
     private Material slideMaterial;
+    // 受伤变红期间为 true，CheckSlideState 不把颜色改回白色
+    private bool isHurtRed = false;
 
     private float tempGravity = -0.1f;
 
@@ -895,7 +897,10 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
         {
             halo.gameObject.SetActive(false);
             this.skin.material = normalMaterial;
-            this.skin.sharedMaterial.color = Color.white;
+            if (!isHurtRed)
+            {
+                this.skin.sharedMaterial.color = Color.white;
+            }
         }
     }
 
@@ -1551,9 +1556,11 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
     private IEnumerator WaitForSkinChange(float at)
     {
         // Tints red for 0.5 s as hit feedback, then returns to white.
+        isHurtRed = true;
         skin.sharedMaterial.color = Color.red;
         yield return new WaitForSeconds(at);
         skin.sharedMaterial.color = Color.white;
+        isHurtRed = false;
     }
 
     #endregion

@@ -107,6 +107,11 @@ public class CombatTests
 		Assert.Null(Player.Find("EnemyFireBall(Clone)"));
 		Assert.Equal((hp - 40).ToString(), Text("Hero/curhp"));
 		Assert.Equal(new[] { "nor_4", "nor_0" }, Player.Find("FontCreate/FontNumber(Clone)").GetComponentsInChildren<UISprite>().Select(s => s.spriteName));
+		// She shows red for half a second.
+		Player.Run("frames 2");
+		Assert.Equal(Color.red, Hero.skin.sharedMaterial.color);
+		Player.Run("wait 0.6");
+		Assert.Equal(Color.white, Hero.skin.sharedMaterial.color);
 	}
 
 	[Fact]
