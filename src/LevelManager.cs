@@ -1038,14 +1038,13 @@ public class LevelManager : MonoBehaviour {
 
         Vector3 temp = new Vector3(tempPoint.x + UnityEngine.Random.Range(-1f, 1f), tempPoint.y, tempPoint.z + UnityEngine.Random.Range(-0.5f, 1.5f));
         MonoBehaviour.Instantiate(Resources.Load<GameObject>("Effects/Effect_EnemySpawn"), new Vector3(temp.x,0,temp.z), Quaternion.identity);
-        // The spawn effect plays for 0.4 seconds before the enemy appears. An endless boss is then
-        // rerolled to a random type from 1 to 10, so it may differ from the air or ground spawn
-        // point already chosen and from the name shown.
+        // The spawn effect plays for 0.4 seconds before the enemy appears. An endless boss keeps
+        // the type its name, air or ground spawn point and IsAir were chosen for above.
         yield return new WaitForSeconds(0.4f);
         creatingCount--;
         if(flag) {
             if(MPlayMode == PLAY_MODE_ENUM.play_mode_endless) {
-                tempBossId = UnityEngine.Random.Range(1, 11);
+                tempBossId = (int)enemyType;
             }
             enemyType = (Enemy_Type_Enum)tempBossId;
         }

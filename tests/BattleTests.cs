@@ -179,6 +179,30 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void AnEndlessBossIsTheKindItsNameAndSpawnPointWereChosenFor()
+	{
+		Endless();
+		// Two floors, each enemy shot down the frame after it comes out; each boss is checked as it comes.
+		var bosses = new System.Collections.Generic.HashSet<EnemyAIData>();
+		var seen = new System.Collections.Generic.List<EnemyAIData>();
+		for (int i = 0; i < 3600 && bosses.Count < 2; i++)
+		{
+			var boss = LevelManager.Instance.BossData;
+			if (boss != null && bosses.Add(boss))
+			{
+				var kind = (Enemy_Type_Enum)int.Parse(boss.name);
+				Assert.Equal(LevelManager.Instance.GetBossNameByEnemyType(kind), Text("namelabel"));
+				Assert.Equal(LevelManager.Instance.IsAir(kind), boss.IsAir);
+			}
+			foreach (var enemy in seen.Where(e => e != null && e.DataHp > 0))
+				enemy.GetComponent<ITakeDamage>().Damage(Hero.gameObject, 100000, 0, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
+			seen = LevelManager.Instance.enemys.ToList();
+			Player.Frames(1);
+		}
+		Assert.Equal(2, bosses.Count);
+	}
+
+	[Fact]
 	public void APickedUpGunWaitsOnTheWeaponButtonUntilTapped()
 	{
 		Stage1();

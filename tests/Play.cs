@@ -72,6 +72,20 @@ public static class Play
 		Player.Frames(2);
 	}
 
+	/// <summary>The endless tower's first floor started from the team setup (Lilith at level 10, which opens it), its first frames run.</summary>
+	public static void Endless()
+	{
+		Menu(info => info.sp = 99);
+		var lilith = LocalDataService.GetDyRoleByStId(3);
+		lilith.level = 10;
+		LocalDataService.UpdateDyRole(lilith);
+		Player.Run("click Btn_Endless");
+		Player.Run("click Btn_FirstFloor");
+		Player.Run("click ConfigurePanel/Btn_Start");
+		Reach("Shooting2D");
+		Player.Frames(2);
+	}
+
 	/// <summary>Sets how many of a material the save holds.</summary>
 	public static void Material(int id, int num)
 	{

@@ -152,17 +152,8 @@ public class ResultTests
 	[Fact]
 	public void AnEndlessRunSavesItsFloors()
 	{
-		Play.Menu(info => info.sp = 99);
-		// The tower opens once a hero reaches level 10.
-		var lilith = LocalDataService.GetDyRoleByStId(3);
-		lilith.level = 10;
-		LocalDataService.UpdateDyRole(lilith);
+		Endless();
 		int coin = LocalDataService.GetPlayerInfo().coin;
-		Player.Run("click Btn_Endless");
-		Player.Run("click Btn_FirstFloor");
-		Player.Run("click ConfigurePanel/Btn_Start");
-		Reach("Shooting2D");
-		Player.Frames(2);
 
 		// The team falls, as an enemy's hit does it, and the revive is declined.
 		PlayerControllerBase.curPlayer.GetComponent<ITakeDamage>().Damage(null, 100000, 100, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
