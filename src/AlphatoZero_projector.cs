@@ -9,6 +9,8 @@ public class AlphatoZero_projector : MonoBehaviour {
 	void Awake()
 	{
 		proj = this.GetComponent<Projector> ();
+		// A projector's material is the shared asset: each effect fades its own copy.
+		proj.material = new Material(proj.material);
 	}
 
 	void Update () 

@@ -272,6 +272,29 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void TwoProjectorFadesOnOneMaterialFadeEachOnItsOwnAndLeaveItAsItWas()
+	{
+		Fresh();
+		var material = new Material();
+		System.Func<Projector> fade = () =>
+		{
+			var go = new GameObject("fade");
+			var projector = go.AddComponent<Projector>();
+			projector.material = material;
+			go.AddComponent<AlphatoZero_projector>();
+			return projector;
+		};
+		var first = fade();
+		Player.Run("wait 0.5");
+		var second = fade();
+		Player.Run("frames 1");
+
+		Assert.InRange(first.material.color.a, 0.4f, 0.55f);
+		Assert.InRange(second.material.color.a, 0.9f, 1f);
+		Assert.Equal(1f, material.color.a);
+	}
+
+	[Fact]
 	public void TheTwoModeEnemysMeleeReachesOnlyAsFarAsItsMeleeLength()
 	{
 		Stage1();
