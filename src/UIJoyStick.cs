@@ -57,6 +57,8 @@ public class UIJoyStick : MonoBehaviour {
     {
         if (isDown)
         {
+            // A new press stops the 0.3 s clear of an earlier click, so it cannot end this hold.
+            StopAllCoroutines();
             Vector2 ray = UICamera.lastEventPosition;
             if (type == JOYSTICK_TYPE_ENUM.joystick_type_simple)
                 firstDownSimpleStick(ray);
@@ -79,7 +81,7 @@ public class UIJoyStick : MonoBehaviour {
         else if (type == JOYSTICK_TYPE_ENUM.joystick_type_follow)
             firstDownFollowJoyStick(ray);
 
-        // On PC the release can be missed, so the stick is cleared after 0.3 s.
+        // On PC the release can be missed, so the touch end is sent and the stick cleared after 0.3 s.
         if(isDownSelf)
         StartCoroutine(overClick(0.3f));
         
@@ -91,6 +93,8 @@ public class UIJoyStick : MonoBehaviour {
         isDownSelf = true;
 
         yield return new WaitForSeconds(time);
+        if (joyStickTouchEnd != null)
+            joyStickTouchEnd();
         clearAll();
 
     }

@@ -89,6 +89,44 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheTouchStickEndsWhatATapStartsAndKeepsAHoldThatFollowsIt()
+	{
+		Fresh();
+		// Its background centred on the screen's centre, where a tap on it lands.
+		var stick = Engine.BuildObject(@"{ ""name"": ""Stick"", ""layer"": ""UI"", ""components"": [ { ""type"": ""BoxCollider"" },
+			{ ""type"": ""UIJoyStick"", ""effectiveSize"": { ""minX"": -100, ""minY"": -100, ""maxX"": 100, ""maxY"": 100 } } ],
+			""children"": [ { ""name"": ""JoyStick"", ""components"": [ { ""type"": ""UISprite"", ""leftAnchor"": { ""absolute"": 540 },
+				""rightAnchor"": { ""absolute"": 740 }, ""bottomAnchor"": { ""absolute"": 260 }, ""topAnchor"": { ""absolute"": 460 } } ],
+				""children"": [ { ""name"": ""Item"", ""components"": [ { ""type"": ""UISprite"" } ] } ] } ] }");
+		var events = new System.Collections.Generic.List<string>();
+		UIJoyStick.JoyStickTouchMove move = (v, weight) => events.Add("move");
+		UIJoyStick.JoyStickTouchEnd end = () => events.Add("end");
+		UIJoyStick.joyStickTouchMove += move;
+		UIJoyStick.joyStickTouchEnd += end;
+		try
+		{
+			// A tap (press, release, click) moves the stick for 0.3 s, then ends.
+			Player.Run("click Stick");
+			Player.Run("wait 0.5");
+			Assert.Equal("end", events.Last());
+
+			// Pressed again 0.1 s after a tap and held, it still moves after those 0.3 s.
+			Player.Run("click Stick");
+			Player.Run("wait 0.1");
+			stick.SendMessage("OnPress", true);
+			Player.Run("wait 0.4");
+			events.Clear();
+			Player.Run("frames 1");
+			Assert.Equal(new[] { "move" }, events);
+		}
+		finally
+		{
+			UIJoyStick.joyStickTouchMove -= move;
+			UIJoyStick.joyStickTouchEnd -= end;
+		}
+	}
+
+	[Fact]
 	public void JumpLiftsTheHeroAndSheLandsAgain()
 	{
 		Stage1();
