@@ -326,7 +326,7 @@ public class MainGameUIManager : GameCtrlBase {
     }
 
     bool flag = type == 0 || type == 2;
-    if (flag) {
+    if (flag && PlayerControllerBase.curPlayer != null) {
       PlayerControllerBase.curPlayer.InputConAttack();
     }
   }
@@ -350,7 +350,9 @@ public class MainGameUIManager : GameCtrlBase {
       }
     } else {
       // A release sends a zero vector so the hero stops moving.
-      PlayerControllerBase.curPlayer.InputJoystick(Vector2.zero);
+      if(PlayerControllerBase.curPlayer != null) {
+        PlayerControllerBase.curPlayer.InputJoystick(Vector2.zero);
+      }
     }
   }
 
@@ -365,7 +367,9 @@ public class MainGameUIManager : GameCtrlBase {
     if (!LevelManager.Instance.CanInput) {
       return;
     }
-    PlayerControllerBase.curPlayer.InputJoystick(position);
+    if(PlayerControllerBase.curPlayer != null) {
+      PlayerControllerBase.curPlayer.InputJoystick(position);
+    }
   }
 
   /// <summary>
@@ -379,7 +383,9 @@ public class MainGameUIManager : GameCtrlBase {
     if (!LevelManager.Instance.CanInput) {
       return;
     }
-    PlayerControllerBase.curPlayer.InputJoystick(position);
+    if(PlayerControllerBase.curPlayer != null) {
+      PlayerControllerBase.curPlayer.InputJoystick(position);
+    }
   }
 
   /// <summary>
