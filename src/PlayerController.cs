@@ -552,7 +552,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
     public void Jump()
     {
         JumpEvent();
-        if (stateInfo.IsName(JumpState))
+        if (stateInfo.IsName(JumpState) || !m_ColliderButtom)
         {
             return;
         }
