@@ -6,8 +6,8 @@ using UnityEngine;
 
 public static class BattleScene
 {
-	// The stage maps SelectMap.ChooseLevel picks from (LevelManager: up to 10 endless, up to 12 customs).
-	const int MapCount = 12;
+	// The stage maps SelectMap.ChooseLevel picks from (LevelManager: up to 10 endless, up to 11 customs).
+	const int MapCount = 11;
 
 	// The hero's start point on every map; the camera rig is placed from it (CameraFollowNew keeps that offset).
 	static readonly Vector3 Start = new Vector3(30, 0, 0);

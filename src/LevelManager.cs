@@ -532,11 +532,11 @@ public class LevelManager : MonoBehaviour {
                 tempLevel++;
                 if(tempLevel > maxLevel) {
                     tempMaxLevel++;
-                    maxLevel = tempMaxLevel;
                     tempLevel = 1;
                     if(tempMaxLevel > 11) {
                         tempMaxLevel = 11;
                     }
+                    maxLevel = tempMaxLevel;
                 }
             } while(tempIndex < MCurrentLevel);
             Debug.Log("当前关卡:" + MCurrentLevel + " 选的关卡是:" + tempLevel);
