@@ -71,6 +71,7 @@ public class LevelManager : MonoBehaviour {
                 if(playerInfo.diamond >= 20) {
                     MessageBoxCtrl.ShowUp("是否花费20钻石复活?", () => {
                         playerInfo.diamond -= 20;
+                        LocalDataService.UpdatePlayerInfo(playerInfo);
                         ReviceAll();
                         Time.timeScale = 1f;
                     } ,() => {
@@ -83,7 +84,7 @@ public class LevelManager : MonoBehaviour {
                 }else {
                     // If the balance is under 20, the player is granted 50 diamonds, the grant is
                     // saved locally, and the whole party is revived. The 20-diamond branch above
-                    // deducts in memory only and never calls UpdatePlayerInfo.
+                    // saves its deduction the same way.
                     MessageBoxCtrl.ShowUp("点击赠送50钻石并复活？", () => {
                         playerInfo.diamond += 50;
                         LocalDataService.UpdatePlayerInfo(playerInfo);

@@ -152,6 +152,7 @@ public class CombatTests
 		Assert.Equal(Game_State_Enum.S_Normal, LevelManager.Instance.GameState);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(80, LevelManager.Instance.playerInfo.diamond);
+		Assert.Equal(80, LocalDataService.GetPlayerInfo().diamond);
 		Assert.Equal(Hero.DataMaxHp, Hero.DataHp);
 		Assert.Equal(Hero.DataMaxHp.ToString(), Text("Hero/curhp"));
 		Assert.NotNull(Player.Find("Lilith/dun"));
