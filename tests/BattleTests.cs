@@ -204,15 +204,7 @@ public class BattleTests
 		Stage1();
 		// Each enemy is shot down the frame after it comes out, so none is left when wave 1's last batch starts.
 		var wave1 = new System.Collections.Generic.HashSet<EnemyAIData>();
-		var seen = new System.Collections.Generic.List<EnemyAIData>();
-		for (int i = 0; i < 900 && LevelManager.Instance.currentBoCount == 1; i++)
-		{
-			foreach (var enemy in seen.Where(e => e != null && e.DataHp > 0))
-				enemy.GetComponent<ITakeDamage>().Damage(Hero.gameObject, 100000, 0, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
-			seen = LevelManager.Instance.enemys.ToList();
-			wave1.UnionWith(seen);
-			Player.Frames(1);
-		}
+		ShootDown(900, () => LevelManager.Instance.currentBoCount != 1, () => wave1.UnionWith(LevelManager.Instance.enemys));
 		Assert.Equal(5, wave1.Count);
 	}
 
@@ -222,8 +214,7 @@ public class BattleTests
 		Endless();
 		// Two floors, each enemy shot down the frame after it comes out; each boss is checked as it comes.
 		var bosses = new System.Collections.Generic.HashSet<EnemyAIData>();
-		var seen = new System.Collections.Generic.List<EnemyAIData>();
-		for (int i = 0; i < 3600 && bosses.Count < 2; i++)
+		ShootDown(3600, () => bosses.Count == 2, () =>
 		{
 			var boss = LevelManager.Instance.BossData;
 			if (boss != null && bosses.Add(boss))
@@ -232,11 +223,7 @@ public class BattleTests
 				Assert.Equal(LevelManager.Instance.GetBossNameByEnemyType(kind), Text("namelabel"));
 				Assert.Equal(LevelManager.Instance.IsAir(kind), boss.IsAir);
 			}
-			foreach (var enemy in seen.Where(e => e != null && e.DataHp > 0))
-				enemy.GetComponent<ITakeDamage>().Damage(Hero.gameObject, 100000, 0, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
-			seen = LevelManager.Instance.enemys.ToList();
-			Player.Frames(1);
-		}
+		});
 		Assert.Equal(2, bosses.Count);
 	}
 

@@ -196,14 +196,7 @@ public class CombatTests
 	{
 		Stage1();
 		// Every enemy that has come out is shot down, wave after wave.
-		var seen = new System.Collections.Generic.List<EnemyAIData>();
-		for (int i = 0; i < 6000 && LevelManager.Instance.GameState == Game_State_Enum.S_Normal; i++)
-		{
-			foreach (var enemy in seen.Where(e => e != null && e.DataHp > 0))
-				enemy.GetComponent<ITakeDamage>().Damage(Hero.gameObject, 100000, 100, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
-			seen = LevelManager.Instance.enemys.ToList();
-			Player.Frames(1);
-		}
+		ShootDown(6000, () => LevelManager.Instance.GameState != Game_State_Enum.S_Normal);
 
 		Assert.Equal(Game_State_Enum.S_Win, LevelManager.Instance.GameState);
 		Assert.Equal(LevelManager.Instance.allBoCount, LevelManager.Instance.currentBoCount);

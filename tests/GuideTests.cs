@@ -60,16 +60,7 @@ public class GuideTests
 	/// </summary>
 	static void ClearStage(string until = "MainGameResultPanel")
 	{
-		var seen = new System.Collections.Generic.List<EnemyAIData>();
-		for (int i = 0; i < 3600 && Player.Find(until) == null; i++)
-		{
-			// An enemy is hit from its second frame on, once it has started.
-			foreach (EnemyAIData enemy in seen)
-				if (enemy != null)
-					enemy.GetComponent<ITakeDamage>().Damage(Hero.gameObject, 100000, 0, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
-			seen = LevelManager.Instance.enemys.ToList();
-			Player.Frames(1);
-		}
+		Play.ShootDown(3600, () => Player.Find(until) != null);
 		Assert.NotNull(Player.Find(until));
 	}
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -84,6 +86,20 @@ public static class Play
 		Player.Run("click ConfigurePanel/Btn_Start");
 		Reach("Shooting2D");
 		Player.Frames(2);
+	}
+
+	/// <summary>Runs frames until done (at most `frames`), each enemy shot down from its second frame on, as a bullet does it; look sees each frame first.</summary>
+	public static void ShootDown(int frames, Func<bool> done, Action look = null)
+	{
+		var seen = new List<EnemyAIData>();
+		for (int i = 0; i < frames && !done(); i++)
+		{
+			look?.Invoke();
+			foreach (var enemy in seen.Where(e => e != null && e.DataHp > 0))
+				enemy.GetComponent<ITakeDamage>().Damage(PlayerControllerBase.curPlayer.gameObject, 100000, 100, DAMAGE_TYPE_ENUM.damage_type_normal, 0);
+			seen = LevelManager.Instance.enemys.ToList();
+			Player.Frames(1);
+		}
 	}
 
 	/// <summary>Sets how many of a material the save holds.</summary>

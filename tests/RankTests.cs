@@ -26,13 +26,19 @@ public class RankTests
 		WWW.hostAliases["gameapi.example"] = address;
 	}
 
-	[Fact]
-	public void ANewPlayerIsListedWithTheirOwnRowAndTheServerKeepsThemAcrossRuns()
+	/// <summary>A fresh save past the tutorial, with no team yet: the menu scene opens at the login panel.</summary>
+	static void PastTheGuide()
 	{
 		Play.Fresh();
 		var start = LocalDataService.GetPlayerInfo();
 		start.guidestep = 100;
 		LocalDataService.UpdatePlayerInfo(start);
+	}
+
+	[Fact]
+	public void ANewPlayerIsListedWithTheirOwnRowAndTheServerKeepsThemAcrossRuns()
+	{
+		PastTheGuide();
 		Play.MenuScene();
 		Player.Run("click Heads/3");
 		Player.Click(Player.Find("Btn_Confirm"));
@@ -70,10 +76,7 @@ public class RankTests
 	[Fact]
 	public void AReplyThatIsNotJsonOrHasANullFieldTakesTheMaskAwayAtOnce()
 	{
-		Play.Fresh();
-		var start = LocalDataService.GetPlayerInfo();
-		start.guidestep = 100;
-		LocalDataService.UpdatePlayerInfo(start);
+		PastTheGuide();
 		RankUIManager.rankData.Clear();
 		Serve("<html>502 Bad Gateway</html>");
 		Play.MenuScene();
