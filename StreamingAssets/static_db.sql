@@ -265,7 +265,7 @@ CREATE TABLE st_endless (
 --   character1id 3 (Lilith, the hero the tutorial picks, MainMenuUIManager.cs:184); slot 2 open and
 --   empty (0), slots 3-4 locked (-1) (ConfigureUIManager.cs:72, unlock prices :327).
 --   lastLoginDay / lastSignUpDay are day numbers, days since 0001-01-01 (UIManager.cs:70-73,
---   EventUIManager.cs:424); 0 matches no day, so the first start runs the daily reset.
+--   EventUIManager.cs:441); 0 matches no day, so the first start runs the daily reset.
 --   lastRestoreSpTime is parsed with Convert.ToDateTime (CommonUIManager.cs:99).
 --   totalFightPoint = fightpoint of the unlocked heroes 2 and 3 (MainMenuUIManager.cs:99-112).
 -- ---------------------------------------------------------------------------------------------
