@@ -2,7 +2,7 @@
 -- The SqliteDatabase stand-in runs this script once, inside one transaction, to create
 -- persistentDataPath/static_db.sqlite. So: no BEGIN/COMMIT here.
 --
--- One CREATE TABLE per [Table] class of src/LocalDataDAO.2.cs, columns and types from its
+-- One CREATE TABLE per [Table] class of src/LocalDataService.cs, columns and types from its
 -- [Column] attributes. "id INTEGER PRIMARY KEY": the game's inserts omit id and let the database
 -- give the next one. The DAO writes every value quoted as text; the column types turn numbers back
 -- into numbers. Bools are stored as the text 'True'/'False' (what bool.ToString() writes and
