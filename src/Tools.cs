@@ -169,11 +169,11 @@ public static class Tools
             roleLevel = dyData.level;
             // Gun stat strings are "base,factor,exponent": base + factor * level^exponent, e.g.
             // "10,2,1" at level 5 gives 20.
-            dyRole.atk = (int)(float.Parse(atks[0], CultureInfo.InvariantCulture) + (float.Parse(atks[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(atks[2], CultureInfo.InvariantCulture))));
+            dyRole.atk = (int)(float.Parse(atks[0], CultureInfo.InvariantCulture) + (float.Parse(atks[1], CultureInfo.InvariantCulture) * Mathf.Pow(dyData.level, float.Parse(atks[2], CultureInfo.InvariantCulture))));
             // Hit and crit are stored multiplied by 100; the fight point call divides both back by
             // 100.
-            dyRole.hit = (float.Parse(hits[0], CultureInfo.InvariantCulture) + (float.Parse(hits[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(hits[2], CultureInfo.InvariantCulture)))) * 100;
-            dyRole.cri = (float.Parse(cris[0], CultureInfo.InvariantCulture) + (float.Parse(cris[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)dyData.level, float.Parse(cris[2], CultureInfo.InvariantCulture)))) * 100;
+            dyRole.hit = (float.Parse(hits[0], CultureInfo.InvariantCulture) + (float.Parse(hits[1], CultureInfo.InvariantCulture) * Mathf.Pow(dyData.level, float.Parse(hits[2], CultureInfo.InvariantCulture)))) * 100;
+            dyRole.cri = (float.Parse(cris[0], CultureInfo.InvariantCulture) + (float.Parse(cris[1], CultureInfo.InvariantCulture) * Mathf.Pow(dyData.level, float.Parse(cris[2], CultureInfo.InvariantCulture)))) * 100;
         }
         else
         {
@@ -188,14 +188,14 @@ public static class Tools
             string[] equips = dyRole.equip1.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // HP is 150 + 3 * roleLevel^2 plus the slot 1 bonus, e.g. level 10 with no gear gives
             // 450.
-            dyRole.hp = (int)(150 + 3 * Mathf.Pow((float)dyRole.level, 2) + value);
+            dyRole.hp = (int)(150 + 3 * Mathf.Pow(dyRole.level, 2) + value);
         }
         else
         {
-            dyRole.hp = (int)(150 + 3 * Mathf.Pow((float)dyRole.level, 2));
+            dyRole.hp = (int)(150 + 3 * Mathf.Pow(dyRole.level, 2));
         }
 
         if (!dyRole.equip2.Equals("null"))
@@ -203,7 +203,7 @@ public static class Tools
             string[] equips = dyRole.equip2.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // Slot 2 adds to the gun attack computed above, so the gun block must run first.
             dyRole.atk = dyRole.atk + value;
         }
@@ -213,13 +213,13 @@ public static class Tools
             string[] equips = dyRole.equip3.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // Defence is 20 + 3 * roleLevel^0.4 plus the slot 3 bonus.
-            dyRole.def = (int)(20 + 3 * Mathf.Pow((float)dyRole.level, 0.4f) + value);
+            dyRole.def = (int)(20 + 3 * Mathf.Pow(dyRole.level, 0.4f) + value);
         }
         else
         {
-            dyRole.def = (int)(20 + 3 * Mathf.Pow((float)dyRole.level, 0.4f));
+            dyRole.def = (int)(20 + 3 * Mathf.Pow(dyRole.level, 0.4f));
         }
 
         if (!dyRole.equip4.Equals("null"))
@@ -227,7 +227,7 @@ public static class Tools
             string[] equips = dyRole.equip4.Split('-');
             StEquipment equip = LocalDataService.GetStEquipmentById(int.Parse(equips[0]));
             string[] values = equip.property.Split(',');
-            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow((float)int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
+            int value = (int)(float.Parse(values[0], CultureInfo.InvariantCulture) + (float.Parse(values[1], CultureInfo.InvariantCulture) * Mathf.Pow(int.Parse(equips[1]), float.Parse(values[2], CultureInfo.InvariantCulture))));
             // Evasion comes only from slot 4; with the slot empty it is 0.
             dyRole.evd = value;
         }
@@ -246,7 +246,7 @@ public static class Tools
     public static int CalcRoleLevelUpExp(int level)
     {
         // 公式 y=x^2 -2x+60
-        return (int)Mathf.Pow((float)level, 2) - 2 * level + 60;
+        return (int)Mathf.Pow(level, 2) - 2 * level + 60;
     }
 
     /// <summary>
