@@ -1140,9 +1140,9 @@ public class LocalDataService : MonoBehaviour{
 	}//end method
 
 	/// DyMaterial Object ....
-	public static DyMaterial GetDyMaterialByStId (int id)
+	public static DyMaterial GetDyMaterialByStId (int stId)
 	{
-		return LocalDataDAO.GetDyMaterialByStId<DyMaterial>(id);
+		return LocalDataDAO.GetDyMaterialByStId<DyMaterial>(stId);
 	}//end method
 
 	public static void UpdateDyMaterial(DyMaterial dyMaterial)
