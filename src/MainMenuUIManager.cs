@@ -605,66 +605,64 @@ public class MainMenuUIManager : GameCtrlBase
         }
     }
 
-	private static System.Action si;
+	private static System.Action onCharacterPanelClose;
 	public void OpenCharacterPanel()
 	{
         GameAudioManager.PlayBGM("ui_click");
         GameObject parentPanel = UIManager.uiRoot;
-		if (si == null)
+		if (onCharacterPanelClose == null)
 		{
-			si = delegate ()
+			onCharacterPanelClose = delegate ()
 			{
 				GameObject curPanel = OpenMainMenuPanel(UIManager.uiRoot);
 				UIManager.ChangePanel(curPanel);
 			};
 		}
-		GameObject go = CharacterUIManager.OpenCharacterPanel(parentPanel, si);
+		GameObject go = CharacterUIManager.OpenCharacterPanel(parentPanel, onCharacterPanelClose);
 
 		UIManager.ChangePanel(go);
 		this.Close();
 	}
 
-    private static System.Action sj;
+    private static System.Action onWeaponPanelClose;
     public void OpenWeaponPanel()
 	{
         GameAudioManager.PlayBGM("ui_click");
         GameObject parentPanel = UIManager.uiRoot;
-		string unlockGunId = UIManager.playerInfo.character1id.ToString();
-		if (sj == null)
+		if (onWeaponPanelClose == null)
 		{
-			sj = delegate ()
+			onWeaponPanelClose = delegate ()
 			{
 				GameObject curPanel = OpenMainMenuPanel(UIManager.uiRoot);
 				UIManager.ChangePanel(curPanel);
 			};
 		}
-		GameObject go = WeaponUIManager.OpenWeaponPanel(parentPanel, unlockGunId, sj);
+		GameObject go = WeaponUIManager.OpenWeaponPanel(parentPanel, UIManager.playerInfo.character1id.ToString(), onWeaponPanelClose);
 
 		UIManager.ChangePanel(go);
 		this.Close();
 	}
 
-    private static System.Action sk;
+    private static System.Action onRankPanelClose;
     public void OpenRankUIPanel()
     {
         GameAudioManager.PlayBGM("ui_click");
         GameObject parentPanel = UIManager.uiRoot;
-        string unlockGunId = string.Empty;
-        if (sk == null)
+        if (onRankPanelClose == null)
         {
-            sk = delegate ()
+            onRankPanelClose = delegate ()
             {
                 GameObject curPanel = OpenMainMenuPanel(UIManager.uiRoot);
                 UIManager.ChangePanel(curPanel);
             };
         }
-        GameObject go = RankUIManager.OpenRankUIPanel(parentPanel, unlockGunId, sk);
+        GameObject go = RankUIManager.OpenRankUIPanel(parentPanel, string.Empty, onRankPanelClose);
 
         UIManager.ChangePanel(go);
         this.Close();
     }
 
-    private static System.Action sl;
+    private static System.Action onEventPanelClose;
     public void OpenEventUI(string name)
 	{
 		string tempState;
@@ -684,16 +682,15 @@ public class MainMenuUIManager : GameCtrlBase
 		}
         GameAudioManager.PlayBGM("ui_click");
         GameObject parentPanel = UIManager.uiRoot;
-		string unlockGunId = tempState;
-		if (sl == null)
+		if (onEventPanelClose == null)
 		{
-			sl = delegate ()
+			onEventPanelClose = delegate ()
 			{
 				GameObject curPanel = OpenMainMenuPanel(UIManager.uiRoot);
 				UIManager.ChangePanel(curPanel);
 			};
 		}
-		GameObject go = EventUIManager.OpenEventUI(parentPanel, unlockGunId, sl);
+		GameObject go = EventUIManager.OpenEventUI(parentPanel, tempState, onEventPanelClose);
 
 		UIManager.ChangePanel(go, false);
 		this.Close();
@@ -709,46 +706,45 @@ public class MainMenuUIManager : GameCtrlBase
         });
 	}
 
-	private static System.Action sm;
+	private static System.Action onStorePanelClose;
 	public void OpenStoreUI()
 	{
         GameAudioManager.PlayBGM("ui_click");
         GameObject parentPanel = UIManager.uiRoot;
-		string unlockGunId = "1";
-		if (sm == null)
+		if (onStorePanelClose == null)
 		{
-			sm = delegate ()
+			onStorePanelClose = delegate ()
 			{
 				GameObject curPanel = OpenMainMenuPanel(UIManager.uiRoot);
 				UIManager.ChangePanel(curPanel);
 			};
 		}
-		GameObject go = StoreUIManager.OpenStoreUI(parentPanel, unlockGunId, sm);
+		GameObject go = StoreUIManager.OpenStoreUI(parentPanel, "1", onStorePanelClose);
 
 		UIManager.ChangePanel(go);
 		this.Close();
 	}
 
-	private static System.Action sn;
+	private static System.Action onMapPanelClose;
 	public void OpenMapUI()
 	{
         GameAudioManager.PlayBGM("ui_map");
         GameObject parentPanel = UIManager.uiRoot;
-		if (sn == null)
+		if (onMapPanelClose == null)
 		{
-			sn = delegate ()
+			onMapPanelClose = delegate ()
 			{
 				GameObject curPanel = OpenMainMenuPanel(UIManager.uiRoot);
 				UIManager.ChangePanel(curPanel);
 			};
 		}
-		GameObject go = MapUIManager.OpenMapUI(parentPanel, sn);
+		GameObject go = MapUIManager.OpenMapUI(parentPanel, onMapPanelClose);
 
 		UIManager.ChangePanel(go);
 		this.Close();
 	}
 
-	private static System.Action so;
+	private static System.Action onEndlessPanelClose;
 	public void OpenEndlessUI()
 	{
 		DyRole[] rolesArray = LocalDataService.GetAllDyRoles();
@@ -756,15 +752,15 @@ public class MainMenuUIManager : GameCtrlBase
 		{
             GameAudioManager.PlayBGM("ui_map");
             GameObject parentPanel = UIManager.uiRoot;
-            if (so == null)
+            if (onEndlessPanelClose == null)
             {
-                so = delegate ()
+                onEndlessPanelClose = delegate ()
                 {
                     GameObject curPanel = OpenMainMenuPanel(UIManager.uiRoot);
                     UIManager.ChangePanel(curPanel);
                 };
             }
-            GameObject go = EndlessUIManager.OpenEndlessUI(parentPanel, so);
+            GameObject go = EndlessUIManager.OpenEndlessUI(parentPanel, onEndlessPanelClose);
 
             UIManager.ChangePanel(go);
             this.Close();
