@@ -63,7 +63,7 @@ public class CharacterUIManager : GameCtrlBase {
 	private StGun curStGun;
 	private DyGun curDyGun;
 	public static List<GameObject> equips = new List<GameObject>();
-	private string[] temp;
+	private string[] equipParts;
 	private GameObject skillPose1;
 	private GameObject skillPose2;
 	public static UIPlayerCtrl curRole = null;
@@ -237,18 +237,18 @@ public class CharacterUIManager : GameCtrlBase {
 					}
 				}
 				bool enough = false;
-				temp = equipInfo.Split ('-');
+				equipParts = equipInfo.Split ('-');
 				// Equipment info is "id-stars", with stars 1 to 5. Each id%5 group maps to a tier
 				// 1..5, where a multiple of 5 means tier 5. This finds the next upgrade: one more
 				// star, or at 5 stars the next tier at 1 star, or "max" at tier 5 with 5 stars.
 				// For example "13-5" gives "4-1" and "10-2" gives "5-3".
-				if(int.Parse(temp[0]) % 5 != 0 && int.Parse(temp[1]) != 5) {
-					action = (int.Parse(temp[0]) % 5) + "-" + (int.Parse(temp[1]) + 1);
-				} else if(int.Parse(temp[0]) % 5 != 0 && int.Parse(temp[1]) == 5) {
-					action = ((int.Parse(temp[0]) % 5) + 1) + "-1";
-				} else if(int.Parse(temp[0]) % 5 == 0 && int.Parse(temp[1]) != 5) {
-					action = "5" + "-" + (int.Parse(temp[1]) + 1);
-				} else if(int.Parse(temp[0]) % 5 == 0 && int.Parse(temp[1]) == 5) {
+				if(int.Parse(equipParts[0]) % 5 != 0 && int.Parse(equipParts[1]) != 5) {
+					action = (int.Parse(equipParts[0]) % 5) + "-" + (int.Parse(equipParts[1]) + 1);
+				} else if(int.Parse(equipParts[0]) % 5 != 0 && int.Parse(equipParts[1]) == 5) {
+					action = ((int.Parse(equipParts[0]) % 5) + 1) + "-1";
+				} else if(int.Parse(equipParts[0]) % 5 == 0 && int.Parse(equipParts[1]) != 5) {
+					action = "5" + "-" + (int.Parse(equipParts[1]) + 1);
+				} else if(int.Parse(equipParts[0]) % 5 == 0 && int.Parse(equipParts[1]) == 5) {
 					action = "max";
 				}
 				if(tInfo.Equals("null")) {
@@ -263,11 +263,11 @@ public class CharacterUIManager : GameCtrlBase {
 							// When the tier goes up, the recipe is listed under the next id
 							// (id+1). Otherwise it is listed under the current id.
 							if (action.Split ('-') [1].Equals ("1") && !tInfo.Equals("null")) {
-								if (int.Parse (actionIDs [k]) == int.Parse (temp [0]) + 1) {
+								if (int.Parse (actionIDs [k]) == int.Parse (equipParts [0]) + 1) {
 									stUpgrade = stUpgrades [j];
 									break;
 								}
-							} else if (int.Parse (actionIDs [k]) == int.Parse (temp [0])) {
+							} else if (int.Parse (actionIDs [k]) == int.Parse (equipParts [0])) {
 								stUpgrade = stUpgrades [j];
 								break;
 							}
@@ -304,9 +304,9 @@ public class CharacterUIManager : GameCtrlBase {
 				else
 					this ["reminder" + (i + 1)].target.gameObject.SetActive (false);
 				if (!equipInfos[i - 1].Equals("null")) {
-					// temp still holds the id and stars parsed above.
-					StEquipment stEquipment = LocalDataService.GetStEquipmentById(int.Parse (temp[0]));
-					this ["icon" + (i + 1)].Set ("equipment" + temp[0]);
+					// equipParts still holds the id and stars parsed above.
+					StEquipment stEquipment = LocalDataService.GetStEquipmentById(int.Parse (equipParts[0]));
+					this ["icon" + (i + 1)].Set ("equipment" + equipParts[0]);
 					this ["label" + (i + 1)].target.gameObject.SetActive (false);
 					switch (stEquipment.quality) {
 					case "D":
@@ -327,7 +327,7 @@ public class CharacterUIManager : GameCtrlBase {
 					}
 					this ["stars" + (i + 1)].target.gameObject.SetActive (true);
 					for (int j = 0; j < stars[i - 1].Length; j++) {
-						if (j >= int.Parse (temp [1])) {
+						if (j >= int.Parse (equipParts [1])) {
 							stars [i - 1] [j].gameObject.SetActive (false);
 						} else {
 							stars [i - 1] [j].gameObject.SetActive (true);

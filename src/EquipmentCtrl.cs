@@ -24,7 +24,7 @@ public class EquipmentCtrl : GameCtrlBase {
 	private bool isCostDiamond;
 	private Action<DyRole, string> onComposeSuccess;
 	private Action onComposeFailed;
-	private string[] temp;
+	private string[] equipParts;
 
 	public static GameObject OpenEquipmentCtrl (GameObject _parent, int index, DyRole _dyRole, string _equipmentInfo, Action<DyRole, string> _onComposeSuccess, Action _onComposeFailed, GameObject effectParent) {
 		GameObject equipCtrl = NGUITools.AddChild (_parent, Resources.Load<GameObject> ("UIPrefabs/Character/EquipCtrl"));
@@ -95,8 +95,8 @@ public class EquipmentCtrl : GameCtrlBase {
 			}
 		} //if compose <role, equip> is-mean equip is null
 
-		temp = equipmentInfo.Split ('-');
-		stEquipment = LocalDataService.GetStEquipmentById (int.Parse (temp [0]));
+		equipParts = equipmentInfo.Split ('-');
+		stEquipment = LocalDataService.GetStEquipmentById (int.Parse (equipParts [0]));
 
 		this["name"].Set (stEquipment.name);
 		this["icon"].Set ("equipment" + stEquipment.id);
@@ -119,17 +119,17 @@ public class EquipmentCtrl : GameCtrlBase {
 		} //switch stEquipment.quality
 
 		for (int i = 1; i <= 5; i++) {
-			if (i <= int.Parse (temp [1])) {
+			if (i <= int.Parse (equipParts [1])) {
 				this["star" + i].Set (Color.white);
 			} else {
 				this["star" + i].Set (new Color(53f / 255f, 16f / 255f, 0f));
 			}
 		} //for 1-5 star
 
-		string[] temp1 = stEquipment.property.Split (',');
+		string[] propertyParts = stEquipment.property.Split (',');
 		// Stat value is base + growth * star^exponent, from the three comma-separated parts of
 		// property; e.g. "100,20,1" at star 3 gives 100 + 20*3 = 160, truncated to int.
-		int propertyNum = (int)(float.Parse(temp1 [0], CultureInfo.InvariantCulture) + float.Parse(temp1 [1], CultureInfo.InvariantCulture) * Mathf.Pow (int.Parse (temp [1]), float.Parse(temp1 [2], CultureInfo.InvariantCulture)));
+		int propertyNum = (int)(float.Parse(propertyParts [0], CultureInfo.InvariantCulture) + float.Parse(propertyParts [1], CultureInfo.InvariantCulture) * Mathf.Pow (int.Parse (equipParts [1]), float.Parse(propertyParts [2], CultureInfo.InvariantCulture)));
 		this["propertyNum"].Set (propertyNum);
 		if (stEquipment.propertyType.Equals ("evd"))
 			this["propertyPlusNum"].Set (propertyNum + "%");
@@ -140,19 +140,19 @@ public class EquipmentCtrl : GameCtrlBase {
 		StEquipment nextStEquipment;
 		// At star 5 on an id not divisible by 5, the next step is the next id at star 1, so
 		// preview uses id+1; otherwise the same id at star+1.
-		if (int.Parse (temp [1]) == 5 && int.Parse (temp [0]) % 5 != 0) {
-			nextStEquipment = LocalDataService.GetStEquipmentById (int.Parse (temp [0]) + 1);
+		if (int.Parse (equipParts [1]) == 5 && int.Parse (equipParts [0]) % 5 != 0) {
+			nextStEquipment = LocalDataService.GetStEquipmentById (int.Parse (equipParts [0]) + 1);
 		} else {
-			nextStEquipment = LocalDataService.GetStEquipmentById (int.Parse (temp [0]));
+			nextStEquipment = LocalDataService.GetStEquipmentById (int.Parse (equipParts [0]));
 		}
-		string[] temp2 = nextStEquipment.property.Split (',');
+		string[] nextPropertyParts = nextStEquipment.property.Split (',');
 		int nextPropertyNum;
-		if(int.Parse (temp [1]) == 5 && int.Parse (temp [0]) % 5 != 0) {
+		if(int.Parse (equipParts [1]) == 5 && int.Parse (equipParts [0]) % 5 != 0) {
 			// Star 1 of the next-tier item, so the power term is 1^exponent and the preview equals
 			// base + growth.
-			nextPropertyNum = (int)(float.Parse(temp2 [0], CultureInfo.InvariantCulture) + float.Parse(temp2 [1], CultureInfo.InvariantCulture) * Mathf.Pow (1, float.Parse(temp2 [2], CultureInfo.InvariantCulture)));
+			nextPropertyNum = (int)(float.Parse(nextPropertyParts [0], CultureInfo.InvariantCulture) + float.Parse(nextPropertyParts [1], CultureInfo.InvariantCulture) * Mathf.Pow (1, float.Parse(nextPropertyParts [2], CultureInfo.InvariantCulture)));
 		} else {
-			nextPropertyNum = (int)(float.Parse(temp2 [0], CultureInfo.InvariantCulture) + float.Parse(temp2 [1], CultureInfo.InvariantCulture) * Mathf.Pow (int.Parse (temp [1]) + 1, float.Parse(temp2 [2], CultureInfo.InvariantCulture)));
+			nextPropertyNum = (int)(float.Parse(nextPropertyParts [0], CultureInfo.InvariantCulture) + float.Parse(nextPropertyParts [1], CultureInfo.InvariantCulture) * Mathf.Pow (int.Parse (equipParts [1]) + 1, float.Parse(nextPropertyParts [2], CultureInfo.InvariantCulture)));
 		}
 			
 		switch (stEquipment.propertyType) {
@@ -186,13 +186,13 @@ public class EquipmentCtrl : GameCtrlBase {
 		} //get property 
 
 		//1-mean not change quality only change star
-		if(int.Parse (temp [0]) % 5 != 0 && int.Parse (temp [1]) != 5) {
-			action = (int.Parse (temp [0]) % 5) + "-" + (int.Parse (temp [1]) + 1);
-		} else if(int.Parse (temp [0]) % 5 != 0 && int.Parse (temp [1]) == 5) {
-			action = (int.Parse (temp [0]) % 5 + 1) + "-1";
-		} else if(int.Parse (temp [0]) % 5 == 0 && int.Parse (temp [1]) != 5) {
-			action = "5" + "-" + (int.Parse (temp [1]) + 1);
-		} else if(int.Parse (temp [0]) % 5 == 0 && int.Parse (temp [1]) == 5) {
+		if(int.Parse (equipParts [0]) % 5 != 0 && int.Parse (equipParts [1]) != 5) {
+			action = (int.Parse (equipParts [0]) % 5) + "-" + (int.Parse (equipParts [1]) + 1);
+		} else if(int.Parse (equipParts [0]) % 5 != 0 && int.Parse (equipParts [1]) == 5) {
+			action = (int.Parse (equipParts [0]) % 5 + 1) + "-1";
+		} else if(int.Parse (equipParts [0]) % 5 == 0 && int.Parse (equipParts [1]) != 5) {
+			action = "5" + "-" + (int.Parse (equipParts [1]) + 1);
+		} else if(int.Parse (equipParts [0]) % 5 == 0 && int.Parse (equipParts [1]) == 5) {
 			action = "max";
 		}
 
@@ -210,14 +210,14 @@ public class EquipmentCtrl : GameCtrlBase {
 				string[] equipIds = stUpgradeArr [i].actionIDs.Split (',');
 				for (int j = 0; j < equipIds.Length; j++) {
 					// For a tier step ("x-1") on an owned item the recipe is listed under the
-					// target id, temp[0]+1; otherwise under the current id. If no recipe matches,
+					// target id, equipParts[0]+1; otherwise under the current id. If no recipe matches,
 					// stUpgrade stays null and the material reads below throw.
 					if (action.Split ('-') [1].Equals ("1") && !oldequipmentInfo.Equals ("null")) {  //is-mean action like 7-1 | 13-1
-						if (int.Parse (equipIds [j]) == int.Parse (temp [0]) + 1) {  //if the action equip index equal upgrade equip index
+						if (int.Parse (equipIds [j]) == int.Parse (equipParts [0]) + 1) {  //if the action equip index equal upgrade equip index
 							stUpgrade = stUpgradeArr [i];
 							break;
 						}
-					} else if (int.Parse (equipIds [j]) == int.Parse (temp [0])) {  //if the action equip index equal upgrade equip index
+					} else if (int.Parse (equipIds [j]) == int.Parse (equipParts [0])) {  //if the action equip index equal upgrade equip index
 						stUpgrade = stUpgradeArr [i];
 						break;
 					}
@@ -544,9 +544,9 @@ public class EquipmentCtrl : GameCtrlBase {
 
 		// Reads the new equipmentInfo set just before OnComposeSuccess, so the stars lit match the
 		// new level.
-		temp = equipmentInfo.Split ('-');
+		equipParts = equipmentInfo.Split ('-');
 		for (int i = 1; i <= 5; i++) {
-			if (i <= int.Parse (temp [1])) {
+			if (i <= int.Parse (equipParts [1])) {
 				StartCoroutine (UIEffectManager.ShowStarEffect (this ["star" + i].target.gameObject, Vector3.zero));
 			}
 		}
