@@ -11,7 +11,7 @@ public class EventUIManager : GameCtrlBase
 	public static string pkId = string.Empty;
 	
 	private int curPanelIndex;
-	private int tempIndex;
+	private int reachedRewardCount;
 	
 	private readonly string[] subPanels = new[]{ "reward", "signup", "mission", "notice" };
 	private string curPanel = string.Empty;
@@ -489,20 +489,20 @@ public class EventUIManager : GameCtrlBase
 			this["missionPoint" + (i + 1)].Set(stMission.point);
 		}
 		
-		tempIndex = 0;
+		reachedRewardCount = 0;
 		
 		if (UIManager.playerInfo.missionPoint >= 0
 			&& UIManager.playerInfo.missionPoint < 20)
 		{
 			this["missionCompletion"].Set(237f * UIManager.playerInfo.missionPoint / 20f);
 			this["curMissionPoint"].Set(new Vector3(-875 + 237f * UIManager.playerInfo.missionPoint / 20f, 0, 0));
-			tempIndex = 0;
+			reachedRewardCount = 0;
 		}
 		else if (UIManager.playerInfo.missionPoint == 20)
 		{
 			this["missionCompletion"].Set(300f);
 			this["curMissionPoint"].Set(new Vector3(-570, 0, 0));
-			tempIndex = 1;
+			reachedRewardCount = 1;
 		}
 		else if (UIManager.playerInfo.missionPoint > 20
 			&& UIManager.playerInfo.missionPoint < 40)
@@ -511,13 +511,13 @@ public class EventUIManager : GameCtrlBase
 				244f * (UIManager.playerInfo.missionPoint - 20) / 20f);
 			this["curMissionPoint"].Set(new Vector3(-500f + 245f *
 				(UIManager.playerInfo.missionPoint - 20) / 20f, 0, 0));
-			tempIndex = 1;
+			reachedRewardCount = 1;
 		}
 		else if (UIManager.playerInfo.missionPoint == 40)
 		{
 			this["missionCompletion"].Set(680f);
 			this["curMissionPoint"].Set(new Vector3(-190, 0, 0));
-			tempIndex = 2;
+			reachedRewardCount = 2;
 		}
 		else if (UIManager.playerInfo.missionPoint > 40
 			&& UIManager.playerInfo.missionPoint < 60)
@@ -526,13 +526,13 @@ public class EventUIManager : GameCtrlBase
 				245f * (UIManager.playerInfo.missionPoint - 40) / 20f);
 			this["curMissionPoint"].Set(new Vector3(-122f +
 				244f * (UIManager.playerInfo.missionPoint - 40) / 20f, 0, 0));
-			tempIndex = 2;
+			reachedRewardCount = 2;
 		}
 		else if (UIManager.playerInfo.missionPoint == 60)
 		{
 			this["missionCompletion"].Set(1060f);
 			this["curMissionPoint"].Set(new Vector3(190, 0, 0));
-			tempIndex = 3;
+			reachedRewardCount = 3;
 		}
 		else if (UIManager.playerInfo.missionPoint > 60
 			&& UIManager.playerInfo.missionPoint < 80)
@@ -541,13 +541,13 @@ public class EventUIManager : GameCtrlBase
 				245f * (UIManager.playerInfo.missionPoint - 60) / 20f);
 			this["curMissionPoint"].Set(new Vector3(256f +
 				247f * (UIManager.playerInfo.missionPoint - 60) / 20f, 0, 0));
-			tempIndex = 3;
+			reachedRewardCount = 3;
 		}
 		else if (UIManager.playerInfo.missionPoint >= 80)
 		{
 			this["missionCompletion"].Set(1733f);
 			this["curMissionPoint"].Set(new Vector3(570, 0, 0));
-			tempIndex = 4;
+			reachedRewardCount = 4;
 		}
 		
 		this["missionPoint"].Set(UIManager.playerInfo.missionPoint);
@@ -588,7 +588,7 @@ public class EventUIManager : GameCtrlBase
 		
 		for (int i = 1; i <= 4; i++)
 		{
-			if (i <= tempIndex)
+			if (i <= reachedRewardCount)
 			{
 				this["missionRewardBg" + i].Set(new Color(251.0f/255.0f, 1.0f, 0));
 				this["missionRewardNum" + i].Set(new Color(1.0f, 174.0f/255.0f, 0));
