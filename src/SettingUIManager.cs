@@ -57,11 +57,11 @@ public class SettingUIManager : GameCtrlBase
 	{
 		GameAudioManager.PlayBGM("ui_click");
 		// Calls Quit on the current Android activity, so this works only on Android builds.
-		using (AndroidJavaClass jcArj = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			using (AndroidJavaObject joActivityArj = jcArj.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				joActivityArj.Call("Quit");
+				jo.Call("Quit");
 			}
 		}
 	}
