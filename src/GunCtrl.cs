@@ -62,7 +62,7 @@ public class GunCtrl : GameCtrlBase
         // 显示库存或者升级提示
         string action = string.Empty;
         StUpgrade stUpgrade = null;
-        List<int> equiped = new List<int>();
+        List<int> materials = new List<int>();
         DyGun dyGun = LocalDataService.GetDyGunByStId(stGun.id);
         // 没有号召武器
         if (dyGun == null)
@@ -107,7 +107,7 @@ public class GunCtrl : GameCtrlBase
         // 判断是否有库存明细
         if (stUpgrade != null)
         {
-            equiped = new List<int> { 
+            materials = new List<int> { 
                 stUpgrade.material1, stUpgrade.material2, stUpgrade.material3, stUpgrade.material4,stUpgrade.material5, 
                 stUpgrade.material6, stUpgrade.material7, stUpgrade.material8,stUpgrade.material9,stUpgrade.material10, 
             };
@@ -117,12 +117,12 @@ public class GunCtrl : GameCtrlBase
             // the player's coins also cover the price.
             for (int i = 0; i < 10; i++)
             {
-                if (equiped[i] != 0)
+                if (materials[i] != 0)
                 {
                     // Material slots map to material ids by position. For example, material3 is
                     // checked against the owned material with id 3.
                     DyMaterial dyMaterial = LocalDataService.GetDyMaterialByStId(i + 1);
-                    if (dyMaterial == null || dyMaterial.num < equiped[i])
+                    if (dyMaterial == null || dyMaterial.num < materials[i])
                     {
                         this["reminder"].target.gameObject.SetActive(false);
                         break;

@@ -60,17 +60,17 @@ public class PVPUIManager : GameCtrlBase {
 	/// </summary>
 	private void ShowFightPoint()
 	{
-		int index = 0;
+		int unlockedCount = 0;
 		if(UIManager.playerInfo.character1id != -1)
-			index ++;
+			unlockedCount ++;
 		if(UIManager.playerInfo.character2id != -1)
-			index ++;
+			unlockedCount ++;
 		if(UIManager.playerInfo.character3id != -1)
-			index ++;
+			unlockedCount ++;
 		if(UIManager.playerInfo.character4id != -1)
-			index ++;
+			unlockedCount ++;
 		// Hides "unlock all" once every slot is unlocked, including empty ones.
-		if(index == 4)
+		if(unlockedCount == 4)
 			this["unlockAll"].target.gameObject.SetActive(false);
 		int point = 0;
 		// Ids -1 and 0 add no fight power.

@@ -483,12 +483,12 @@ public class WeaponUIManager : GameCtrlBase {
 		DyRole[] dyRoles = LocalDataService.GetAllDyRoles ();
 		for (int i = 0; i < dyRoles.Length; i++) {
 			if (dyRoles [i].unlock) {
-				bool _bool = false;
+				bool _reminderShown = false;
 				StGun[] stGuns = LocalDataService.GetStGunsByRoleId (dyRoles [i].id);
 				for (int j = 0; j < stGuns.Length; j++) {
 					// Once one gun qualifies, the rest of the role's guns are skipped so that a
 					// later gun cannot turn the icon back off.
-					if (!_bool) {
+					if (!_reminderShown) {
 						DyGun curDyGun = LocalDataService.GetDyGunByStId (stGuns [j].id);
 						StUpgrade[] stUpgrades = null;
 						_stUpgrade = null;
@@ -553,7 +553,7 @@ public class WeaponUIManager : GameCtrlBase {
 									// This compares against the unscaled row price, not the
 									// position-scaled price shown in the panel.
 									if (UIManager.playerInfo.coin >= _stUpgrade.price) {
-										_bool = true;
+										_reminderShown = true;
 										this ["char" + (i + 1) + "reminder"].target.gameObject.SetActive (true);
 									} else {
 										this ["char" + (i + 1) + "reminder"].target.gameObject.SetActive (false);
