@@ -189,14 +189,14 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 
     public void Initialize(Player_Type_Enum playerType, int weaponId)
     {
-        GameDataPlayer Data1 = null;
-        if (!LevelManager.Instance.oldData.TryGetValue(playerType,out Data1))
+        GameDataPlayer playerData = null;
+        if (!LevelManager.Instance.oldData.TryGetValue(playerType,out playerData))
         {
             Debug.LogError("Initialize Player Error!");
         }
         else
         {
-            Data = Data1;
+            Data = playerData;
             LevelManager.Instance.MPlayerType = playerType;
         }
         // The weapon is switched even when the data lookup fails, and Data keeps its previous
@@ -206,14 +206,14 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 
     public void ChangePlayer(Player_Type_Enum playerType)
     {
-        GameDataPlayer Data1 = null;
-        if (!LevelManager.Instance.oldData.TryGetValue(playerType, out Data1))
+        GameDataPlayer playerData = null;
+        if (!LevelManager.Instance.oldData.TryGetValue(playerType, out playerData))
         {
             Debug.LogError("Initialize Player Error!");
         }
         else
         {
-            Data = Data1;
+            Data = playerData;
             LevelManager.Instance.MPlayerType = playerType;
         }
     }
@@ -250,13 +250,12 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
             float height = 0;
             height = MCollider.bounds.size.y;
             Vector3 pos = GetColliderCenter();
-            Vector3 dir = pos;
             int terrainLayerIdx = LayerMask.NameToLayer("Terrain");
 
             LayerMask terrainLayer = 1 << terrainLayerIdx;
             // The ray starts at the collider's mid-height and reaches 0.1 below the feet. For a
             // height of 1.6 it is 0.9 long.
-            HitBox hitBox = GeneralFunction.DrawDebugRay(dir, -Vector3.up, height * .5f + .1f, terrainLayer, true, Color.white);
+            HitBox hitBox = GeneralFunction.DrawDebugRay(pos, -Vector3.up, height * .5f + .1f, terrainLayer, true, Color.white);
             if (hitBox != null)
             {
                 playerAnimator.SetBool(Jumping, false);
@@ -300,9 +299,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
         LayerMask wallLayer = 1 << wallLayerIdx;
 
         Vector3 pos = GetColliderCenter();
-        Vector3 dir = pos;
         // The wall probe reaches 0.5 beyond each side of the collider.
-        HitBox hitBox = GeneralFunction.DrawDebugRay(dir, Vector3.left, width * .5f + .5f, wallLayer, true, Color.white);
+        HitBox hitBox = GeneralFunction.DrawDebugRay(pos, Vector3.left, width * .5f + .5f, wallLayer, true, Color.white);
         if (hitBox != null)
         {
             m_ColliderLeft = true;
@@ -310,7 +308,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
             m_ColliderLeft = false;
         }
 
-        hitBox = GeneralFunction.DrawDebugRay(dir, Vector3.right, width * .5f + .5f, wallLayer, true, Color.white);
+        hitBox = GeneralFunction.DrawDebugRay(pos, Vector3.right, width * .5f + .5f, wallLayer, true, Color.white);
         if (hitBox != null)
         {
             m_ColliderRight = true;
@@ -638,7 +636,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
     public void JumpAttackEvent()
     {
         GameObject obj = Instantiate<GameObject>(normalBulletPrefab, shootPos.position, Quaternion.identity);
-        BulletPlayerCtrl _script = (BulletPlayerCtrl)obj.GetComponent<BulletPlayerCtrl>();
+        BulletPlayerCtrl _script = obj.GetComponent<BulletPlayerCtrl>();
         if (_script != null) 
         {
 			DAMAGE_TYPE_ENUM enum_damage = DAMAGE_TYPE_ENUM.damage_type_normal;
@@ -652,8 +650,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			}
 
 			float fStartAngle = 0;
-			PlayerDirection sLocalScale = getDir ();
-			if (sLocalScale == PlayerDirection.left) {
+			PlayerDirection dir = getDir ();
+			if (dir == PlayerDirection.left) {
 				fStartAngle = 180;
 			} else {
 				fStartAngle = 0;
@@ -681,7 +679,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
         {
             obj.transform.parent = UIManager.effectRoot.transform;
         }
-        BulletPlayerCtrl _script = (BulletPlayerCtrl)obj.GetComponent<BulletPlayerCtrl>();
+        BulletPlayerCtrl _script = obj.GetComponent<BulletPlayerCtrl>();
         if (_script != null) 
         {
 			DAMAGE_TYPE_ENUM enum_damage = DAMAGE_TYPE_ENUM.damage_type_normal;
@@ -723,8 +721,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
            
             if (target == null)
             {
-                PlayerDirection sLocalScale = getDir();
-                if (sLocalScale == PlayerDirection.left)
+                PlayerDirection dir = getDir();
+                if (dir == PlayerDirection.left)
                 {
                     fStartAngle = 180;
                 }
@@ -748,8 +746,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
                 }
                 else
                 {
-					PlayerDirection sLocalScale = getDir();
-					if (sLocalScale == PlayerDirection.left) {
+					PlayerDirection dir = getDir();
+					if (dir == PlayerDirection.left) {
 						fStartAngle = 180;
 					} else {
 						fStartAngle = 0;
@@ -774,7 +772,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
         {
             obj.transform.parent = UIManager.effectRoot.transform;
         }
-        BulletPlayerCtrl _script = (BulletPlayerCtrl)obj.GetComponent<BulletPlayerCtrl>();
+        BulletPlayerCtrl _script = obj.GetComponent<BulletPlayerCtrl>();
         if (_script != null) 
         {
 			DAMAGE_TYPE_ENUM enum_damage = DAMAGE_TYPE_ENUM.damage_type_normal;
@@ -788,8 +786,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			}
 
 			float fStartAngle = 0;
-			PlayerDirection sLocalScale = getDir ();
-			if (sLocalScale == PlayerDirection.left) {
+			PlayerDirection dir = getDir ();
+			if (dir == PlayerDirection.left) {
 				fStartAngle = 180;
 			} else {
 				fStartAngle = 0;
@@ -836,10 +834,9 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
         LayerMask wallLayer = 1 << wallLayerIdx;
 
         Vector3 pos = GetColliderCenter();
-        Vector3 dir = pos;
         // The slide uses a longer probe but blocks only when a wall lies within 1 unit, and only
         // when xspeed points toward it. xspeed is the value left by the last RunEvent.
-        HitBox hitBox = GeneralFunction.DrawDebugRay(dir, Vector3.left, width * .5f + 10, wallLayer, true, Color.white);
+        HitBox hitBox = GeneralFunction.DrawDebugRay(pos, Vector3.left, width * .5f + 10, wallLayer, true, Color.white);
         if (hitBox != null && hitBox.distance < 1)
         {
             if (xspeed < 0)
@@ -848,7 +845,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
             }
         }
 
-        hitBox = GeneralFunction.DrawDebugRay(dir, Vector3.right, width * .5f + 10, wallLayer, true, Color.white);
+        hitBox = GeneralFunction.DrawDebugRay(pos, Vector3.right, width * .5f + 10, wallLayer, true, Color.white);
         if (hitBox != null && hitBox.distance < 1)
         {
             if (xspeed > 0)
