@@ -41,7 +41,7 @@ public class DamageCircleCheck : TakeTriggerTouch {
         {
             // The effect is created only when destoryEffect is set; this object itself is not
             // destroyed here.
-            GameObject temp = UnityEngine.Object.Instantiate(destoryEffect, base.transform.position, Quaternion.identity) as GameObject;
+            GameObject temp = UnityEngine.Object.Instantiate(destoryEffect, base.transform.position, Quaternion.identity);
 
             if (PlayerControllerBase.isShowByUI)
             {

@@ -60,18 +60,18 @@ public class Hanano : PlayerController
 			tempangle = 0;
 		}
 
-        GameObject go = Resources.Load<GameObject>("Prefabs/Hanano/skills/HananoSkillEffect1");
+        GameObject effectPrefab = Resources.Load<GameObject>("Prefabs/Hanano/skills/HananoSkillEffect1");
         // The effect is offset from the character and faces 180 degrees when the character is
         // facing left.
-        GameObject go1 = GameObject.Instantiate(go, transform.position + new Vector3(0.58f, 2.2f, -0.23f), Quaternion.Euler(0, tempangle, 0)) as GameObject;
+        GameObject go = GameObject.Instantiate(effectPrefab, transform.position + new Vector3(0.58f, 2.2f, -0.23f), Quaternion.Euler(0, tempangle, 0));
         // In menu previews the effect is parented under the UI effect root so it renders with the
         // UI.
         if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null)
         {
-            go1.transform.parent = UIManager.effectRoot.transform;
+            go.transform.parent = UIManager.effectRoot.transform;
         }
         // Effects are removed 3 seconds after they spawn.
-        Destroy(go1, 3f);
+        Destroy(go, 3f);
     }
 
     public void SkillEvent2()
@@ -87,12 +87,12 @@ public class Hanano : PlayerController
             tempangle = 0;
         }
 
-        GameObject go = Resources.Load<GameObject>("Prefabs/Hanano/skills/HananoSkillEffect2");
-        GameObject go1 = GameObject.Instantiate(go, transform.position + new Vector3(0f, 0f, 0f), Quaternion.Euler(0, tempangle, 0)) as GameObject;
+        GameObject effectPrefab = Resources.Load<GameObject>("Prefabs/Hanano/skills/HananoSkillEffect2");
+        GameObject go = GameObject.Instantiate(effectPrefab, transform.position + new Vector3(0f, 0f, 0f), Quaternion.Euler(0, tempangle, 0));
         if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null)
         {
-            go1.transform.parent = UIManager.effectRoot.transform;
+            go.transform.parent = UIManager.effectRoot.transform;
         }
-        Destroy(go1, 3f);
+        Destroy(go, 3f);
     }
 }

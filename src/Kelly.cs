@@ -47,7 +47,7 @@ public class Kelly : PlayerController {
 	public void SkillEvent1(){
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Kelly/skills/KellySkillEffect1");
 		GameObject go;
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(-0.02f,0,0), transform.rotation) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(-0.02f,0,0), transform.rotation);
 		// In the menu, effects are parented under the UI effect root so they render with the
 		// panel; in game they stay at scene root.
 		if (isShowByUI && UIManager.effectRoot != null) {
@@ -60,7 +60,7 @@ public class Kelly : PlayerController {
 	public void SkillEvent2(){
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Kelly/skills/KellySkillEffect2");
 		GameObject go;
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0.02f,0,0), transform.rotation) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0.02f,0,0), transform.rotation);
 		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
@@ -72,7 +72,7 @@ public class Kelly : PlayerController {
 		GameObject go;
 		// Placed 1.2 units above the character's origin with no rotation, so it does not turn with
 		// the character.
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,1.2f,0), Quaternion.identity) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,1.2f,0), Quaternion.identity);
 		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
@@ -82,7 +82,7 @@ public class Kelly : PlayerController {
 	public void SkillEvent4(){
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Kelly/skills/KellySkillEffect4");
 		GameObject go;
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.identity) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.identity);
 		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}

@@ -50,7 +50,7 @@ public class Lilith : PlayerController {
 		MRigidbody.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Lilith/skills/LilithSkillEffect1");
 		GameObject go;
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0f,-0.1f,0f), Quaternion.identity) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0f,-0.1f,0f), Quaternion.identity);
 		// The character is raised 0.3 units after the effect spawns, so the effect sits 0.4 units
 		// below the new position.
 		transform.position = transform.position + new Vector3 (0, 0.3f, 0);
@@ -63,7 +63,7 @@ public class Lilith : PlayerController {
 	public void SkillEvent2(){
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Lilith/skills/LilithSkillEffect2");
 		GameObject go;
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.identity) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.identity);
 		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
@@ -73,7 +73,7 @@ public class Lilith : PlayerController {
 	public void SkillEvent3(){
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Lilith/skills/LilithSkillEffect3");
 		GameObject go;
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.identity) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.identity);
 		// Parented to the character so the effect follows it during its 1 s life.
 		go.transform.parent = this.transform;
 		Destroy(go, 1f);

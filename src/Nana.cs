@@ -52,7 +52,7 @@ public class Nana : PlayerController {
 		}
 		GameObject effectPrefab=Resources.Load<GameObject>("Prefabs/Nana/skills/NanaSkillEffect1");
 		GameObject go;
-		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.Euler(0, y, 0)) as GameObject;
+		go=Instantiate(effectPrefab, this.transform.position+new Vector3(0,0,0), Quaternion.Euler(0, y, 0));
 		if (isShowByUI && UIManager.effectRoot != null) {
 			go.transform.parent = UIManager.effectRoot.transform;
 		}
@@ -71,12 +71,12 @@ public class Nana : PlayerController {
 			if (isShowByUI && UIManager.effectRoot != null) {
 				// In the menu, arrows are centred on the skillcamera2 target, with an integer X
 				// jitter from -5 to 4.
-				go = Instantiate (effectPrefab, new Vector3 (UIManager.currentPanel.GetComponent<CharacterUIManager> () ["skillcamera2"].target.transform.position.x + UnityEngine.Random.Range (-5, 5), 7.5f, 0), Quaternion.Euler (0, 0, z)) as GameObject;
+				go = Instantiate (effectPrefab, new Vector3 (UIManager.currentPanel.GetComponent<CharacterUIManager> () ["skillcamera2"].target.transform.position.x + UnityEngine.Random.Range (-5, 5), 7.5f, 0), Quaternion.Euler (0, 0, z));
 				go.transform.parent = UIManager.effectRoot.transform;
 			} else {
 				// In game, arrows are centred on the main camera's X and use the current player's
 				// Z depth.
-				go = Instantiate (effectPrefab, new Vector3 (Camera.main.transform.position.x + UnityEngine.Random.Range (-5, 5), 7.5f, PlayerControllerBase.curPlayer.transform.position.z), Quaternion.Euler (0, 0, z)) as GameObject;
+				go = Instantiate (effectPrefab, new Vector3 (Camera.main.transform.position.x + UnityEngine.Random.Range (-5, 5), 7.5f, PlayerControllerBase.curPlayer.transform.position.z), Quaternion.Euler (0, 0, z));
 			}
 			Destroy (go, 3.0f);
 		}
