@@ -76,8 +76,7 @@ public class BaseBullet : MonoBehaviour
         }
 
         // Checks in order: layer mask, owner, damageable target, then anything else.
-        System.Object com = collider.gameObject.GetComponent(typeof(ITakeDamage));
-        ITakeDamage takeDamage = com as ITakeDamage;
+        ITakeDamage takeDamage = collider.gameObject.GetComponent(typeof(ITakeDamage)) as ITakeDamage;
         if (takeDamage != null)
         {
             ColliderTakeDamage(collider, takeDamage);
@@ -106,8 +105,7 @@ public class BaseBullet : MonoBehaviour
     protected Vector3 GetVector3ByAngle(float angle)
     {
         float radian = angle * Mathf.PI / 180;
-        Vector3 soruce = new Vector3(Mathf.Cos(radian), Mathf.Sin(radian), 0);
-        return soruce;
+        return new Vector3(Mathf.Cos(radian), Mathf.Sin(radian), 0);
     }
 
     public virtual void ColliderTakeDamage(Collider collider, ITakeDamage takeDamage)

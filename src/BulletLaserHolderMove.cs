@@ -70,9 +70,9 @@ public class BulletLaserHolderMove : BaseBullet {
 				RaycastHit[] hits = Physics.RaycastAll(ray, 5f, eLayerMask.value);
 				for (int i = 0; i < hits.Length; i++) {
 					RaycastHit raycastHit = hits[i];
-					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(destoryObject, raycastHit.point, Quaternion.identity);
+					GameObject effect = UnityEngine.Object.Instantiate<GameObject>(destoryObject, raycastHit.point, Quaternion.identity);
 					if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null) {
-						gameObject.transform.parent = UIManager.effectRoot.transform;
+						effect.transform.parent = UIManager.effectRoot.transform;
 					}
 				}
 			}
@@ -91,9 +91,9 @@ public class BulletLaserHolderMove : BaseBullet {
 			RaycastHit[] hits = Physics.RaycastAll(ray, 5f, eLayerMask.value);
 			for (int i = 0; i < hits.Length; i++) {
 				RaycastHit raycastHit = hits[i];
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(destoryObject, raycastHit.point, Quaternion.identity);
+				GameObject effect = UnityEngine.Object.Instantiate<GameObject>(destoryObject, raycastHit.point, Quaternion.identity);
 				if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null) {
-					gameObject.transform.parent = UIManager.effectRoot.transform;
+					effect.transform.parent = UIManager.effectRoot.transform;
 				}
 			}
 		}

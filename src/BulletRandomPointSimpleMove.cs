@@ -48,9 +48,9 @@ public class BulletRandomPointSimpleMove : BaseBullet {
 
 	public override void showExplosionAndDestory(){
 		if (this.destoryObject != null) {
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.destoryObject, base.transform.position, Quaternion.identity);
+			GameObject effect = UnityEngine.Object.Instantiate<GameObject>(this.destoryObject, base.transform.position, Quaternion.identity);
 			if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null) {
-				gameObject.transform.parent = UIManager.effectRoot.transform;
+				effect.transform.parent = UIManager.effectRoot.transform;
 			}
 		}
 		Destroy(base.gameObject);

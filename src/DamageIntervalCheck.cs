@@ -65,8 +65,7 @@ public class DamageIntervalCheck : MonoBehaviour
                 return;
             }
 
-            System.Object com = collider.gameObject.GetComponent(typeof(ITakeDamage));
-            ITakeDamage takeDamage = com as ITakeDamage;
+            ITakeDamage takeDamage = collider.gameObject.GetComponent(typeof(ITakeDamage)) as ITakeDamage;
             if (takeDamage != null && !isHaveHit(takeDamage))
             {
                 // Damage uses the current player's skill attack, accuracy and crit whoever owns
@@ -94,8 +93,7 @@ public class DamageIntervalCheck : MonoBehaviour
             {
                 return;
             }
-            System.Object com = collider.gameObject.GetComponent(typeof(ITakeDamage));
-            ITakeDamage takeDamage = com as ITakeDamage;
+            ITakeDamage takeDamage = collider.gameObject.GetComponent(typeof(ITakeDamage)) as ITakeDamage;
             if (takeDamage != null && !isHaveHit(takeDamage))
             {
                 takeDamage.Damage(this.gameObject, PlayerControllerBase.curPlayer.GetAttackByDamageType(DAMAGE_TYPE_ENUM.damage_type_skill), PlayerControllerBase.curPlayer.DataAccuracy, DAMAGE_TYPE_ENUM.damage_type_skill, PlayerControllerBase.curPlayer.DataCritical);

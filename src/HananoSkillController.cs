@@ -14,11 +14,11 @@ public class HananoSkillController : MonoBehaviour {
 			Destroy(base.gameObject);
 			// The effect spawns 6 units above the point where the object met the terrain, and it
 			// is removed after 12 seconds.
-			GameObject gameObject = Object.Instantiate<GameObject>(this.prefab, base.transform.position + new Vector3(0f, 6f, 0f), Quaternion.identity);
+			GameObject effect = Object.Instantiate<GameObject>(this.prefab, base.transform.position + new Vector3(0f, 6f, 0f), Quaternion.identity);
 			if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null) {
-				gameObject.transform.parent = UIManager.effectRoot.transform;
+				effect.transform.parent = UIManager.effectRoot.transform;
 			}
-			Destroy(gameObject, 12f);
+			Destroy(effect, 12f);
 		}
 	}
 }

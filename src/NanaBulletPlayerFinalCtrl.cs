@@ -15,7 +15,7 @@ public class NanaBulletPlayerFinalCtrl : BulletPlayerCtrl {
 			baseBullet.gameObject.SetActive(true);
 			// Fans the bullets from angle-10 in steps of 3.5. For example, four bullets fly at
 			// -10, -6.5, -3 and +0.5 relative to angle.
-			baseBullet.Initialize(owner,angle + startAngle + intervalAngle * (float)i, this.speed, damageType);
+			baseBullet.Initialize(owner,angle + startAngle + intervalAngle * i, this.speed, damageType);
 		}
 	}
 }

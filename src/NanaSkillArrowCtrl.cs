@@ -14,9 +14,9 @@ public class NanaSkillArrowCtrl : MonoBehaviour {
 	private IEnumerator Start() {
 		// The z rotation is measured relative to 205 degrees.
 		this.angle = base.transform.localEulerAngles.z - 205f;
-		// 0.0174532924 converts degrees to radians. The result is the tangent with the sign of the
+		// Mathf.Deg2Rad converts degrees to radians. The result is the tangent with the sign of the
 		// offset angle, and it sets the sideways drift.
-		this.direction = Mathf.Sign(this.angle) * Mathf.Tan(Mathf.Abs(this.angle) * 0.0174532924f);
+		this.direction = Mathf.Sign(this.angle) * Mathf.Tan(Mathf.Abs(this.angle) * Mathf.Deg2Rad);
 		// A random wait of 0 to 1 second staggers when the arrows start falling.
 		this.delay = UnityEngine.Random.Range(0f, 1f);
 		yield return new WaitForSeconds(this.delay);

@@ -32,9 +32,9 @@ public class NanaSkillTakeTriggerTouch : TakeTriggerTouch{
 
 	public override void showExplosionAndDestory(){
 		if (this.destoryEffect != null) {
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.destoryEffect, base.transform.position, Quaternion.identity);
+			GameObject effect = UnityEngine.Object.Instantiate<GameObject>(this.destoryEffect, base.transform.position, Quaternion.identity);
 			if (PlayerControllerBase.isShowByUI && UIManager.effectRoot != null){
-				gameObject.transform.parent = UIManager.effectRoot.transform;
+				effect.transform.parent = UIManager.effectRoot.transform;
 			}
 		}
 	}
