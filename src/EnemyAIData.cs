@@ -152,9 +152,9 @@ public class EnemyAIData : MonoBehaviour
         // HP returns 10.
         if (damage > DataHp)
         {
-            int card = DataHp;
+            int remainingHp = DataHp;
             DataHp = 0;
-            return card;
+            return remainingHp;
         }
         else
         {

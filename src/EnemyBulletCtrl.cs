@@ -14,12 +14,12 @@ public class EnemyBulletCtrl : MonoBehaviour
         Destroy(gameObject, 3);
     }
 
-    public virtual void build(GameObject gameObject, float angle, float speed, int damage, int accuracy, int critical)
+    public virtual void build(GameObject owner, float angle, float speed, int damage, int accuracy, int critical)
     {
         // Every bullet gets the same angle, with flag true so the sprite mirrors.
         foreach (EnemyBullet sb in bullets)
         {
-            sb.Initialze(gameObject, angle, speed, damage, accuracy, true, critical);
+            sb.Initialze(owner, angle, speed, damage, accuracy, true, critical);
         }
     }
 }

@@ -10,11 +10,11 @@ public class EnemyBulletSplitCtrl : EnemyBulletCtrl
     //发射的方向间-隔，可用于做三发炮弹或者散弹
     private float intervalAngle = 10f;
 
-    public override void build(GameObject gameObject, float angle, float speed, int damage, int accuracy, int critical)
+    public override void build(GameObject owner, float angle, float speed, int damage, int accuracy, int critical)
     {
         foreach (EnemyBullet sb in bullets)
         {
-            sb.Initialze(gameObject, angle + startAngle, speed, damage, accuracy, false, critical);
+            sb.Initialze(owner, angle + startAngle, speed, damage, accuracy, false, critical);
             // startAngle keeps growing, so calling build a second time on the same instance
             // continues the fan from where it stopped.
             startAngle += intervalAngle;

@@ -6,7 +6,7 @@ public class EnemyContainerShoot : EnemyShoot
 	public override void Shoot(EnemyControll ctrl)
 	{
 		// The bullet spawns unrotated; the firing direction goes to build as an angle instead.
-		GameObject tempBullet = (GameObject)GameObject.Instantiate(
+		GameObject tempBullet = GameObject.Instantiate(
 			m_Bullet,	
 			m_Muzzle.position,
 			Quaternion.identity);

@@ -42,7 +42,6 @@ public class EnemyControll:EnemyComponent
 		tempY = MCollider.bounds.size.y;
 		
 		Vector3 tempFrom = GetColliderCenter();
-		Vector3 tempTo = tempFrom;
 		
         // This only hits colliders on the "Terrain" layer.
         LayerMask tempLayerMask = 1 << LayerMask.NameToLayer("Terrain");
@@ -50,7 +49,7 @@ public class EnemyControll:EnemyComponent
         // The ray starts at mid-height, so a length of half the height plus 0.05 reaches just
         // below the feet; with a height of 2 it is 1.05.
         HitBox hit1 =  GeneralFunction.DrawDebugRay(
-        	tempTo,
+        	tempFrom,
         	-Vector3.up,
         	tempY*0.5f + m_RayOffSet,
         	tempLayerMask,
@@ -72,13 +71,11 @@ public class EnemyControll:EnemyComponent
 		tempX = MCollider.bounds.size.x;
 		
 		Vector3 tempFrom = GetColliderCenter();
-		Vector3 tempLeftTo = tempFrom;
-		Vector3 tempRightTo = tempFrom;
 		
         LayerMask tempLayerMask = 1 << LayerMask.NameToLayer("Wall");
 		
         HitBox tempHit1 = GeneralFunction.DrawDebugRay(
-        	tempLeftTo,
+        	tempFrom,
         	Vector3.left,
         	tempX*0.5f + m_RayOffSet,
         	tempLayerMask,
@@ -90,7 +87,7 @@ public class EnemyControll:EnemyComponent
         }
         
         HitBox tempHit2 = GeneralFunction.DrawDebugRay(
-        	tempRightTo,
+        	tempFrom,
         	Vector3.right,
         	tempX*0.5f + m_RayOffSet,
         	tempLayerMask,
@@ -108,10 +105,10 @@ public class EnemyControll:EnemyComponent
 	/// </summary>
 	public Vector3 GetColliderCenter()
 	{
-		float tempHalfHeight = MCollider.bounds.size.y;
+		float tempHeight = MCollider.bounds.size.y;
 		
 		Vector3 tempResult = MTransform.position;
-		tempResult.y += tempHalfHeight*0.5f;
+		tempResult.y += tempHeight*0.5f;
 		return tempResult;
 	}
 	
@@ -152,9 +149,9 @@ public class EnemyControll:EnemyComponent
 	/// </summary>
 	public void ShowDeathEffect()
 	{
-		GameObject tempBullet = ResourceManager.ShareInstance.LoadSyncAndInstantiate(
+		GameObject tempEffect = ResourceManager.ShareInstance.LoadSyncAndInstantiate(
 			PathTool.GetPathByResType(Resource_Type_Enum.E_EnemyDestoryEffect)) as GameObject;
-		tempBullet.transform.position = this.transform.position + new Vector3(0,0.5f,0);
+		tempEffect.transform.position = this.transform.position + new Vector3(0,0.5f,0);
 	}
 	//--------------------------Function--------------------------
 }

@@ -62,14 +62,14 @@ public class EnemyFlyFollow : MonoBehaviour , ITakeDamage {
 	}
 	
     protected void doTarget() {
-        float x = m_Player.transform.position.x;
-        float x2 = transform.position.x;
+        float targetX = m_Player.transform.position.x;
+        float selfX = transform.position.x;
         // Only the direction that disagrees with the player's side is flipped, so standing exactly
         // level on x counts as right.
-        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && x >= x2) {
+        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && targetX >= selfX) {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_right;
         }
-        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && x < x2) {
+        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && targetX < selfX) {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_left;
         }
         RotateLookAtTarget();
@@ -89,12 +89,12 @@ public class EnemyFlyFollow : MonoBehaviour , ITakeDamage {
     }
 
 	protected void doAttack() {
-        float x = m_Player.transform.position.x;
-        float x2 = transform.position.x;
-        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && x >= x2) {
+        float targetX = m_Player.transform.position.x;
+        float selfX = transform.position.x;
+        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && targetX >= selfX) {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_right;
         }
-        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && x < x2) {
+        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && targetX < selfX) {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_left;
         }
         RotateLookAtTarget();

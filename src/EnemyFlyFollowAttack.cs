@@ -56,14 +56,14 @@ public class EnemyFlyFollowAttack : MonoBehaviour , ITakeDamage {
 	}
 
 	protected void doTarget() {
-        float x = m_Player.transform.position.x;
-        float x2 = transform.position.x;
+        float targetX = m_Player.transform.position.x;
+        float selfX = transform.position.x;
         // Flips only the facing that disagrees with the player's side; equal x counts as right.
-        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && x >= x2)
+        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && targetX >= selfX)
         {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_right;
         }
-        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && x < x2)
+        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && targetX < selfX)
         {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_left;
         }
@@ -85,12 +85,12 @@ public class EnemyFlyFollowAttack : MonoBehaviour , ITakeDamage {
     }
 
 	protected void doAttack() {
-        float x = m_Player.transform.position.x;
-        float x2 = transform.position.x;
-        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && x >= x2) {
+        float targetX = m_Player.transform.position.x;
+        float selfX = transform.position.x;
+        if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left && targetX >= selfX) {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_right;
         }
-        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && x < x2) {
+        else if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_right && targetX < selfX) {
             m_EnemyControll.MDirectionNotRotate = Enemy_Direction.enemy_dir_left;
         }
         RotateLookAtTarget();

@@ -23,8 +23,7 @@ public class EnemyFlySimple : MonoBehaviour, ITakeDamage {
 		float speed = m_EnemyAIData.MSpeedX;
 		// MoveTowards lands exactly on the target, so the equality check below can be met.
 		transform.position = Vector3.MoveTowards(transform.position, m_VecTo, Time.deltaTime * speed);
-		Vector3 position = transform.position;
-		if (position.Equals(m_VecTo)) {
+		if (transform.position.Equals(m_VecTo)) {
 			Destroy(gameObject);
 			return;
 		}

@@ -122,13 +122,13 @@ public class EnemyLeftOrRightFind : MonoBehaviour, ITakeDamage
             m_EnemyControll.MAnimator.SetFloat(m_EnemyControll.ani_MoveSpeed, 1);
 
             // Sign for the horizontal force: -1 when facing left, +1 otherwise.
-            int num = 1;
+            int dir = 1;
             if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left)
             {
-                num = -1;
+                dir = -1;
             }
 
-            m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * num);
+            m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * dir);
 
             m_IdleTemp -= Time.deltaTime;
 
@@ -169,12 +169,12 @@ public class EnemyLeftOrRightFind : MonoBehaviour, ITakeDamage
             {
                 m_EnemyControll.MAnimator.SetFloat(m_EnemyControll.ani_MoveSpeed, 1);
 
-                int num = 1;
+                int dir = 1;
                 if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left)
                 {
-                    num = -1;
+                    dir = -1;
                 }
-                m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * num);
+                m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * dir);
             }
 
         }
@@ -252,7 +252,7 @@ public class EnemyLeftOrRightFind : MonoBehaviour, ITakeDamage
         int playerLayer = LayerMask.NameToLayer("Player");
         // Mask contains only the "Player" layer. If that layer does not exist, NameToLayer returns
         // -1.
-        LayerMask playerMask = (LayerMask)(1 << playerLayer);
+        LayerMask playerMask = 1 << playerLayer;
         Vector3 pos1 = m_EnemyControll.GetColliderCenter();
         // Ray height follows the current player's y plus 0.5, so detection depends on horizontal
         // distance and not on height difference. PlayerControllerBase.curPlayer must be non-null.
@@ -349,8 +349,8 @@ public class EnemyLeftOrRightFind : MonoBehaviour, ITakeDamage
         {
             // Random.Range with ints excludes the maximum, giving 1..100. A critical value of 25
             // therefore doubles the damage 25% of the time, and values of 100 or more always crit.
-            int num = Random.Range(1, 101);
-            if (num <= critical)
+            int probability = Random.Range(1, 101);
+            if (probability <= critical)
             {
                 damage *= 2;
                 damageType = DAMAGE_TYPE_ENUM.damage_type_critical;

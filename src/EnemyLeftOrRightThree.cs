@@ -109,13 +109,13 @@ public class EnemyLeftOrRightThree : MonoBehaviour, ITakeDamage
         else if (m_IdleType == 1)
         {
 
-            int num = 1;
+            int dir = 1;
             if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left)
             {
-                num = -1;
+                dir = -1;
             }
 
-            m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * num);
+            m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * dir);
 
             m_IdleTemp -= Time.deltaTime;
 
@@ -150,13 +150,13 @@ public class EnemyLeftOrRightThree : MonoBehaviour, ITakeDamage
         if (dis > m_EnemyAIData.attackLength)
         {
 
-            int num = 1;
+            int dir = 1;
             if (m_EnemyControll.MDirection == Enemy_Direction.enemy_dir_left)
             {
-                num = -1;
+                dir = -1;
             }
 
-            m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * num);
+            m_EnemyControll.HorizonalForce(m_EnemyAIData.MSpeedX * dir);
 
 
         }
@@ -225,7 +225,7 @@ public class EnemyLeftOrRightThree : MonoBehaviour, ITakeDamage
         bool isFind = false;
 
         int playerLayer = LayerMask.NameToLayer("Player");
-        LayerMask playerMask = (LayerMask)(1 << playerLayer);
+        LayerMask playerMask = 1 << playerLayer;
         Vector3 pos1 = m_EnemyControll.GetColliderCenter();
         // Relies on PlayerControllerBase.curPlayer being set.
         pos1.y = PlayerControllerBase.curPlayer.transform.position.y + 0.5f;
@@ -314,8 +314,8 @@ public class EnemyLeftOrRightThree : MonoBehaviour, ITakeDamage
         if (GeneralFunction.CheckHit(accuracy))
         {
             // Range(1, 101) gives 1..100 inclusive, so critical works as a percent chance.
-            int num = Random.Range(1, 101);
-            if (num <= critical)
+            int probability = Random.Range(1, 101);
+            if (probability <= critical)
             {
                 damage *= 2;
                 damageType = DAMAGE_TYPE_ENUM.damage_type_critical;

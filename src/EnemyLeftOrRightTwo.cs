@@ -438,7 +438,7 @@ public class EnemyLeftOrRightTwo : MonoBehaviour, ITakeDamage
 
             // Example: 30 of 100 HP gives 0.3, which meets the default threshold and switches to
             // melee. clearToNormal then makes the enemy find the player again.
-            float lv = (float)m_EnemyAIData.DataHp / (float)m_HpInit;
+            float lv = (float)m_EnemyAIData.DataHp / m_HpInit;
             if (lv <= m_HpLvChange)
             {
                 modeEnum = 2;
@@ -481,10 +481,9 @@ public class EnemyLeftOrRightTwo : MonoBehaviour, ITakeDamage
         LayerMask mask = 1 << layer;
 
         Vector3 center = m_EnemyControll.GetColliderCenter();
-        Vector3 pp = PlayerControllerBase.curPlayer.transform.position;
         // Raised 0.5 above the player's origin so the rays cross the player's body instead of the
         // feet.
-        center.y = pp.y + 0.5f;
+        center.y = PlayerControllerBase.curPlayer.transform.position.y + 0.5f;
         // Ray depth is taken from the map's start point so the rays stay in the gameplay plane.
         center.z = LevelManager.Instance.MSelectMap.StartPoint.z;
         HitBox hitboxL = GeneralFunction.DrawDebugRay(center, Vector3.left, m_EnemyAIData.warningLength, mask, true, Color.red);
@@ -546,11 +545,11 @@ public class EnemyLeftOrRightTwo : MonoBehaviour, ITakeDamage
         }
         else if (m_Player != null)
         {
-            Vector3 targetDirTemp = transform.position;
-            targetDirTemp.y = 0;
-            Vector3 mypos = m_Player.transform.position;
-            mypos.y = 0;
-            Vector3 newDir = (mypos - targetDirTemp);
+            Vector3 selfPos = transform.position;
+            selfPos.y = 0;
+            Vector3 targetPos = m_Player.transform.position;
+            targetPos.y = 0;
+            Vector3 newDir = (targetPos - selfPos);
             // Atan2(x, z) gives the yaw from +Z. A player directly to the right (x>0, z=0) gives
             // 90 degrees.
             float angle = Mathf.Atan2(newDir.x, newDir.z) * Mathf.Rad2Deg;

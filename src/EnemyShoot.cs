@@ -16,7 +16,7 @@ public class EnemyShoot : MonoBehaviour
 	//-----------------------------public-----------------------------
 	public virtual void Shoot(EnemyControll ctrl)
 	{
-		GameObject tempBullet = (GameObject)GameObject.Instantiate(
+		GameObject tempBullet = GameObject.Instantiate(
 			m_Bullet,	
 			m_Muzzle.position,
 			Quaternion.identity);
