@@ -20,10 +20,10 @@ public class AlphatoOne : MonoBehaviour {
 		{
 			alpha += Time.deltaTime*speed;
 		}
-		ChangeWolegeca ();
+		ApplyAlpha ();
 	}
 
-	void ChangeWolegeca()
+	void ApplyAlpha()
 	{
 			// Accessing material gives this renderer its own material instance.
 			render.material.SetFloat("_AllPower",alpha);

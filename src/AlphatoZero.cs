@@ -19,10 +19,10 @@ public class AlphatoZero : MonoBehaviour {
 			alpha -= Time.deltaTime*speed;
 
 		}
-		ChangeWolegeca ();
+		ApplyAlpha ();
 	}
 
-	void ChangeWolegeca()
+	void ApplyAlpha()
 	{
 		// Only alpha changes, and RGB is read back from the same material.
 		render.material.SetColor("_Color", new Color(render.material.GetColor("_Color").r,

@@ -19,10 +19,10 @@ public class AlphatoZero1 : MonoBehaviour {
 			alpha -= Time.deltaTime*speed;
 
 		}
-		ChangeWolegeca ();
+		ApplyAlpha ();
 	}
 
-	void ChangeWolegeca()
+	void ApplyAlpha()
 	{
 		// Uses _TintColor, not _Color, so it suits materials that expose a tint property.
 		render.material.SetColor("_TintColor", new Color(render.material.GetColor("_TintColor").r,

@@ -20,10 +20,10 @@ public class AlphatoZero_projector : MonoBehaviour {
 		{
 			alpha -= Time.deltaTime*speed;
 		}
-		ChangeWolegeca ();
+		ApplyAlpha ();
 	}
 
-	void ChangeWolegeca()
+	void ApplyAlpha()
 	{
 		// Only alpha changes, and RGB is kept from the projector material.
 		proj.material.SetColor("_Color", new Color(proj.material.GetColor("_Color").r,

@@ -19,10 +19,10 @@ public class AlphatoZero_projector1 : MonoBehaviour {
 		{
 			alpha -= Time.deltaTime*speed;
 		}
-		ChangeWolegeca ();
+		ApplyAlpha ();
 	}
 
-	void ChangeWolegeca()
+	void ApplyAlpha()
 	{
 		// All four channels take alpha, so the projection fades toward black as well as
 		// transparent.

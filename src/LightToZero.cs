@@ -1,14 +1,14 @@
 using UnityEngine;
 
 public class LightToZero : MonoBehaviour {
-	Light shit;
+	Light lightSource;
 	public float Intensity = 8.0f;
 	[Range(0,10)]
 	public float speed = 1.0f;
 	
 	void Awake()
 	{
-		shit = this.GetComponent<Light> ();
+		lightSource = this.GetComponent<Light> ();
 	}
 	
 	void Update () 
@@ -19,12 +19,12 @@ public class LightToZero : MonoBehaviour {
 			Intensity -= Time.deltaTime*speed;
 			
 		}
-		ChangeWolegeca ();
+		ApplyIntensity ();
 	}
 	
-	void ChangeWolegeca()
+	void ApplyIntensity()
 	{
 		// The value can end slightly below 0.
-		shit.intensity = Intensity;
+		lightSource.intensity = Intensity;
 	}
 }

@@ -13,11 +13,11 @@ public class SlideEffectMove : MonoBehaviour {
 		// Fires once after timeChange seconds and slides from the current position by moveV.
 		if (this.timeChange <= 0f && !this.isChange) {
 			this.isChange = true;
-			TweenPosition component = base.GetComponent<TweenPosition>();
-			component.from = base.transform.position;
-			component.to = component.from + moveV;
+			TweenPosition tween = base.GetComponent<TweenPosition>();
+			tween.from = base.transform.position;
+			tween.to = tween.from + moveV;
 
-			component.PlayForward();
+			tween.PlayForward();
 		}
 	}
 }

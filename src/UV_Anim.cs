@@ -20,7 +20,7 @@ public class UV_Anim : MonoBehaviour {
     void Update () {
 
         // Whole frames since start: at scrollSpeed 50, two seconds gives count 100.
-        float count = (float)Mathf.Floor(Time.time * scrollSpeed);
+        float count = Mathf.Floor(Time.time * scrollSpeed);
 
         //水平偏移
         offsetX = count / countX;
