@@ -592,13 +592,12 @@ public class LevelManager : MonoBehaviour {
         // Vector3.zero means there was no previous player, so the map's start point is used. A
         // player who happened to stand exactly at the origin would also be moved there.
         Vector3 tempPos = tempOldPos == Vector3.zero ? MSelectMap.StartPoint : tempOldPos;
-        GameObject obj2 = Instantiate(
+        GameObject playerObj = Instantiate(
             Resources.Load("Prefabs/" + tempPath + "/" + tempPath), 
             tempPos, 
             Quaternion.Euler(0, tempAngle, 0)) as GameObject;
-        obj2.name = tempPath;
-        PlayerController curPlayer = obj2.GetComponent<PlayerController>();
-        PlayerControllerBase.curPlayer = curPlayer ;
+        playerObj.name = tempPath;
+        PlayerControllerBase.curPlayer = playerObj.GetComponent<PlayerController>();
         PlayerControllerBase.curPlayer.curDirection = tempDir;
     }
 
@@ -675,13 +674,12 @@ public class LevelManager : MonoBehaviour {
             tempAngle = -90;
         }
         Vector3 tempPos = tempOldPos == Vector3.zero ? MSelectMap.StartPoint : tempOldPos;
-        GameObject obj2 = Instantiate(
+        GameObject playerObj = Instantiate(
             Resources.Load("Prefabs/" + tempPath + "/" + tempPath),
             tempPos,
             Quaternion.Euler(0, tempAngle, 0)) as GameObject;
-        obj2.name = tempPath;
-        PlayerController curPlayer = obj2.GetComponent<PlayerController>();
-        PlayerControllerBase.curPlayer = curPlayer;
+        playerObj.name = tempPath;
+        PlayerControllerBase.curPlayer = playerObj.GetComponent<PlayerController>();
         PlayerControllerBase.curPlayer.curDirection = tempDir;
         PlayerControllerBase.curPlayer.ChangePlayer(type);
         WeaponData tempWeapon = this.MWeaponBackpack[type];
@@ -1011,10 +1009,10 @@ public class LevelManager : MonoBehaviour {
     /// <summary>
     /// 创建怪物
     /// </summary>
-    private IEnumerator CreateEnemyById(Enemy_Type_Enum enemyType, bool flag) {
+    private IEnumerator CreateEnemyById(Enemy_Type_Enum enemyType, bool isBoss) {
         int tempBossId = 0;
         creatingCount++;
-        if(flag) {
+        if(isBoss) {
             Debug.Log("创建精英怪物:" + enemyType);
             MainGameUIManager.Instance.SwitchBossHp(true);
             MainGameUIManager.Instance.ChangeBossName(GetBossNameByEnemyType(enemyType));
@@ -1043,7 +1041,7 @@ public class LevelManager : MonoBehaviour {
         // the type its name, air or ground spawn point and IsAir were chosen for above.
         yield return new WaitForSeconds(0.4f);
         creatingCount--;
-        if(flag) {
+        if(isBoss) {
             if(MPlayMode == PLAY_MODE_ENUM.play_mode_endless) {
                 tempBossId = (int)enemyType;
             }
@@ -1052,7 +1050,7 @@ public class LevelManager : MonoBehaviour {
         GameObject tempObj = (Singleton<ResourceManager>.ShareInstance.LoadSyncAndInstantiate(PathTool.GetPathByEnemyType(enemyType)) as GameObject);
         tempObj.name = ((int)enemyType).ToString();
         tempObj.transform.position = temp;
-        if(flag) {
+        if(isBoss) {
             Vector3 tempScale = tempObj.transform.localScale;
             if(enemyType == Enemy_Type_Enum.E_Druid) {
                 tempObj.transform.localScale = tempScale * (1.2f);
@@ -1075,13 +1073,13 @@ public class LevelManager : MonoBehaviour {
         }
 
         EnemyAIData aiData = tempObj.GetComponent<EnemyAIData>();
-        int attack = NowAttackByPlayModeAndLevel(enemyType, flag);
-        int defense = NowDefenseByPlayModeAndLevel(enemyType, flag);
-        int hp = NowHpByPlayModeAndLevel(enemyType, flag);
+        int attack = NowAttackByPlayModeAndLevel(enemyType, isBoss);
+        int defense = NowDefenseByPlayModeAndLevel(enemyType, isBoss);
+        int hp = NowHpByPlayModeAndLevel(enemyType, isBoss);
         aiData.Build(new GameDataEnemy(attack, defense, hp, 0, 0, 0),isAir);
         enemys.Add(aiData);
 
-        if(flag) {
+        if(isBoss) {
             BossData = aiData;
             MainGameUIManager.Instance.UpdateBossHp();
         }
@@ -1169,8 +1167,8 @@ public class LevelManager : MonoBehaviour {
         }
         
         // Between 1 and 4 coins drop every time.
-        int duoIndex = UnityEngine.Random.Range(1, 5);
-        for(int i=0;i<duoIndex;i++) {
+        int coinCount = UnityEngine.Random.Range(1, 5);
+        for(int i=0;i<coinCount;i++) {
             v3.z = PlayerControllerBase.curPlayer.transform.position.z;
             string path = PathTool.GetPathByResType(Resource_Type_Enum.E_Coin);
             GameObject createRes = Singleton<ResourceManager>.ShareInstance.LoadSyncAndInstantiate(path) as GameObject;

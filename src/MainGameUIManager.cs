@@ -26,8 +26,7 @@ public class MainGameUIManager : GameCtrlBase {
     GameObject res = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainGame/MainGamePanel"));
     res.name = "MainGamePanel";
     
-    MainGameUIManager temp = res.GetComponent<MainGameUIManager>();
-    temp.Init();
+    res.GetComponent<MainGameUIManager>().Init();
 
     
     return res;
@@ -266,8 +265,7 @@ public class MainGameUIManager : GameCtrlBase {
     }
 
     // Press types 0 and 2 start the action; any other type is treated as a release.
-    bool flag = type == 0 || type == 2;
-    if (flag) {
+    if (type == 0 || type == 2) {
       if(PlayerControllerBase.curPlayer != null) {
         PlayerControllerBase.curPlayer.InputNormalAttack();
       }
@@ -325,8 +323,7 @@ public class MainGameUIManager : GameCtrlBase {
       return;
     }
 
-    bool flag = type == 0 || type == 2;
-    if (flag && PlayerControllerBase.curPlayer != null) {
+    if ((type == 0 || type == 2) && PlayerControllerBase.curPlayer != null) {
       PlayerControllerBase.curPlayer.InputConAttack();
     }
   }
@@ -343,8 +340,7 @@ public class MainGameUIManager : GameCtrlBase {
       return;
     }
 
-    bool flag = type == 0 || type == 2;
-    if (flag) {
+    if (type == 0 || type == 2) {
       if(PlayerControllerBase.curPlayer != null) {
         PlayerControllerBase.curPlayer.InputJoystick(position);
       }
@@ -485,7 +481,7 @@ public class MainGameUIManager : GameCtrlBase {
     int curhp = LevelManager.Instance.BossData.DataHp > 0 ? LevelManager.Instance.BossData.DataHp : 0;
 
     // Percentage is rounded to a whole number, e.g. 37 of 120 HP gives 30.83, shown as "31%".
-    this["bosshprate"].Set(Mathf.Round((float)curhp / (float)LevelManager.Instance.BossData.DataMaxHp * 100) + "%");
+    this["bosshprate"].Set(Mathf.Round((float)curhp / LevelManager.Instance.BossData.DataMaxHp * 100) + "%");
 
     // Same mapping as the hero bar: x runs from 221 at full health to 648 when empty.
     this["bosshp"].Set(new Vector2(221 + 427 * (1 - (float)curhp / LevelManager.Instance.BossData.DataMaxHp), 0));
@@ -575,21 +571,21 @@ public class MainGameUIManager : GameCtrlBase {
     switch (head) {
       case "head2":
         if (LevelManager.Instance.ChangePeople((Player_Type_Enum)LevelManager.Instance.playerInfo.character2id)) {
-          LevelManager.Instance.playerInfo.character1id = (int)LevelManager.Instance.playerInfo.character2id;
+          LevelManager.Instance.playerInfo.character1id = LevelManager.Instance.playerInfo.character2id;
           LevelManager.Instance.playerInfo.character2id = temp;
           this["head2icon"].Set(roleSpriteNames[LevelManager.Instance.playerInfo.character2id - 1]);
         }
         break;
       case "head3":
         if (LevelManager.Instance.ChangePeople((Player_Type_Enum)LevelManager.Instance.playerInfo.character3id)) {
-          LevelManager.Instance.playerInfo.character1id = (int)LevelManager.Instance.playerInfo.character3id;
+          LevelManager.Instance.playerInfo.character1id = LevelManager.Instance.playerInfo.character3id;
           LevelManager.Instance.playerInfo.character3id = temp;
           this["head3icon"].Set(roleSpriteNames[LevelManager.Instance.playerInfo.character3id - 1]);
         }
         break;
       case "head4":
         if (LevelManager.Instance.ChangePeople((Player_Type_Enum)LevelManager.Instance.playerInfo.character4id)) {
-          LevelManager.Instance.playerInfo.character1id = (int)LevelManager.Instance.playerInfo.character4id;
+          LevelManager.Instance.playerInfo.character1id = LevelManager.Instance.playerInfo.character4id;
           LevelManager.Instance.playerInfo.character4id = temp;
           this["head4icon"].Set(roleSpriteNames[LevelManager.Instance.playerInfo.character4id - 1]);
         }
@@ -940,8 +936,8 @@ public class MainGameUIManager : GameCtrlBase {
 
     }else if (this["final"].target.gameObject.activeSelf) {
       
-      TweenPosition[] tws2 = this["final"].target.GetComponentsInChildren<TweenPosition>();
-      foreach (TweenPosition item in tws2) {
+      TweenPosition[] tws = this["final"].target.GetComponentsInChildren<TweenPosition>();
+      foreach (TweenPosition item in tws) {
         item.ResetToBeginning();
         item.GetComponent<TweenColor>().ResetToBeginning();
       }
@@ -964,17 +960,18 @@ public class MainGameUIManager : GameCtrlBase {
   /// </summary>
   public void ShowBuffIcon() {
 
-    int num = 0;
+    int activeBuffCount = 0;
 
-    // Walks buff enum values 0..9 and gives the next free slot b(num+1) the icon; only an active
-    // buff keeps it, by moving num on, so the active buffs fill b1..b(num) in enum order.
+    // Walks buff enum values 0..9 and gives the next free slot b(activeBuffCount+1) the icon; only
+    // an active buff keeps it, by moving activeBuffCount on, so the active buffs fill
+    // b1..b(activeBuffCount) in enum order.
     for (int i = 0; i < 10; i++) {
       
       Buff_Type_Enum type = (Buff_Type_Enum)i;
 
       float data = LevelManager.Instance.MWeaponBackpack[type];
 
-      UISprite spirte = this["buffs"].target.gameObject.transform.Find("b" + (num + 1)).gameObject.GetComponent<UISprite>();
+      UISprite spirte = this["buffs"].target.gameObject.transform.Find("b" + (activeBuffCount + 1)).gameObject.GetComponent<UISprite>();
 
       string spriteName = string.Empty;
       if(type == Buff_Type_Enum.E_Accuracy) {
@@ -1003,14 +1000,15 @@ public class MainGameUIManager : GameCtrlBase {
       
       
       if(data > 0) {
-        num++;
+        activeBuffCount++;
       }
     }
 
-    // Slots b1..b(num) are shown, the rest hidden: with num=3, b1, b2 and b3 are visible.
+    // Slots b1..b(activeBuffCount) are shown, the rest hidden: with activeBuffCount=3, b1, b2 and
+    // b3 are visible.
     for (int i = 0; i <= 9; i++) {
       UISprite spirte = this["buffs"].target.gameObject.transform.Find("b" + (i + 1)).gameObject.GetComponent<UISprite>();
-      if (i < num) {
+      if (i < activeBuffCount) {
         spirte.gameObject.SetActive(true);
       } else {
         spirte.gameObject.SetActive(false);
@@ -1023,22 +1021,22 @@ public class MainGameUIManager : GameCtrlBase {
   /// 显示警告
   /// </summary>
   public void ShowWarning() {
-    bool flag1 = false;
-    bool flag2 = false;
+    bool showLeftWarning = false;
+    bool showRightWarning = false;
 
     foreach (EnemyAIData item in LevelManager.Instance.enemys) {
       // A warning appears on a side when any enemy is 6.5 or more units from the camera centre on
       // that side.
       if (Camera.main.transform.position.x - item.transform.position.x >= 6.5f) {
-        flag1 = true;
+        showLeftWarning = true;
       }
       if (Camera.main.transform.position.x - item.transform.position.x <= -6.5f) {
-        flag2 = true;
+        showRightWarning = true;
       }
     }
 
-    this["leftWarning"].target.gameObject.SetActive(flag1);
-    this["rightWarning"].target.gameObject.SetActive(flag2);
+    this["leftWarning"].target.gameObject.SetActive(showLeftWarning);
+    this["rightWarning"].target.gameObject.SetActive(showRightWarning);
 
   }
 

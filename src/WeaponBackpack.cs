@@ -192,8 +192,7 @@ public class WeaponBackpack : MonoBehaviour
 	}
 	public WeaponData GetPackWeaponId(Player_Type_Enum type)
 	{
-		WeaponData d = this[type];
-		return d;
+		return this[type];
 	}
 	public void PickUpWeapon(WeaponData data)
 	{
