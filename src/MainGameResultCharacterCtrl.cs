@@ -60,16 +60,16 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
 		float levelUpExp = Tools.CalcRoleLevelUpExp(level);	//该人物当前等级升级所需要的经验
 		
 		float startTime = Time.time;
-		float endTime = 0.0f;
+		float progress = 0.0f;
 		//未达到升级条件，正常返回
 		if (totalExp < levelUpExp)
 		{
-			while (endTime < 1.0f)
+			while (progress < 1.0f)
 			{
-				endTime = (Time.time - startTime) / 1.0f;
+				progress = (Time.time - startTime) / 1.0f;
 				this["expbar"].Set(new Vector2(
 					Mathf.Lerp(217f + -428 * (1f - exp / levelUpExp),
-						217f + -428 * (1f - totalExp / levelUpExp), endTime), 0));
+						217f + -428 * (1f - totalExp / levelUpExp), progress), 0));
 				yield return new WaitForFixedUpdate();
 			}
 			//升级计算处理
@@ -83,12 +83,12 @@ public class MainGameResultCharacterCtrl : GameCtrlBase
 		}
 		else
 		{
-			while (endTime < 1.0f)
+			while (progress < 1.0f)
 			{
-				endTime = (Time.time - startTime) / 1.0f;
+				progress = (Time.time - startTime) / 1.0f;
 				this["expbar"].Set(new Vector2(
 					Mathf.Lerp(217f + -428 * (1f - exp / levelUpExp),
-						217f + -428 * (1f - levelUpExp / levelUpExp), endTime), 0));
+						217f + -428 * (1f - levelUpExp / levelUpExp), progress), 0));
 				yield return new WaitForFixedUpdate();
 			}
 			//升级计算处理

@@ -38,8 +38,7 @@ public class MainGameResultUIManager : GameCtrlBase
     {
         GameObject robj = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainGame/MainGameResultPanel"));
         robj.name = "MainGameResultPanel";
-        MainGameResultUIManager mainResult = robj.GetComponent<MainGameResultUIManager>();
-        mainResult.Init();
+        robj.GetComponent<MainGameResultUIManager>().Init();
 
         return robj;
     }
@@ -332,7 +331,7 @@ public class MainGameResultUIManager : GameCtrlBase
                 // A star is earned for each goal: HP percent of max at or above star1, play time
                 // at or below star2 seconds, and max combo at or above star3. For example, 60 HP
                 // of 100 gives 60%, which meets a star1 of 60.
-                if ((float)sd.Hp/(float)PlayerControllerBase.curPlayer.DataMaxHp*100f >= stMap.star1)
+                if ((float)sd.Hp/PlayerControllerBase.curPlayer.DataMaxHp*100f >= stMap.star1)
                 {
                     starCount++;
                 }
@@ -349,8 +348,8 @@ public class MainGameResultUIManager : GameCtrlBase
                 
                 // Label colours and icons repeat the star tests above and must use the same
                 // comparisons to stay consistent with starCount.
-                this["target1"].target.GetComponent<UILabel>().color = !((float)sd.Hp/ (float)PlayerControllerBase.curPlayer.DataMaxHp*100f >= stMap.star1) ? Color.gray : Color.green;
-                this["target1icon"].target.gameObject.SetActive(((float)sd.Hp / (float)PlayerControllerBase.curPlayer.DataMaxHp * 100f >= stMap.star1));
+                this["target1"].target.GetComponent<UILabel>().color = !((float)sd.Hp/ PlayerControllerBase.curPlayer.DataMaxHp*100f >= stMap.star1) ? Color.gray : Color.green;
+                this["target1icon"].target.gameObject.SetActive(((float)sd.Hp / PlayerControllerBase.curPlayer.DataMaxHp * 100f >= stMap.star1));
                 this["target2"].target.GetComponent<UILabel>().color = !(sd.PlayTime <= stMap.star2)
                     ? Color.gray
                     : Color.green;
@@ -500,7 +499,7 @@ public class MainGameResultUIManager : GameCtrlBase
     /// </summary>
     private void ShowDrop()
     {
-        int num = 0;
+        int dropCount = 0;
 
         settlementData.idList = new List<int>();
         settlementData.numList = new List<int>();
@@ -558,9 +557,9 @@ public class MainGameResultUIManager : GameCtrlBase
                 // Each drop writes into the next itemGrid child in order, so the grid must have at
                 // least as many children as drops (four slots are listed). Otherwise GetChild
                 // throws.
-                this["itemGrid"].target.transform.GetChild(num).GetChild(0).GetComponent<UILabel>().text = !UIManager.playerInfo.vip ? (st.name + " x" + stNum) : (st.name + " x" + stNum+"\n(vip x 2)");
-                this["itemGrid"].target.transform.GetChild(num).GetChild(1).GetComponent<UISprite>().spriteName = "material" + st.id;
-                num++;
+                this["itemGrid"].target.transform.GetChild(dropCount).GetChild(0).GetComponent<UILabel>().text = !UIManager.playerInfo.vip ? (st.name + " x" + stNum) : (st.name + " x" + stNum+"\n(vip x 2)");
+                this["itemGrid"].target.transform.GetChild(dropCount).GetChild(1).GetComponent<UISprite>().spriteName = "material" + st.id;
+                dropCount++;
 
                 settlementData.idList.Add(st.id);
                 // The label above shows the base count, but the saved count is scaled. Hard
@@ -610,9 +609,9 @@ public class MainGameResultUIManager : GameCtrlBase
                 // always drops 5 when it drops. This count is stored as is, with no difficulty or
                 // vip multiplier.
                 int stNum = (endlessDropList[i] != 1 ? ((int)(float.Parse(ranstr[0]) * (LevelManager.Instance.MCurrentLevel - 1) + Int32.Parse(ranstr[1]))) : 5);
-                this["itemGrid"].target.transform.GetChild(num).GetChild(0).GetComponent<UILabel>().text = !UIManager.playerInfo.vip ? (st.name + " x" + stNum) : (st.name + " x" + stNum + "\n(vip x 2)");
-                this["itemGrid"].target.transform.GetChild(num).GetChild(1).GetComponent<UISprite>().spriteName = "material" + st.id;
-                num++;
+                this["itemGrid"].target.transform.GetChild(dropCount).GetChild(0).GetComponent<UILabel>().text = !UIManager.playerInfo.vip ? (st.name + " x" + stNum) : (st.name + " x" + stNum + "\n(vip x 2)");
+                this["itemGrid"].target.transform.GetChild(dropCount).GetChild(1).GetComponent<UISprite>().spriteName = "material" + st.id;
+                dropCount++;
 
                 settlementData.idList.Add(st.id);
                 settlementData.numList.Add(stNum);
@@ -622,7 +621,7 @@ public class MainGameResultUIManager : GameCtrlBase
         // Slots beyond the drops shown are hidden, so an empty drop list hides the whole grid.
         for (int i = 0; i < this["itemGrid"].target.transform.childCount; i++)
         {
-            if (i>=num)
+            if (i>=dropCount)
             {
                 this["itemGrid"].target.transform.GetChild(i).gameObject.SetActive(false);
             }
