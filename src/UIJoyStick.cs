@@ -59,11 +59,11 @@ public class UIJoyStick : MonoBehaviour {
         {
             // A new press stops the 0.3 s clear of an earlier click, so it cannot end this hold.
             StopAllCoroutines();
-            Vector2 ray = UICamera.lastEventPosition;
+            Vector2 touchPosition = UICamera.lastEventPosition;
             if (type == JOYSTICK_TYPE_ENUM.joystick_type_simple)
-                firstDownSimpleStick(ray);
+                firstDownSimpleStick(touchPosition);
             else if (type == JOYSTICK_TYPE_ENUM.joystick_type_follow)
-                firstDownFollowJoyStick(ray);
+                firstDownFollowJoyStick(touchPosition);
         }
         else
         {
@@ -75,11 +75,11 @@ public class UIJoyStick : MonoBehaviour {
 
     void OnClick()
     {
-        Vector2 ray = UICamera.lastEventPosition;
+        Vector2 touchPosition = UICamera.lastEventPosition;
         if (type == JOYSTICK_TYPE_ENUM.joystick_type_simple)
-            firstDownSimpleStick(ray);
+            firstDownSimpleStick(touchPosition);
         else if (type == JOYSTICK_TYPE_ENUM.joystick_type_follow)
-            firstDownFollowJoyStick(ray);
+            firstDownFollowJoyStick(touchPosition);
 
         // On PC the release can be missed, so the touch end is sent and the stick cleared after 0.3 s.
         if(isDownSelf)
@@ -249,17 +249,17 @@ public class UIJoyStick : MonoBehaviour {
     {
         if (isDownSelf)
         {
-            Vector2 ray = UICamera.lastEventPosition;
-            if (checkEffectivePosition(ray))
+            Vector2 touchPosition = UICamera.lastEventPosition;
+            if (checkEffectivePosition(touchPosition))
             {
-                float distance = Vector2.Distance(centerPoint, ray);
+                float distance = Vector2.Distance(centerPoint, touchPosition);
                 // Weight is distance over radius, capped at 1, e.g. 50 of radius 100 gives 0.5.
                 float multiple = distance / radius;
                 if (multiple > 1)
                 {
                     multiple = 1;
                 }
-                Vector2 velocity = getVelocityByVector3(centerPoint, ray);
+                Vector2 velocity = getVelocityByVector3(centerPoint, touchPosition);
                 if (joyStickTouchMove != null)
                     joyStickTouchMove(velocity, multiple);
 

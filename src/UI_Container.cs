@@ -54,15 +54,14 @@ public class UI_Container : MonoBehaviour {
             foreachClickTwo(Input.GetTouch(0).position,Input.GetTouch(1).position,Input.GetTouch(0).phase == TouchPhase.Moved,Input.GetTouch(1).phase == TouchPhase.Moved);
         }else if( touchCount == 0 ){
             for(int i = 0;i<items.Length;i++){
-                UI_GameBase b = items[i];
-                b.unselect(Vector2.zero);
+                items[i].unselect(Vector2.zero);
             }
         }
     }
 
     private void foreachClickOne(bool isPhase,Vector2 point){
         Vector2 newPoint = ConvertToWindowPoint(point);
-        UI_GameBase gameObject = null;
+        UI_GameBase hitItem = null;
 
         Ray ray = MCamera.ScreenPointToRay(point);
         RaycastHit raycastHit;
@@ -71,19 +70,19 @@ public class UI_Container : MonoBehaviour {
             Collider collider = raycastHit.collider;
             // A hit on anything without this tag counts as a miss, so all items get unselect.
             if( collider.tag == "UIUI" ){
-                gameObject = collider.gameObject.GetComponent<UI_GameBase>();
+                hitItem = collider.gameObject.GetComponent<UI_GameBase>();
                 // Unselect of the other items runs after select, so a release on one item is
                 // reported in the same frame another item is pressed.
-                gameObject.select(isPhase,newPoint);
+                hitItem.select(isPhase,newPoint);
             }
         }
         for(int i = 0;i<items.Length;i++){
-            UI_GameBase b = items[i];
-            if( gameObject == null ){
-                b.unselect(newPoint);
+            UI_GameBase item = items[i];
+            if( hitItem == null ){
+                item.unselect(newPoint);
             }else{
-                if( gameObject != b ){
-                    b.unselect(newPoint);
+                if( hitItem != item ){
+                    item.unselect(newPoint);
                 }
             }
         }
@@ -93,16 +92,16 @@ public class UI_Container : MonoBehaviour {
         Vector2 newPoint1 = ConvertToWindowPoint(point1);
         Vector2 newPoint2 = ConvertToWindowPoint(point2);
         
-        UI_GameBase gameObject1 = null;
-        UI_GameBase gameObject2 = null;
+        UI_GameBase hitItem1 = null;
+        UI_GameBase hitItem2 = null;
         Ray ray1 = MCamera.ScreenPointToRay(point1);
         RaycastHit raycastHit1;
         if (Physics.Raycast(ray1, out raycastHit1))
         {
             Collider collider = raycastHit1.collider;
             if( collider.tag == "UIUI" ){
-                gameObject1 = collider.gameObject.GetComponent<UI_GameBase>();
-                gameObject1.select(isPhase1,newPoint1);
+                hitItem1 = collider.gameObject.GetComponent<UI_GameBase>();
+                hitItem1.select(isPhase1,newPoint1);
             }
         }
         Ray ray2 = MCamera.ScreenPointToRay(point2);
@@ -111,26 +110,26 @@ public class UI_Container : MonoBehaviour {
         {
             Collider collider = raycastHit2.collider;
             if( collider.tag == "UIUI" ){
-                gameObject2 = collider.gameObject.GetComponent<UI_GameBase>();
-                gameObject2.select(isPhase2,newPoint2);
+                hitItem2 = collider.gameObject.GetComponent<UI_GameBase>();
+                hitItem2.select(isPhase2,newPoint2);
             }
         }
         for(int i = 0;i<items.Length;i++){
-            UI_GameBase b = items[i];
-            if( gameObject1 == null && gameObject2 == null ){
+            UI_GameBase item = items[i];
+            if( hitItem1 == null && hitItem2 == null ){
                 // The unselect calls here pass the raw screen point, not the converted one.
-                b.unselect(point1);
-            }else if( gameObject1 != null && gameObject2 == null ){
-                if( gameObject1 != b ){
-                    b.unselect(point1);
+                item.unselect(point1);
+            }else if( hitItem1 != null && hitItem2 == null ){
+                if( hitItem1 != item ){
+                    item.unselect(point1);
                 }
-            }else if( gameObject2 != null && gameObject1 == null ){
-                if( gameObject2 != b ){
-                    b.unselect(point1);
+            }else if( hitItem2 != null && hitItem1 == null ){
+                if( hitItem2 != item ){
+                    item.unselect(point1);
                 }
-            }else if( gameObject2 != null && gameObject1 != null ){
-                if( gameObject1 != b && gameObject2 != b ){
-                    b.unselect(point1);
+            }else if( hitItem2 != null && hitItem1 != null ){
+                if( hitItem1 != item && hitItem2 != item ){
+                    item.unselect(point1);
                 }
             }
         }
@@ -141,10 +140,9 @@ public class UI_Container : MonoBehaviour {
     /// </summary>
     public static Vector2 ConvertToWindowPoint(Vector2 v2){
         // Screen to UI units. Example: a 1080 wide screen with fitWidth 1920 maps x = 540 to 960.
-        var v1 = v2.x / GetWidth() * fitWidth;
-        var v3 = v2.y / GetHeight() * fitHeight;
-        Vector2 v4 = new Vector2(v1,v3);
-        return v4;
+        var x = v2.x / GetWidth() * fitWidth;
+        var y = v2.y / GetHeight() * fitHeight;
+        return new Vector2(x,y);
     }
 
     public static int GetWidth(){

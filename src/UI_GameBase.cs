@@ -94,11 +94,11 @@ public class UI_GameBase : MonoBehaviour {
         
         if( uiRoot != null ){
             // Scales the screen to the root's active height. Example: screen 1080x2340 with
-            // activeHeight 1080 gives num 1 and size 2340x1080.
-            float num = (float)uiRoot.activeHeight / (float)Screen.height;
-            int num2 = Mathf.CeilToInt((float)Screen.height * num);
-            int num3 = Mathf.CeilToInt((float)Screen.width * num);
-            return new UI_ColliderSize(num3,num2);
+            // activeHeight 1080 gives scale 1 and size 2340x1080.
+            float scale = (float)uiRoot.activeHeight / Screen.height;
+            int height = Mathf.CeilToInt(Screen.height * scale);
+            int width = Mathf.CeilToInt(Screen.width * scale);
+            return new UI_ColliderSize(width,height);
         }else{
             return new UI_ColliderSize(0,0);
         }

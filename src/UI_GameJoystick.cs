@@ -189,10 +189,9 @@ public class UI_GameJoystick : UI_GameBase {
     }
 
     public float getLengthByTwoPoints( Vector2 v1,Vector2 v2 ){
-        var a = v1.y - v2.y;
-        var b = v1.x - v2.x;
-        var c = Mathf.Sqrt( a*a + b*b );
-        return c;
+        var dy = v1.y - v2.y;
+        var dx = v1.x - v2.x;
+        return Mathf.Sqrt( dy*dy + dx*dx );
     }
 
     private void updateUISpriteItem( Vector2 v2 ){

@@ -20,11 +20,11 @@ public class UI_GameSimpleJoystick : UI_GameBase {
         init();
         sprite = transform.Find("JoyItem/sprite").GetComponent<UISprite>();
         JoyItemObject = transform.Find("JoyItem").gameObject;
-        var v2 = UI_GameBase.getWindowSize();
+        var windowSize = UI_GameBase.getWindowSize();
         // Collider becomes half the window wide and full height, centred at a quarter width, so it
         // covers the left half. Example: 1920x1080 gives size 960x1080 centred at (480,540).
-        MCollider.size = new Vector3(v2.width*0.5f,v2.height,0);
-        MCollider.center = new Vector3(v2.width*0.25f,v2.height*0.5f,0);
+        MCollider.size = new Vector3(windowSize.width*0.5f,windowSize.height,0);
+        MCollider.center = new Vector3(windowSize.width*0.25f,windowSize.height*0.5f,0);
         initP = JoyItemObject.transform.localPosition;
     }
 
@@ -57,72 +57,72 @@ public class UI_GameSimpleJoystick : UI_GameBase {
     private void doOut(bool isPhase,Vector2 localPosition){
         createColliderRect(localPosition);
         showAll();
-        Vector3 v1 = new Vector3(localPosition.x,localPosition.y,0);
-        Vector3 v2 = JoyItemObject.transform.localPosition;
-        Vector3 v3 = v1 - v2;
+        Vector3 touchPoint = new Vector3(localPosition.x,localPosition.y,0);
+        Vector3 center = JoyItemObject.transform.localPosition;
+        Vector3 offset = touchPoint - center;
         // The knob is moved by the raw offset; only stickPosition sent to m_pressTwo is clamped to
         // the radius.
-        sprite.transform.localPosition = v3;
+        sprite.transform.localPosition = offset;
         /// 计算出位移
-        float length = Vector3.Distance(v2,v1);
+        float length = Vector3.Distance(center,touchPoint);
         // Radius is half of diameter; diameter 0 divides by zero.
         float weight = length / (diameter*0.5f);
         if( weight > 1.0f ){
             weight = 1.0f;
         }
         // A zero offset normalizes to zero, so callbacks get a zero direction.
-        Vector3 b = v3.normalized;
-        Vector3 stickPosition = b * length;
+        Vector3 direction = offset.normalized;
+        Vector3 stickPosition = direction * length;
         if( length > diameter * 0.5f ){
-            stickPosition = b * (diameter * 0.5f);
+            stickPosition = direction * (diameter * 0.5f);
         }
         if( isPhase ){
             type = 1;
             if( m_slide != null ){
-                m_slide(b,weight);
+                m_slide(direction,weight);
             }
             if( m_press != null ){
-                m_press(b,2);
+                m_press(direction,2);
             }
             if( m_pressTwo != null ){
-                m_pressTwo(b,stickPosition,2);
+                m_pressTwo(direction,stickPosition,2);
             }
         }else{
             type = 2;
             if( m_hover != null ){
-                m_hover(b,weight);
+                m_hover(direction,weight);
             }
             if( m_press != null ){
-                m_press(b,0);
+                m_press(direction,0);
             }
             if( m_pressTwo != null ){
-                m_pressTwo(b,stickPosition,0);
+                m_pressTwo(direction,stickPosition,0);
             }
         }
         joystickState = UI_SimpleJoystick_State.joystick_state_on;
     }
 
     private void doIn(bool isPhase,Vector2 localPosition){
-        Vector3 v1 = new Vector3(localPosition.x,localPosition.y,0);
-        Vector3 v2 = JoyItemObject.transform.localPosition;
-        Vector3 v3 = v1 - v2;
-        sprite.transform.localPosition = v3;
+        Vector3 touchPoint = new Vector3(localPosition.x,localPosition.y,0);
+        Vector3 center = JoyItemObject.transform.localPosition;
+        Vector3 offset = touchPoint - center;
+        sprite.transform.localPosition = offset;
         /// 计算出位移
-        float length = Vector3.Distance(v2,v1);
+        float length = Vector3.Distance(center,touchPoint);
         float weight = length / (diameter*0.5f);
         if( weight > 1.0f ){
             weight = 1.0f;
         }
-        Vector3 b = v3.normalized;
+        Vector3 direction = offset.normalized;
         if( isPhase ){
             type = 1;
             if( m_slide != null ){
-                m_slide(b,weight);
+                m_slide(direction,weight);
             }
         }else{
             type = 2;
             if( m_hover != null ){
-                m_hover(b,weight);
+                m_hover(direction,weight);
             }
         }
         joystickState = UI_SimpleJoystick_State.joystick_state_on;
