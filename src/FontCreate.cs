@@ -162,10 +162,9 @@ public class FontCreate : MonoBehaviour
         this.fontShowCombo.Show(this.m_ComboNumber, fontColor);
         this.fontShowCombo.buildCombo();
 		
-		UIWidget uiw = goCombo.GetComponent<UIWidget>();
 		// Destroy is deferred to the end of the frame, so depth rises with the count to keep the
 		// new counter on top. The fifth hit gets 25.
-		uiw.depth = 20 + this.m_ComboNumber;
+		goCombo.GetComponent<UIWidget>().depth = 20 + this.m_ComboNumber;
     }
 
     /// <summary>

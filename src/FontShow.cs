@@ -33,8 +33,7 @@ public class FontShow : MonoBehaviour
             {
                 // Digits run rightward, width apart. With width 20 the third digit sits 40 right
                 // of the first.
-                Vector3 v = this.firstP + new Vector3(i * this.width, 0f, 0f);
-                sprite.transform.localPosition = v;
+                sprite.transform.localPosition = this.firstP + new Vector3(i * this.width, 0f, 0f);
             }
         }
     }
@@ -198,8 +197,7 @@ public class FontShow : MonoBehaviour
     {
         // A random side push of 50–80 plus 180 upward, under gravity, with drag 2 slowing it.
         rigid = this.gameObject.AddComponent<Rigidbody>();
-        int t = UnityEngine.Random.Range(0, 2);
-        if (t == 0)
+        if (UnityEngine.Random.Range(0, 2) == 0)
             rigid.AddForce(new Vector3(UnityEngine.Random.Range(-80f, -50f), 180f));
         else
             rigid.AddForce(new Vector3(UnityEngine.Random.Range(50f, 80f), 180f));

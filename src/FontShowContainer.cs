@@ -50,8 +50,7 @@ public class FontShowContainer : MonoBehaviour
         fontShow.Show(number, color);
 
         // Each number sits height above the last. With height 100 the third is 200 up.
-        Vector3 goV = go.transform.localPosition + new Vector3(0, height * fontObjs.Count, 0);
-        go.transform.localPosition = goV;
+        go.transform.localPosition = go.transform.localPosition + new Vector3(0, height * fontObjs.Count, 0);
         fontShow.build3Hit();
         this.fontObjs.Add(fontShow);
     }

@@ -22,25 +22,25 @@ public class RandomMap : MonoBehaviour {
 		List<Transform> names = new List<Transform>();
 		List<Transform> ids = new List<Transform>();
 		List<Transform> mapinfos = new List<Transform>();
-		GameCtrlBase[] level = this.GetComponentsInChildren<GameCtrlBase>();
-		foreach(var a in level){
+		GameCtrlBase[] nodes = this.GetComponentsInChildren<GameCtrlBase>();
+		foreach(var node in nodes){
 			// Level1 and Level10 keep their authored heights; only the eight middle nodes are
 			// moved.
-			if(!a.name.Equals("Level1") && !a.name.Equals("Level10")){
-				levels.Add(a);
+			if(!node.name.Equals("Level1") && !node.name.Equals("Level10")){
+				levels.Add(node);
 			}
-			Transform[] _lines = a.GetComponentsInChildren<Transform>();
-			foreach(var _line in _lines){
-				if(_line.name.Equals("line")){
-					lines.Add(_line);
-				}if(_line.name.Equals("levelname")){
-					names.Add(_line);
+			Transform[] children = node.GetComponentsInChildren<Transform>();
+			foreach(var child in children){
+				if(child.name.Equals("line")){
+					lines.Add(child);
+				}if(child.name.Equals("levelname")){
+					names.Add(child);
 				}
-				if(_line.name.Equals("levelid")){
-					ids.Add(_line);
+				if(child.name.Equals("levelid")){
+					ids.Add(child);
 				}
-				if(_line.name.Equals("mapinfo")){
-					mapinfos.Add(_line);
+				if(child.name.Equals("mapinfo")){
+					mapinfos.Add(child);
 				}
 			}
 		}
@@ -59,10 +59,10 @@ public class RandomMap : MonoBehaviour {
 		for(int i = 0; i < 9; i++){
 			// Acos of dx over the distance gives 0 to 180 degrees, and the sign follows whether
 			// the next node is lower. Example: dx 100, dy -100 gives -45.
-			float angle = level[i + 1].transform.localPosition.y < level[i].transform.localPosition.y ? -Mathf.Acos((level[i + 1].transform.localPosition.x - level[i].transform.localPosition.x) / Vector3.Distance(level[i].transform.localPosition, level[i + 1].transform.localPosition)) * Mathf.Rad2Deg : Mathf.Acos((level[i + 1].transform.localPosition.x - level[i].transform.localPosition.x) / Vector3.Distance(level[i].transform.localPosition, level[i + 1].transform.localPosition)) * Mathf.Rad2Deg;
+			float angle = nodes[i + 1].transform.localPosition.y < nodes[i].transform.localPosition.y ? -Mathf.Acos((nodes[i + 1].transform.localPosition.x - nodes[i].transform.localPosition.x) / Vector3.Distance(nodes[i].transform.localPosition, nodes[i + 1].transform.localPosition)) * Mathf.Rad2Deg : Mathf.Acos((nodes[i + 1].transform.localPosition.x - nodes[i].transform.localPosition.x) / Vector3.Distance(nodes[i].transform.localPosition, nodes[i + 1].transform.localPosition)) * Mathf.Rad2Deg;
 			// The sprite width becomes the distance, so the line stretches from node i to node i +
 			// 1.
-			lines[i].GetComponent<UISprite>().width = (int)Vector3.Distance(level[i].transform.localPosition, level[i + 1].transform.localPosition);
+			lines[i].GetComponent<UISprite>().width = (int)Vector3.Distance(nodes[i].transform.localPosition, nodes[i + 1].transform.localPosition);
 			lines[i].transform.localEulerAngles = new Vector3(0, 0, angle);
 		}
 		for(int i = 0; i < 10; i++){
@@ -79,36 +79,36 @@ public class RandomMap : MonoBehaviour {
 	/// </summary>
 	public void SetScript(){
 		List<GameCtrlBase> levels = new List<GameCtrlBase>();
-		List<Transform> lines = new List<Transform>();
-		List<Transform> names = new List<Transform>();
-		List<Transform> ids = new List<Transform>();
-		List<Transform> mapinfos = new List<Transform>();
-		GameCtrlBase[] level = this.GetComponentsInChildren<GameCtrlBase>();
-		foreach(var a in level){
+		List<Transform> unlocks = new List<Transform>();
+		List<Transform> normals = new List<Transform>();
+		List<Transform> selecteds = new List<Transform>();
+		List<Transform> stars = new List<Transform>();
+		GameCtrlBase[] nodes = this.GetComponentsInChildren<GameCtrlBase>();
+		foreach(var node in nodes){
 			// Skips the root when it carries its own GameCtrlBase.
-			if(a.name.Equals(transform.name))
+			if(node.name.Equals(transform.name))
 				continue;
-			levels.Add(a);
-			Transform[] _lines = a.GetComponentsInChildren<Transform>();
-			foreach(var _line in _lines){
-				if(_line.name.Equals("unlock")){
-					lines.Add(_line);
-				}else if(_line.name.Equals("normal")){
-					names.Add(_line);
-				}else if(_line.name.Equals("selected")){
-					ids.Add(_line);
-				}else if(_line.name.Equals("stars")){
-					mapinfos.Add(_line);
+			levels.Add(node);
+			Transform[] children = node.GetComponentsInChildren<Transform>();
+			foreach(var child in children){
+				if(child.name.Equals("unlock")){
+					unlocks.Add(child);
+				}else if(child.name.Equals("normal")){
+					normals.Add(child);
+				}else if(child.name.Equals("selected")){
+					selecteds.Add(child);
+				}else if(child.name.Equals("stars")){
+					stars.Add(child);
 				}
 			}
 		}
 		// Requires ten nodes, each with one unlock, normal, selected and stars child; fewer throw
 		// out of range.
 		for(int i = 0; i < 10; i++){
-			GetComponent<MapCtrl>()["unlock" + (i + 1)].target = lines[i].GetComponent<UISprite>();
-			GetComponent<MapCtrl>()["normal" + (i + 1)].target = names[i].GetComponent<UISprite>();
-			GetComponent<MapCtrl>()["selected" + (i + 1)].target = ids[i].GetComponent<Transform>();
-			GetComponent<MapCtrl>()["stars" + (i + 1)].target = mapinfos[i].GetComponent<Transform>();
+			GetComponent<MapCtrl>()["unlock" + (i + 1)].target = unlocks[i].GetComponent<UISprite>();
+			GetComponent<MapCtrl>()["normal" + (i + 1)].target = normals[i].GetComponent<UISprite>();
+			GetComponent<MapCtrl>()["selected" + (i + 1)].target = selecteds[i].GetComponent<Transform>();
+			GetComponent<MapCtrl>()["stars" + (i + 1)].target = stars[i].GetComponent<Transform>();
 		}
 	}
 	#endregion
