@@ -484,9 +484,9 @@ INSERT INTO st_enemy (id, name, atkratio, defratio, hpratio, pos, scale) VALUES
 -- Stages 1..100: ten map pages of ten (MapUIManager.cs:318-327, MapCtrl.cs:42). Endless mode reads
 -- stage min(floor,100) for wave and endlessEnemyIDs, and stages 12/21/28 for its enemy strength.
 --   boss: enemy id, cycling 1..10.
---   enemyIDs / endlessEnemyIDs: "a,b,..." enemy ids (int.Parse each, LevelManager.cs:838); one more
+--   enemyIDs / endlessEnemyIDs: "a,b,..." enemy ids (int.Parse each, LevelManager.cs:836); one more
 --     kind every page.
---   drop1..drop4: "materialId-count", or 'null' = a random material (MainGameResultUIManager.cs:512);
+--   drop1..drop4: "materialId-count", or 'null' = a random material (MainGameResultUIManager.cs:511);
 --     drop2 of stage 1 is 'null' so the tutorial's fixed reward (material 7 x20) applies.
 --   star1: HP percent at least; star2: seconds at most; star3: combo at least.
 -- ---------------------------------------------------------------------------------------------
@@ -618,7 +618,7 @@ INSERT INTO dy_purchase (id, st_id, type, count, num, price)
 SELECT i + 12, i, 'head', 1, 1, CASE WHEN i <= 10 THEN 100 ELSE 200 END FROM n ORDER BY i;
 
 -- ---------------------------------------------------------------------------------------------
--- Endless drops per difficulty (MainGameResultUIManager.cs:404-430, 585-605): drop<n> is a material
+-- Endless drops per difficulty (MainGameResultUIManager.cs:403-429, 584-604): drop<n> is a material
 -- id; rate and num are "slope,base" over the floors cleared (base is parsed as an int). Material 1
 -- drops only after 20 floors, always 5.
 -- ---------------------------------------------------------------------------------------------
